@@ -1,0 +1,32 @@
+using System;
+
+namespace JALLELIX
+{
+    /// <summary>Specifies the type of a column.</summary>
+    /// <seealso cref="T:JALLELIX.Column" />
+    public enum ColumnType
+    {
+        /// <summary>None</summary>
+        None = 0,
+        /// <summary>Signed 32-bit integer value</summary>
+        Integer = 1,
+        /// <summary>Fixed length character</summary>
+        Char = 2,
+        /// <summary>Variable length character</summary>
+        VarChar = 3,
+        /// <summary>Variable length binary large object</summary>
+        Blob = 4,
+        /// <summary>Date/Datetime and time</summary>
+        DateTime = 5,
+        /// <summary>True/False value</summary>
+        Boolean = 6,
+        /// <summary>Decimal value (18,3)</summary>
+        Decimal = 7,
+        /// <summary>Guid value</summary>
+        Guid = 8,
+        /// <summary>Variable length character</summary>
+        Text = 9,
+        /// <summary>Variable length XML content</summary>
+        Xml = 10
+    };
+}

@@ -1,0 +1,32 @@
+using System.Xml.XPath;
+
+namespace JALLELIX.Xml.Scripting.Tasks.SAP
+{
+    public class SAPStructureCollection : XmlCollection<SAPStructure>
+    {
+        Project project;
+
+        public SAPStructureCollection(Project project, string xmlNodeName)
+            :base(xmlNodeName)
+        {
+            this.project = project;
+        }
+
+        /// <summary>
+        /// Every child element becomes a SAPStructure bound to the project, whatever its element
+        /// name.
+        /// </summary>
+        protected override SAPStructure CreateChildInstance(XPathNavigator xmlNavigator, ref bool dismissParsing)
+        {
+            return new SAPStructure(project);
+        }
+
+        public SAPStructure Add(string name)
+        {
+            return new SAPStructure(project)
+            {
+                Name = name,
+            };
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+namespace JALLELIX.Evnotia.WinControls
+{
+	[FlagsAttribute()]
+	public enum SetupType
+	{
+		Install = 0,
+		Uninstall = 1,
+	}
+}

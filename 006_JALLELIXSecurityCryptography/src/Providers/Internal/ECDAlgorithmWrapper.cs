@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.OpenSsl;
+using Org.BouncyCastle.Crypto.Signers;
+
+namespace JALLELIX.Security.Cryptography.Providers.Internal
+{
+    public partial class ECDAlgorithmWrapper : ICryptoAlgorithm
+    {
+        /// <summary>
+        /// Stays null when the constructor could not parse the key; every verify call then fails
+        /// inside signer.Init.
+        /// </summary>
+        AsymmetricKeyParameter pubKey;
+
+        /// <summary>
+        /// Expects DER SubjectPublicKeyInfo bytes, which are wrapped in PEM armour so PemReader can
+        /// decode them; parse errors are swallowed.
+        /// </summary>
+        public ECDAlgorithmWrapper(byte[] parameters)
+        {
+            try
+            {
+                PemReader r = new PemReader(new StringReader(string.Format(@"-----BEGIN PUBLIC KEY-----
+                {0}
+                -----END PUBLIC KEY-----", Convert.ToBase64String(parameters))));
+                pubKey =(AsymmetricKeyParameter)r.ReadObject();
+            }
+            catch { }
+        }      
+
+        #region ICryptoAlgorithm Members
+
+        /// <summary>
+        /// Although the parameter is named hash, DsaDigestSigner digests it again, so the caller
+        /// must pass the original data.
+        /// </summary>
+        public bool Verify(byte[] hash, string hashAlgorithm, byte[] signature)
+        {
+            byte[] message = hash ;
+            DsaDigestSigner signer=new DsaDigestSigner(new ECDsaSigner(),CreateDigest(hashAlgorithm));
+            signer.Init(false, pubKey);
+            signer.BlockUpdate(message, 0, message.Length);            
+            return signer.VerifySignature(signature);
+         }                                                                     
+
+        public bool VerifyData(Stream data, string hashAlgorithm, byte[] signature)
+        {
+            // Reads from the current position into a buffer sized to the whole stream length,
+            // using the result of a single Read; the stream must be seekable.
+            byte[] message = new byte[data.Length];
+            data.Read(message, 0, message.Length);
+
+            DsaDigestSigner signer = new DsaDigestSigner(new ECDsaSigner(), CreateDigest(hashAlgorithm));
+            signer.Init(false, pubKey);
+            signer.BlockUpdate(message, 0, message.Length);
+            return signer.VerifySignature(signature);
+
+        }
+
+        public bool VerifyData(byte[] data, string hashAlgorithm, byte[] signature)
+        {
+            DsaDigestSigner signer = new DsaDigestSigner(new ECDsaSigner(), CreateDigest(hashAlgorithm));
+            signer.Init(false, pubKey);
+            signer.BlockUpdate(data, 0, data.Length);
+            return signer.VerifySignature(signature);
+        }
+
+        #endregion
+        /// <summary>
+        /// Only SHA-256 and SHA-384 are accepted, by their object identifiers; any other id throws
+        /// NotSupportedException.
+        /// </summary>
+        private IDigest CreateDigest(string id)
+        {
+            IDigest dgst;
+            switch (id)
+            {
+                case "2.16.840.1.101.3.4.2.1":
+                    dgst = new Org.BouncyCastle.Crypto.Digests.Sha256Digest();
+                    break;
+                case "2.16.840.1.101.3.4.2.2":
+                    dgst = new Org.BouncyCastle.Crypto.Digests.Sha384Digest();
+                    break;
+                default:
+                    throw new NotSupportedException(string.Format(
+                            LocalizedStrings.UnknownHashAlgorithm, id));
+            }
+            return dgst;
+        }
+    }
+}
