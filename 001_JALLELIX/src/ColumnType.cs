@@ -27,6 +27,14 @@ namespace JALLELIX
         /// <summary>Variable length character</summary>
         Text = 9,
         /// <summary>Variable length XML content</summary>
-        Xml = 10
+        Xml = 10,
+        /// <summary>Variable length character (same as <see cref="VarChar"/>)</summary>
+        String = VarChar,
+        /// <summary>Signed 32-bit integer value (same as <see cref="Integer"/>)</summary>
+        Int = Integer,
+        /// <summary>True/False value (same as <see cref="Boolean"/>)</summary>
+        Bool = Boolean,
+        /// <summary>Variable length binary large object (same as <see cref="Blob"/>)</summary>
+        Binary = Blob
     };
 }

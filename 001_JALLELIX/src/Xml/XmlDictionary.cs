@@ -5,8 +5,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Schema;
-using JALLELIX.Xml.Serialization;
-using JALLELIX.Threading;
 
 namespace JALLELIX.Xml {
 	/// <summary>

@@ -125,6 +125,10 @@ namespace JALLELIX.Xml
                 xml = settings.Encoding.GetString(stream.ToArray());
                 stream.Close();
             }
+            if ((options & XmlSerializationOptions.ReplaceTab) == XmlSerializationOptions.ReplaceTab)
+            {
+                xml = xml.Replace("\t", "    ");
+            }
             return xml;
         }
 

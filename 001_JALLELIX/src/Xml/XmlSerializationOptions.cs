@@ -17,6 +17,10 @@ namespace JALLELIX.Xml
         /// <summary>Format XML output.</summary>
         Format = 8,
         /// <summary>Default options use for an XML editor.</summary>
-        EditorFormatting = Format|Complete|OmitXmlDeclaration
+        EditorFormatting = Format|Complete|OmitXmlDeclaration,
+        /// <summary>Format XML output (same as <see cref="Format"/>).</summary>
+        Formatted = Format,
+        /// <summary>Indent formatted XML output with spaces instead of tabs.</summary>
+        ReplaceTab = 16
     }
 }

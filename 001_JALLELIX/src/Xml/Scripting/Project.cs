@@ -114,9 +114,7 @@ namespace JALLELIX.Xml.Scripting
             RegisterInternalTask("ThrowException", typeof(ThrowExceptionTask));
             RegisterInternalTask("Date", typeof(DateTask));
             RegisterInternalTask("CallImportedProject", typeof(CallImportedProject));
-            // This is registered by type name rather than typeof, so the SAP assembly is not
-            // needed unless a script creates this task.
-            RegisterInternalTask("BAPI", "JALLELIX.SAP.Xml.Scripting.BAPITask,JALLELIX.SAP");
+            RegisterInternalTask("BAPI", typeof(Tasks.SAP.BAPITask));
             RegisterInternalTask("While", typeof(WhileTask));
             RegisterInternalTask("Group", typeof(GroupTask));
             RegisterInternalTask("ReadLines", typeof(ReadLinesTask));
@@ -134,6 +132,7 @@ namespace JALLELIX.Xml.Scripting
             RegisterInternalTask("WriteFtpFile", typeof(WriteFtpFileTask));
             RegisterInternalTask("Hash", typeof(HashTask));
             RegisterInternalTask("Try", typeof(Try));
+            RegisterInternalTask("Return", typeof(ReturnTask));
         }
 
         private static void RegisterInternalTask(string name, Type task)

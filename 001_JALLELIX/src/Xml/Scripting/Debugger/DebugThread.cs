@@ -7,7 +7,6 @@ namespace JALLELIX.Xml.Scripting.Debugger {
 	using System.Xml.Schema;
 	using System.Xml.XPath;
 
-	using JALLELIX.Data;
 	using JALLELIX.PropertyBag;
 
 	public class DebugThread : MarshalByRefObject, IDebugThread {

@@ -10,6 +10,8 @@ namespace JALLELIX.Xml.Scripting.Debugger
         /// <summary>Run over next task.</summary>
         StepOver = 2,
         /// <summary>Continue running until next breakpoint or exception.</summary>
-        Continue
+        Continue,
+        /// <summary>Run until next breakpoint or exception (same as <see cref="Continue"/>).</summary>
+        Run = Continue
     }
 }

@@ -30,7 +30,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             if (scope == null)
                 throw new ArgumentNullException("scope");
 
-            if (String.IsNullOrEmpty(xpath))
+            if (string.IsNullOrEmpty(xpath))
             {
                 throw new ArgumentException(Strings.RequiredXPathValueIsMissing);
             }

@@ -74,9 +74,9 @@ namespace JALLELIX.Xml.Scripting.Tasks {
       }
 
       string type =
-        xmlNavigator.GetAttribute("Type", String.Empty);
+        xmlNavigator.GetAttribute("Type", string.Empty);
 
-      if(!String.IsNullOrEmpty(type)) {
+      if(!string.IsNullOrEmpty(type)) {
         this.type = (SpecialCharacters)Enum.Parse(typeof(SpecialCharacters), 
                                              type);
       }

@@ -54,7 +54,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
         protected override void XmlParseCore(XPathNavigator xmlNavigator)
         {
             string system = xmlNavigator.GetAttribute("UseSystem", "");
-            if (!String.IsNullOrEmpty(system))
+            if (!string.IsNullOrEmpty(system))
             {
                 this.useSystem = Boolean.Parse(system);
             }

@@ -15,7 +15,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     string text;
 
     public InsertTask() {
-      this.text = String.Empty;
+      this.text = string.Empty;
     }
 
     [XPathSpec(true)]
@@ -62,7 +62,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
         // The expanded path is used for the select, but the emptiness test looks at the unexpanded
         // Into.
         string into = scope.ExpandValue(this.into);
-        if(!String.IsNullOrEmpty(this.into)) {
+        if(!string.IsNullOrEmpty(this.into)) {
           foreach(XPathNavigator intoNode in
                   scope.DataNode.Select(into, scope.NamespaceManager)) {
             // A node set is appended node by node, a single navigator as one node, and a string as
@@ -87,7 +87,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
         }
 
         // Before is used as written and never expanded, unlike Into.
-        if(!String.IsNullOrEmpty(this.before)) {
+        if(!string.IsNullOrEmpty(this.before)) {
           foreach(XPathNavigator beforeNode in
                   scope.DataNode.Select(this.before, scope.NamespaceManager)) {
             if(nodes != null) {
@@ -126,11 +126,11 @@ namespace JALLELIX.Xml.Scripting.Tasks {
 
       writer.WriteStartElement("Insert");
 
-      if(!String.IsNullOrEmpty(this.into)) {
+      if(!string.IsNullOrEmpty(this.into)) {
         writer.WriteAttributeString("Into", this.into);
       }
 
-      if(!String.IsNullOrEmpty(this.before)) {
+      if(!string.IsNullOrEmpty(this.before)) {
         writer.WriteAttributeString("Before", this.before);
       }
 
@@ -146,23 +146,23 @@ namespace JALLELIX.Xml.Scripting.Tasks {
         throw new ArgumentNullException("xmlNavigator");
       }
 
-      string into = xmlNavigator.GetAttribute("Into", String.Empty);
-      string before = xmlNavigator.GetAttribute("Before", String.Empty);
+      string into = xmlNavigator.GetAttribute("Into", string.Empty);
+      string before = xmlNavigator.GetAttribute("Before", string.Empty);
 
       // At least one target is required; a missing attribute is stored as null so that XmlCompile
       // leaves it out.
-      if(String.IsNullOrEmpty(into) && String.IsNullOrEmpty(before)) {
+      if(string.IsNullOrEmpty(into) && string.IsNullOrEmpty(before)) {
         throw new ArgumentException(Strings.IntoOrBeforeAttributeNotSpecified);
       }
 
-      if(!String.IsNullOrEmpty(into)) {
+      if(!string.IsNullOrEmpty(into)) {
         this.into = into;
       }
       else {
         this.into = null;
       }
 
-      if(!String.IsNullOrEmpty(before)) {
+      if(!string.IsNullOrEmpty(before)) {
         this.before = before;
       }
       else {

@@ -65,7 +65,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     protected override void XmlParseCore(XPathNavigator xmlNavigator) {
       const string keyEqual = "Equal";
 
-      string equal = xmlNavigator.GetAttribute(keyEqual, String.Empty);
+      string equal = xmlNavigator.GetAttribute(keyEqual, string.Empty);
       // A missing attribute keeps the current Equal value; a value that is not a boolean throws.
       if(!string.IsNullOrEmpty(equal)) {
         if(!Boolean.TryParse(equal, out this.equal)) {

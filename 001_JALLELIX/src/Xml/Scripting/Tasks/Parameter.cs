@@ -37,7 +37,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     protected override void XmlParseCore(XPathNavigator xmlNavigator) {
-      this.name = xmlNavigator.GetAttribute("Name", String.Empty);
+      this.name = xmlNavigator.GetAttribute("Name", string.Empty);
 
       base.XmlParseCore(xmlNavigator);
     }

@@ -47,8 +47,8 @@ namespace JALLELIX.Xml.Scripting.Tasks {
 
       // A missing attribute gives an empty string, so a missing Prefix registers the default
       // namespace.
-      this.prefix = xmlNavigator.GetAttribute("Prefix", String.Empty);
-      this.uri = xmlNavigator.GetAttribute("Uri", String.Empty);
+      this.prefix = xmlNavigator.GetAttribute("Prefix", string.Empty);
+      this.uri = xmlNavigator.GetAttribute("Uri", string.Empty);
     }
 
     public void XmlCompile(XmlWriter writer,

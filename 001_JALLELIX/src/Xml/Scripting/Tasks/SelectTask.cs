@@ -39,7 +39,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
 
       // Node may be empty only when an aggregate is set; even then an empty path is passed to
       // Select.
-      if(String.IsNullOrEmpty(this.node) && 
+      if(string.IsNullOrEmpty(this.node) && 
         (AggregateFunctions.None == this.aggFunction)) {
         throw new ArgumentException(Strings.RequiredNodeAttributeMissing);
       }
@@ -114,11 +114,11 @@ namespace JALLELIX.Xml.Scripting.Tasks {
         throw new ArgumentNullException("xmlNavigator");
       }
 
-      string nodeValue = xmlNavigator.GetAttribute("Node", String.Empty);
+      string nodeValue = xmlNavigator.GetAttribute("Node", string.Empty);
       this.node = nodeValue;
 
       string aggregateFunction = xmlNavigator.GetAttribute("Aggregation",
-                                 String.Empty);
+                                 string.Empty);
 
       if(!string.IsNullOrEmpty(aggregateFunction)) {
         // The parse is case-sensitive here, unlike MathTask; an unknown name throws.

@@ -52,7 +52,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     protected override void XmlParseCore(XPathNavigator xmlNavigator) {
-      this.node = xmlNavigator.GetAttribute("Node", String.Empty);
+      this.node = xmlNavigator.GetAttribute("Node", string.Empty);
     }
   }
 }

@@ -42,7 +42,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     protected override void XmlParseCore(XPathNavigator xmlNavigator) {
-      this.name = xmlNavigator.GetAttribute("Name", String.Empty);
+      this.name = xmlNavigator.GetAttribute("Name", string.Empty);
     }
   }
 }

@@ -123,8 +123,8 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     protected virtual void XmlParseCore(XPathNavigator xmlNavigator) {
-      this.into = xmlNavigator.GetAttribute("Into", String.Empty);
-      this.templatePath = xmlNavigator.GetAttribute("TemplatePath", String.Empty);
+      this.into = xmlNavigator.GetAttribute("Into", string.Empty);
+      this.templatePath = xmlNavigator.GetAttribute("TemplatePath", string.Empty);
 
       // Reset so that elements which are absent from this document end up null and are skipped
       // again by XmlCompileCore.

@@ -174,7 +174,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             this.data = xmlNavigator.GetAttribute(DataAttribute, "");
 
             string returnType = xmlNavigator.GetAttribute(ReturnTypeName, "");
-            if (!String.IsNullOrEmpty(returnType))
+            if (!string.IsNullOrEmpty(returnType))
             {
                 // Enum parsing is case-sensitive here, so "innerxml" throws while "InnerXml" is
                 // accepted.
@@ -222,7 +222,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             XsltArgumentList list = new XsltArgumentList();
             foreach (TransformArgument item in this.Arguments)
             {
-                if (String.IsNullOrEmpty(item.Name))
+                if (string.IsNullOrEmpty(item.Name))
                 {
                     // A nameless argument stops the whole transform, because AddParam needs a
                     // name.

@@ -36,7 +36,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             this.culture = xmlNavigator.GetAttribute("Culture", "");
 
             string target = xmlNavigator.GetAttribute("Target", "");
-            if (!String.IsNullOrEmpty(target))
+            if (!string.IsNullOrEmpty(target))
             {
                 // Target parsing ignores case here. When the attribute is absent, the Target value
                 // set earlier is kept.

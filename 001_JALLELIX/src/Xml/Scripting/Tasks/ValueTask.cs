@@ -62,7 +62,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             // null. Otherwise the empty value goes on to ConvertValue.
             if (this.Nullable)
             {
-                if (value == null || String.IsNullOrEmpty(value.ToString()))
+                if (value == null || string.IsNullOrEmpty(value.ToString()))
                 {
                     return null;
                 }
@@ -108,7 +108,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
 
             // Default culture and target are omitted unless Complete serialization is requested.
             // XmlParse restores the same defaults when these attributes are absent.
-            if (!String.IsNullOrEmpty(this.culture) ||
+            if (!string.IsNullOrEmpty(this.culture) ||
                 (options & XmlSerializationOptions.Complete) == XmlSerializationOptions.Complete)
             {
                 writer.WriteAttributeString("Culture", this.culture);
@@ -151,7 +151,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
 
             this.target = ConversionTarget.None;
             string targ = xmlNavigator.GetAttribute("Target", "");
-            if (!String.IsNullOrEmpty(targ))
+            if (!string.IsNullOrEmpty(targ))
             {
                 this.Target = (ConversionTarget)Enum.Parse(typeof(ConversionTarget), targ, true);
             }
@@ -162,7 +162,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
             {
                 this.isCDATA = Boolean.Parse(iscDATA);
             }
-            if (!String.IsNullOrEmpty(nullable))
+            if (!string.IsNullOrEmpty(nullable))
             {
                 this.Nullable = Convert.ToBoolean(nullable);
             }

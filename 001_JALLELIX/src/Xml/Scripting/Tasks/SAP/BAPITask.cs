@@ -169,7 +169,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
             ReflectionHelper.SetProperty(connection, "ApplicationServer", appServ);
 
             // An empty code page is not sent, so the connection keeps its default.
-            if (!String.IsNullOrEmpty(codePage)) {
+            if (!string.IsNullOrEmpty(codePage)) {
                 ReflectionHelper.SetProperty(connection, "CodePage", codePage);
             }
 
@@ -205,7 +205,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
                 object value = ReflectionHelper.GetProperty(import, "Value");
                 // An import named RESULT becomes the variable "$(RESULT)". Every import is
                 // exposed, not only those the tasks read.
-                context.Variables[String.Format("$({0})", name)] = value;
+                context.Variables[string.Format("$({0})", name)] = value;
             }
             foreach (ITask task in OutputParameters) {
                 task.Execute(context);
@@ -335,7 +335,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
                 writer.WriteAttributeString("TraceLevel", traceLevel.ToString(CultureInfo.InvariantCulture));
             }
 
-            if (!String.IsNullOrEmpty(codePage)) {
+            if (!string.IsNullOrEmpty(codePage)) {
                 writer.WriteAttributeString("CodePage", codePage);
             }
 
@@ -370,7 +370,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
             string traceLevel = xmlNavigator.GetAttribute("TraceLevel", "");
             // A missing TraceLevel keeps the current value. A non-numeric one makes Int32.Parse
             // throw FormatException.
-            if (!String.IsNullOrEmpty(traceLevel)) {
+            if (!string.IsNullOrEmpty(traceLevel)) {
                 this.traceLevel = Int32.Parse(traceLevel, CultureInfo.InvariantCulture);
             }
             codePage = xmlNavigator.GetAttribute("CodePage", "");
