@@ -10,6 +10,10 @@ namespace JALLELIX.Security.Cryptography
 		/// </summary>
 		EndCertOnly,
 		/// <summary>
+		/// Include only the end certificate: the same as <see cref="EndCertOnly"/>.
+		/// </summary>
+		EndEntityOnly = EndCertOnly,
+		/// <summary>
 		/// Include all the certificates in the signer chain but the end certificate. 
 		/// Root certificate can also be included if specified in the list of certificates.
 		/// </summary>

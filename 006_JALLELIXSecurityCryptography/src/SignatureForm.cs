@@ -7,6 +7,10 @@ namespace JALLELIX.Security.Cryptography
 	public enum SignatureForm
 	{
 		/// <summary>
+		/// No form; below every other form.
+		/// </summary>
+		None = -1,
+		/// <summary>
 		/// There is no time stamping or evidence recording involved.
 		/// </summary>
 		BasicSignature,
@@ -29,6 +33,22 @@ namespace JALLELIX.Security.Cryptography
 		/// <summary>
 		/// Provides evidence that a signature was valid even if the verifier’s cryptographic algorithms have been compromised.
 		/// </summary>
-		ArchivalSignature
+		ArchivalSignature,
+		/// <summary>
+		/// CAdES-T: the same level as <see cref="AdvancedSignatureWithTime"/>.
+		/// </summary>
+		T = AdvancedSignatureWithTime,
+		/// <summary>
+		/// CAdES-X Long: the same level as <see cref="AdvancedSignatureWithCompleteValidation"/>.
+		/// </summary>
+		X_Long = AdvancedSignatureWithCompleteValidation,
+		/// <summary>
+		/// A plain CMS signature: the same level as <see cref="BasicSignature"/>.
+		/// </summary>
+		CMS = BasicSignature,
+		/// <summary>
+		/// A CMS signature that carries a signature timestamp: the same level as <see cref="AdvancedSignatureWithTime"/>.
+		/// </summary>
+		CMSWithTimestampPlaceholder = AdvancedSignatureWithTime
 	}
 }

@@ -46,6 +46,26 @@ namespace JALLELIX.Security.Cryptography
 		/// <summary>
 		/// XAdES unsigned timestamp.
 		/// </summary>
-		XAdESUnsigned
+		XAdESUnsigned,
+		/// <summary>
+		/// Signature timestamp: the same as <see cref="Signature"/>.
+		/// </summary>
+		SignatureTimestamp = Signature,
+		/// <summary>
+		/// Archive timestamp: the same as <see cref="Archive"/>.
+		/// </summary>
+		ArchiveTimestamp = Archive,
+		/// <summary>
+		/// Timestamp over the signature, its timestamps and the complete references: the same as <see cref="ExtendedType1"/>.
+		/// </summary>
+		CompleteCertificateRefTimestamp = ExtendedType1,
+		/// <summary>
+		/// Timestamp over the complete references only: the same as <see cref="ExtendedType2"/>.
+		/// </summary>
+		CompleteRevocationRefTimestamp = ExtendedType2,
+		/// <summary>
+		/// The timestamp added to a long-term signature after its complete references: the same as <see cref="ExtendedType1"/>.
+		/// </summary>
+		TstInfo = ExtendedType1
 	}
 }

@@ -1,5 +1,5 @@
-using JALLELIX.Security.Cryptography.Asn1.Esf;
-using JALLELIX.Security.Cryptography.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Esf;
+using Org.BouncyCastle.Asn1.Ocsp;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;

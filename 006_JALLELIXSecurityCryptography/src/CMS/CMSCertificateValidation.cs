@@ -7,11 +7,11 @@ using JALLELIX.Security.Cryptography.X509.Store;
 
 namespace JALLELIX.Security.Cryptography.CMS
 {
-    using JALLELIX.Security.Cryptography.Asn1.Esf;
-    using JALLELIX.Security.Cryptography.Asn1.X509;
-    using JALLELIX.Security.Cryptography.Asn1.Ocsp;
-    using JALLELIX.Security.Cryptography.Asn1;
-    using JALLELIX.Security.Cryptography.Asn1.Utilities;
+    using Org.BouncyCastle.Asn1.Esf;
+    using Org.BouncyCastle.Asn1.X509;
+    using Org.BouncyCastle.Asn1.Ocsp;
+    using Org.BouncyCastle.Asn1;
+    using Org.BouncyCastle.Asn1.Utilities;
 
     /// <summary>
     /// Holds validation data for one signature as a list of items, one per certificate, plus CRL
@@ -464,7 +464,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             CrlIdentifier crlIdentifier = new CrlIdentifier(
                 crl.IssuerDN,
                 crl.ThisUpdate,
-                new JALLELIX.Security.Cryptography.Asn1.DerInteger( /* CRL Number */
+                new Org.BouncyCastle.Asn1.DerInteger( /* CRL Number */
                     Convert.ToInt32(crl.GetExtensionValue(X509Extensions.CrlNumber).ToString().Substring(5), 16)));
 
             byte[] crlData = DigestFactory.CreateDigest("2.16.840.1.101.3.4.2.1").ComputeDigest(crl.GetEncoded());
@@ -473,7 +473,7 @@ namespace JALLELIX.Security.Cryptography.CMS
                     new OtherHashAlgAndValue(
                         new AlgorithmIdentifier(
                             "2.16.840.1.101.3.4.2.1", 
-                            JALLELIX.Security.Cryptography.Asn1.DerNull.Instance),
+                            Org.BouncyCastle.Asn1.DerNull.Instance),
                         crlData)),
                 crlIdentifier);
 
@@ -485,7 +485,7 @@ namespace JALLELIX.Security.Cryptography.CMS
         /// The reference records responder ID, production time and a digest of the encoded
         /// response. It replaces any earlier OCSP reference.
         /// </summary>
-        internal void UpdateOcspReference(JALLELIX.Security.Cryptography.Asn1.Ocsp.BasicOcspResponse ocspResponse)
+        internal void UpdateOcspReference(Org.BouncyCastle.Asn1.Ocsp.BasicOcspResponse ocspResponse)
         {
             OcspIdentifier ocspIdentifier = new OcspIdentifier(
                 ocspResponse.TbsResponseData.ResponderID,
@@ -496,7 +496,7 @@ namespace JALLELIX.Security.Cryptography.CMS
                     new OtherHashAlgAndValue(
                         new AlgorithmIdentifier(
                             "2.16.840.1.101.3.4.2.1",
-                            JALLELIX.Security.Cryptography.Asn1.DerNull.Instance),
+                            Org.BouncyCastle.Asn1.DerNull.Instance),
                         ocspData));
             OcspResponsesID ocspId = new OcspResponsesID(ocspIdentifier, ocspHash);
 

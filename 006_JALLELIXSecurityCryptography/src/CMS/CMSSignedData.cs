@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
-using JALLELIX.Security.Cryptography.Asn1.Esf;
-using JALLELIX.Security.Cryptography.Asn1.Ocsp;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Esf;
+using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 
@@ -386,7 +386,7 @@ namespace JALLELIX.Security.Cryptography.CMS
 		#region Save
 
 		/// <summary>
-		/// Returns a <see cref="JALLELIX.Security.Cryptography.Asn1.Cms.ContentInfo"/> encapsulating the current state represented by this object.
+		/// Returns a <see cref="Org.BouncyCastle.Asn1.Cms.ContentInfo"/> encapsulating the current state represented by this object.
 		/// </summary>
 		public ContentInfo Save()
 		{

@@ -1,7 +1,7 @@
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
-using JALLELIX.Security.Cryptography.Asn1.Ess;
-using JALLELIX.Security.Cryptography.Asn1.Esf;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Asn1.Ess;
+using Org.BouncyCastle.Asn1.Esf;
 
 namespace JALLELIX.Security.Cryptography.CMS
 {

@@ -1,7 +1,7 @@
 using System;
 
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Cms;
 using JALLELIX.Security.Cryptography.Tsp;
 
 namespace JALLELIX.Security.Cryptography.CMS

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
-using JALLELIX.Security.Cryptography.Asn1.Ess;
-using JALLELIX.Security.Cryptography.Asn1.Esf;
-using JALLELIX.Security.Cryptography.Asn1.Ocsp;
-using JALLELIX.Security.Cryptography.Asn1.Pkcs;
-using JALLELIX.Security.Cryptography.Asn1.Tsp;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Ess;
+using Org.BouncyCastle.Asn1.Esf;
+using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Pkcs;
+using Org.BouncyCastle.Asn1.Tsp;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.Tsp;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;

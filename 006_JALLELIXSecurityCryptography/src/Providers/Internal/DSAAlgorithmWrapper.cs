@@ -7,8 +7,8 @@ using System.Security;
 
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.OpenSsl;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
 
 namespace JALLELIX.Security.Cryptography.Providers.Internal
 {

@@ -5,8 +5,8 @@ using System.Security.Cryptography.X509Certificates;
 using System.IO;
 using System.Security;
 
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
 
 namespace JALLELIX.Security.Cryptography.Providers.Internal
 {
