@@ -133,6 +133,18 @@ namespace JALLELIX.Security.Cryptography
 			get { return Get("InvalidCRLSignature"); }
 		}
 
+		/// <summary>The signature of the OCSP response is invalid.</summary>
+		internal static string InvalidOCSPSignature
+		{
+			get { return Get("InvalidOCSPSignature"); }
+		}
+
+		/// <summary>The timestamp authority's certificate is not for timestamping.</summary>
+		internal static string InvalidTimestampCertificate
+		{
+			get { return Get("InvalidTimestampCertificate"); }
+		}
+
 		/// <summary>The certificate validation references are invalid.</summary>
 		internal static string InvalidCertificateValidationReference
 		{

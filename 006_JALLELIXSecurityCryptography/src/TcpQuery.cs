@@ -1,7 +1,7 @@
 using System;
 using System.Net.Sockets;
 using System.Threading;
-using JALLELIX.Security.Cryptography.Asn1;
+using Org.BouncyCastle.Asn1;
 
 namespace JALLELIX.Security.Cryptography
 {
@@ -11,18 +11,20 @@ namespace JALLELIX.Security.Cryptography
         public string Url { get { return url; } set { url = value; } }
 
         /// <summary>
-        /// Frames the request as a 4-byte big-endian length, then a zero byte, then the DER
-        /// request. A 300-byte request starts 00 00 01 2C 00.
+        /// Frames the request as a 4-byte big-endian length (of the flag byte and the request),
+        /// then a zero byte (tsaMsg), then the DER request. A 300-byte request starts
+        /// 00 00 01 2D 00. The response comes framed the same way.
         /// </summary>
         public Asn1Object PerformQuery(Asn1Encodable request)
         {
             // Prepare request data
             byte[] requestData = request.GetEncoded();
             byte[] query = new byte[requestData.Length + 5];
-            query[3] = (byte)(requestData.Length & 0xFF);
-            query[2] = (byte)((requestData.Length & 0xFF00) >> 8);
-            query[1] = (byte)((requestData.Length & 0xFF0000) >> 16);
-            query[0] = (byte)((requestData.Length & 0xFF000000) >> 24);
+            int length = requestData.Length + 1;
+            query[3] = (byte)(length & 0xFF);
+            query[2] = (byte)((length & 0xFF00) >> 8);
+            query[1] = (byte)((length & 0xFF0000) >> 16);
+            query[0] = (byte)((length & 0xFF000000) >> 24);
             Buffer.BlockCopy(requestData, 0, query, 5, requestData.Length);
 
             // Establish connection
@@ -48,16 +50,30 @@ namespace JALLELIX.Security.Cryptography
             // Open a stream for reading the response
             NetworkStream responseStream = TCPClient.GetStream();
 
-            // The buffer is sized to the bytes already received, and only these are parsed.
-            byte[] resp = new byte[TCPClient.Available];
-
-            responseStream.Read(resp, 0, resp.Length);
+            // The 5-byte header (length and flag) is skipped; the length tells how many bytes of
+            // the response to read.
+            byte[] header = ReadFully(responseStream, 5);
+            byte[] resp = ReadFully(responseStream, ((header[0] << 24) | (header[1] << 16) | (header[2] << 8) | header[3]) - 1);
 
             responseStream.Close();
             TCPStream.Close();
             TCPClient.Close();
 
             return Asn1Object.FromByteArray(resp);
+        }
+
+        private static byte[] ReadFully(NetworkStream stream, int count)
+        {
+            byte[] buffer = new byte[count];
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n <= 0)
+                    throw new System.IO.EndOfStreamException();
+                read += n;
+            }
+            return buffer;
         }
     }
 }

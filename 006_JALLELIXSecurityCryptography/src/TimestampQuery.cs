@@ -1,6 +1,7 @@
 using System;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.Tsp;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Tsp;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.Tsp;
 
 namespace JALLELIX.Security.Cryptography
@@ -57,8 +58,8 @@ namespace JALLELIX.Security.Cryptography
             #endregion
 
             // The hash algorithm is chosen from the digest length alone, so the digest must have a
-            // length TspUtil maps to an algorithm.
-            TimeStampReq timestamp = new TimeStampReq(TspUtil.GetDigestAlgNameFromSize(digestValue.Length), digestValue, policyOid);
+            // length TspUtil maps to an algorithm. The authority's certificate is asked for.
+            TimeStampReq timestamp = new TimeStampReq(new MessageImprint(new AlgorithmIdentifier(new DerObjectIdentifier(TspUtil.GetDigestAlgNameFromSize(digestValue.Length)), DerNull.Instance), digestValue), policyOid, null, DerBoolean.True, null);
 
             // At least two formats are supported. HTTP and TCP
             // TCP is the original TSP defined protocol. Even though there is a lack of support
@@ -90,9 +91,9 @@ namespace JALLELIX.Security.Cryptography
 
             // Test if the response is valid
             int status = tsr.Status;
-            // Only statuses 0 and 5 yield a token. Any other status raises TimestampException
-            // carrying the server's status text and failure bits.
-            if (status == 0 || status == 5)
+            // Only statuses 0 (granted) and 1 (granted with modifications) yield a token. Any other
+            // status raises TimestampException carrying the server's status text and failure bits.
+            if (status == 0 || status == 1)
             {
                 return tsr.TimeStampToken;
             }
