@@ -465,7 +465,7 @@ namespace JALLELIX.Xml
             schemaElement.Name = element.Name;
             schemaElement.SchemaType = complexType;
 
-            XPathNodeIterator i = element.SelectChildren(XPathNodeType.Attribute);
+            XPathNodeIterator i = element.Select("@*");
             foreach (XPathNavigator n in i)
             {
                 XmlSchemaAttribute schemaAtt = new XmlSchemaAttribute();

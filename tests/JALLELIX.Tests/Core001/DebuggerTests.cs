@@ -1,0 +1,44 @@
+using System.ComponentModel;
+using JALLELIX.PropertyBag;
+using JALLELIX.Xml.Scripting;
+using JALLELIX.Xml.Scripting.Debugger;
+using Xunit;
+
+namespace JALLELIX.Tests.Core001
+{
+	public class DebuggerTests
+	{
+		[Fact]
+		public void StepsStopsAtBreakPointShowsVariablesAndContinues()
+		{
+			Project project = ScriptProjectTests.Load(@"<Project>
+  <SetVariable Name='$(a)'><Value>1</Value></SetVariable>
+  <SetVariable Name='$(b)'><Value>2</Value></SetVariable>
+  <SetVariable Name='$(c)'><Value>3</Value></SetVariable>
+</Project>");
+			DebugThread debugger = new DebugThread();
+			debugger.Start += delegate { project.Run(ScriptProjectTests.Data("<root/>")); };
+			debugger.SetBreakPoints(new string[] { "/Project/SetVariable[3]" });
+
+			debugger.ExecuteCommand(DebuggerCommandType.StepInto);
+			Assert.Equal("/Project/SetVariable[1]/Value", debugger.CurrentTaskXPath);
+			Assert.Equal("1", debugger.CurrentTaskResultAsString);
+
+			debugger.ExecuteCommand(DebuggerCommandType.StepInto);
+			Assert.Equal("/Project/SetVariable[1]", debugger.CurrentTaskXPath);
+			PropertyTable variables = debugger.GetVariables();
+			Assert.Equal("1", TypeDescriptor.GetProperties(variables)["$(a)"].GetValue(variables));
+
+			debugger.ExecuteCommand(DebuggerCommandType.StepOver);
+			Assert.Equal("/Project/SetVariable[2]", debugger.CurrentTaskXPath);
+
+			debugger.ExecuteCommand(DebuggerCommandType.Run);
+			Assert.Equal("/Project/SetVariable[3]", debugger.CurrentTaskXPath);
+			Assert.False(debugger.Completed);
+			Assert.Equal("2", debugger.GetVariables()["$(b)"]);
+
+			debugger.ExecuteCommand(DebuggerCommandType.Continue);
+			Assert.True(debugger.Completed);
+		}
+	}
+}
