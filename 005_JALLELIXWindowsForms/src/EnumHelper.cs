@@ -23,7 +23,7 @@ namespace JALLELIX.Windows.Forms
 		/// <param name="comboBox">The combo box to populate.</param>
 		/// <param name="enumType">Type of the enum.</param>
 		/// <param name="selectedValue">The selected enumeration value.</param>
-		public static void PopulateComboBox(ComboBox comboBox, Type enumType, object selectedValue)
+		public static void PopulateComboBox(this ComboBox comboBox, Type enumType, object selectedValue)
 		{
 			if (comboBox == null)
 				throw new ArgumentNullException("comboBox");
@@ -62,7 +62,7 @@ namespace JALLELIX.Windows.Forms
 		/// Gets the combo box value.
 		/// </summary>
 		/// <param name="comboBox">The combo box.</param>
-		public static object GetComboBoxValue(ComboBox comboBox)
+		public static object GetComboBoxValue(this ComboBox comboBox)
 		{
 			if (comboBox == null)
 				throw new ArgumentNullException("comboBox");

@@ -74,7 +74,7 @@ namespace JALLELIX.Windows.Forms
                 this.hourDurationFormat = Resources.GetString("TimePickerFormat_Hour");
                 this.hoursDurationFormat = Resources.GetString("TimePickerFormat_Hours");
                 this.dayDurationFormat = Resources.GetString("TimePickerFormat_Day");
-                this.daysDurationFormat = Resources.GetString("TimePickerFormat_Time");
+                this.daysDurationFormat = Resources.GetString("TimePickerFormat_Days");
                 this.weekDurationFormat = Resources.GetString("TimePickerFormat_Week");
                 this.weeksDurationFormat = Resources.GetString("TimePickerFormat_Weeks");
             }

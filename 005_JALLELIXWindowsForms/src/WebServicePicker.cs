@@ -6,6 +6,7 @@ using System.Web.Services.Description;
 using System.Windows.Forms;
 using System.Xml;
 using JALLELIX.Xml.Scripting.Tasks;
+using WebInvoke = JALLELIX.Xml.Scripting.Tasks.WebInvoke;
 
 namespace JALLELIX.Windows.Forms
 {
