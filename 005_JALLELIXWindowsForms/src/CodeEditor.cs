@@ -85,6 +85,18 @@ namespace JALLELIX.Windows.Forms {
 			this.Focus();
 		}
 
+		/// <summary>
+		/// Finds the text and selects it. Mono's RichTextBox.Find returns the index of the match
+		/// but leaves the selection where it was, so the match is selected here.
+		/// </summary>
+		public new int Find(string str, int start, RichTextBoxFinds options) {
+			int index = base.Find(str, start, options);
+			if (index >= 0) {
+				this.Select(index, str.Length);
+			}
+			return index;
+		}
+
 		public int FindAndReplace(string text, string replaceText, bool replaceAll, RichTextBoxFinds options) {
 			int count = 0;
 
