@@ -87,6 +87,12 @@ namespace JALLELIX.Schedule
         /// </returns>
         protected override DateTime GetFirstOccurence()
         {
+            // 29 February of a year that has none starts from the next leap year, as GetNextOccurence does.
+            if (this.recurEveryDayNumber == 29 && this.recurEveryMonth == Month.February && !DateTime.IsLeapYear(StartDate.Year))
+            {
+                return GetNextOccurence(StartDate);
+            }
+
             DateTime firstOccurence = GetSpecifiedDayInYear(StartDate.Year);
 
             // If this year's date has already passed StartDate, the following year is used, so the

@@ -29,5 +29,12 @@ namespace JALLELIX.Tests.Core001
 			Assert.Equal(new[] { new DateTime(2024, 2, 29, 9, 0, 0), new DateTime(2028, 2, 29, 9, 0, 0) },
 				yearly.GetOccurences(new DateTime(2021, 1, 1), new DateTime(2030, 1, 1), false));
 		}
+
+		[Fact]
+		public void YearlyLeapDayStartingInACommonYearBeginsAtTheNextLeapYear()
+		{
+			YearlyRecurrencePattern yearly = new YearlyRecurrencePattern { StartDate = new DateTime(2021, 3, 1), StartTime = Nine, RecurEveryMonth = Month.February, RecurEveryDayNumber = 29 };
+			Assert.Equal(new[] { new DateTime(2024, 2, 29, 9, 0, 0) }, yearly.GetOccurences(new DateTime(2021, 1, 1), new DateTime(2027, 1, 1), false));
+		}
 	}
 }

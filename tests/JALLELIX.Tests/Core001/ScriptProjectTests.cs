@@ -81,5 +81,16 @@ namespace JALLELIX.Tests.Core001
 				File.Delete(file);
 			}
 		}
+
+		[Fact]
+		public void RegisteredAliasesCreateTheirTasksAndUnknownOnesGiveTheResourceMessage()
+		{
+			Project project = new Project();
+			Assert.IsType<JALLELIX.Xml.Scripting.Tasks.ReturnTask>(project.CreateTask("Return"));
+			Assert.IsType<JALLELIX.Xml.Scripting.Tasks.SAP.BAPITask>(project.CreateTask("BAPI"));
+
+			ScriptingException error = Assert.Throws<ScriptingException>(() => project.CreateTask("NoSuchTask"));
+			Assert.Equal("The task 'NoSuchTask' has not been registered.", error.Message);
+		}
 	}
 }
