@@ -6,11 +6,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Windows.Forms;
 using JALLELIX.Windows.Forms.Commands;
-using JALLELIX.Windows.Forms.Designers;
+using MergeAction = JALLELIX.Windows.Forms.Commands.MergeAction;
 
 #endregion
 
@@ -155,8 +155,8 @@ namespace JALLELIX.ESign.WinControls
 			exportCommandItem.MergeAction = MergeAction.MergeIfExists;
 			exportCommandItem.MergeIndex = 0;
 
-			MergeCommandBarItems(true, viewCommandItem, deleteCommandItem);
-			MergeCommandBarItems(false, exportCommandItem);
+			MergeCommandBarItems(true, new CommandBarItem[] { viewCommandItem, deleteCommandItem });
+			MergeCommandBarItems(false, new CommandBarItem[] { exportCommandItem });
 		}
 
 		protected virtual void OnCertificatesDelete(EventArgs args)

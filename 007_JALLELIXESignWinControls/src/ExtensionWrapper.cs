@@ -4,8 +4,9 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using JALLELIX.Windows.Forms;
 using JALLELIX.Windows.Forms.Commands;
+using MergeAction = JALLELIX.Windows.Forms.Commands.MergeAction;
 using JALLELIX.Security.Cryptography.CMS;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Cms;
 using System.IO;
 using JALLELIX.Security.Cryptography.X509;
 

@@ -8,6 +8,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using JALLELIX.Windows.Forms;
 using JALLELIX.Windows.Forms.Commands;
 
 namespace JALLELIX.ESign.WinControls

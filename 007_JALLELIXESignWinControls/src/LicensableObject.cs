@@ -15,7 +15,7 @@ namespace JALLELIX.ESign.WinControls
     /// LicenseManager.IsValid uses the provider named here for this type.
     /// </summary>
     [LicenseProviderAttribute("JALLELIX.ESign.License.LicenseProvider, JALLELIX.ESign.License")]
-    public class LicensableObject : ILicensableObject
+    public class LicensableObject : JALLELIX.ESign.License.ILicensableObject
     {
         private readonly X509Certificate certificate;
         private readonly LicenseFeatures features;

@@ -10,13 +10,11 @@ using System.ComponentModel;
 using JALLELIX.Security.Cryptography;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
-using JALLELIX.ESign.Properties;
 
 using JALLELIX;
 using JALLELIX.Windows.Forms;
 using JALLELIX.Windows.Forms.Commands;
-using JALLELIX.ESign.Licensing;
-using JALLELIX.Net;
+using MergeAction = JALLELIX.Windows.Forms.Commands.MergeAction;
 
 namespace JALLELIX.ESign.WinControls
 {

@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using JALLELIX.Resources;
 using JALLELIX.Windows.Forms;
 using JALLELIX.Security.Cryptography;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 

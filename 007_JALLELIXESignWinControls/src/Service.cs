@@ -564,7 +564,7 @@ namespace JALLELIX.ESign.WinControls
 
                         byte[] data = File.ReadAllBytes(file);
 
-                        LicenseProvider.ValidateLicense(AppDomain.CurrentDomain.BaseDirectory, data, out license);
+                        JALLELIX.ESign.License.LicenseProvider.ValidateLicense(AppDomain.CurrentDomain.BaseDirectory, data, out license);
                         license.Tag = file;
 
                         list.Add(license);

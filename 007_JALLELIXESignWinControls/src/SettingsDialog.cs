@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using JALLELIX.Resources;
-using JALLELIX.Properties;
 using JALLELIX.Windows.Forms;
-using JALLELIX.ESign.Client;
 
 namespace JALLELIX.ESign.WinControls
 {

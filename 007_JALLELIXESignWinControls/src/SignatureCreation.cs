@@ -4,12 +4,12 @@ using System.IO;
 using System.Security;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using JALLELIX.ESign.WinControls.Wizard;
-using JALLELIX.IO;
+using JALLELIX.Windows.Forms.Wizard;
+using JALLELIX.ESign.License;
 using JALLELIX.Security.Cryptography;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Cms;
+using Org.BouncyCastle.Asn1.X509;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.X509.Store;
 using JALLELIX.ESign.WinControls.Configuration;
@@ -852,26 +852,26 @@ namespace JALLELIX.ESign.WinControls
     #region Component Designer generated code
 
     private System.ComponentModel.IContainer components = null;
-    private JALLELIX.ESign.WinControls.Wizard.Wizard signatureWizard;
-    private JALLELIX.ESign.WinControls.Wizard.WizardPage page_Initialized;
-    private JALLELIX.ESign.WinControls.Wizard.WizardPage page_Finished;
-    private JALLELIX.ESign.WinControls.Wizard.WizardPage page_PinCode;
-    private JALLELIX.ESign.WinControls.Wizard.WizardPage page_CounterSignatures;
-    private JALLELIX.ESign.WinControls.Wizard.Header header_Initialized;
+    private JALLELIX.Windows.Forms.Wizard.Wizard signatureWizard;
+    private JALLELIX.Windows.Forms.Wizard.WizardPage page_Initialized;
+    private JALLELIX.Windows.Forms.Wizard.WizardPage page_Finished;
+    private JALLELIX.Windows.Forms.Wizard.WizardPage page_PinCode;
+    private JALLELIX.Windows.Forms.Wizard.WizardPage page_CounterSignatures;
+    private JALLELIX.Windows.Forms.Wizard.Header header_Initialized;
     private System.Windows.Forms.Label label2;
     private System.Windows.Forms.Button btn_Choose;
     private System.Windows.Forms.TextBox txt_Certificate;
-    private JALLELIX.ESign.WinControls.Wizard.Header header_PinCode;
+    private JALLELIX.Windows.Forms.Wizard.Header header_PinCode;
     private SignatureVerification signatureVerification;
-    private JALLELIX.ESign.WinControls.Wizard.Header header_CounterSignatures;
+    private JALLELIX.Windows.Forms.Wizard.Header header_CounterSignatures;
     private System.Windows.Forms.TextBox txt_PinCode;
     private System.Windows.Forms.Label label3;
     private System.Windows.Forms.CheckBox ckb_CounterSign;
     private System.Windows.Forms.CheckBox ckb_LongTermSignature;
     private System.Windows.Forms.Label lbl_FinishResult;
-    private JALLELIX.ESign.WinControls.Wizard.InfoContainer info_Finished;
-    private JALLELIX.ESign.WinControls.Wizard.WizardPage page_TrackInfo;
-    private JALLELIX.ESign.WinControls.Wizard.Header header_TrackInfo;
+    private JALLELIX.Windows.Forms.Wizard.InfoContainer info_Finished;
+    private JALLELIX.Windows.Forms.Wizard.WizardPage page_TrackInfo;
+    private JALLELIX.Windows.Forms.Wizard.Header header_TrackInfo;
     private TrackInformation trackInfo;
     private SigningFileControl signingFileControl;
     private System.Windows.Forms.Label lbl_TimestampType;
@@ -896,8 +896,8 @@ namespace JALLELIX.ESign.WinControls
     private void InitializeComponent()
     {
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SignatureCreation));
-      this.signatureWizard = new JALLELIX.ESign.WinControls.Wizard.Wizard();
-      this.page_Initialized = new JALLELIX.ESign.WinControls.Wizard.WizardPage();
+      this.signatureWizard = new JALLELIX.Windows.Forms.Wizard.Wizard();
+      this.page_Initialized = new JALLELIX.Windows.Forms.Wizard.WizardPage();
       this.pnl_TimestampType = new System.Windows.Forms.FlowLayoutPanel();
       this.rdb_TimestampType1 = new System.Windows.Forms.RadioButton();
       this.rdb_TimestampType2 = new System.Windows.Forms.RadioButton();
@@ -908,19 +908,19 @@ namespace JALLELIX.ESign.WinControls
       this.btn_Choose = new System.Windows.Forms.Button();
       this.txt_Certificate = new System.Windows.Forms.TextBox();
       this.label2 = new System.Windows.Forms.Label();
-      this.header_Initialized = new JALLELIX.ESign.WinControls.Wizard.Header();
-      this.page_TrackInfo = new JALLELIX.ESign.WinControls.Wizard.WizardPage();
+      this.header_Initialized = new JALLELIX.Windows.Forms.Wizard.Header();
+      this.page_TrackInfo = new JALLELIX.Windows.Forms.Wizard.WizardPage();
       this.trackInfo = new TrackInformation();
-      this.header_TrackInfo = new JALLELIX.ESign.WinControls.Wizard.Header();
-      this.page_CounterSignatures = new JALLELIX.ESign.WinControls.Wizard.WizardPage();
+      this.header_TrackInfo = new JALLELIX.Windows.Forms.Wizard.Header();
+      this.page_CounterSignatures = new JALLELIX.Windows.Forms.Wizard.WizardPage();
       this.signatureVerification = new SignatureVerification();
-      this.header_CounterSignatures = new JALLELIX.ESign.WinControls.Wizard.Header();
-      this.page_PinCode = new JALLELIX.ESign.WinControls.Wizard.WizardPage();
+      this.header_CounterSignatures = new JALLELIX.Windows.Forms.Wizard.Header();
+      this.page_PinCode = new JALLELIX.Windows.Forms.Wizard.WizardPage();
       this.txt_PinCode = new System.Windows.Forms.TextBox();
       this.label3 = new System.Windows.Forms.Label();
-      this.header_PinCode = new JALLELIX.ESign.WinControls.Wizard.Header();
-      this.page_Finished = new JALLELIX.ESign.WinControls.Wizard.WizardPage();
-      this.info_Finished = new JALLELIX.ESign.WinControls.Wizard.InfoContainer();
+      this.header_PinCode = new JALLELIX.Windows.Forms.Wizard.Header();
+      this.page_Finished = new JALLELIX.Windows.Forms.Wizard.WizardPage();
+      this.info_Finished = new JALLELIX.Windows.Forms.Wizard.InfoContainer();
       this.lbl_FinishResult = new System.Windows.Forms.Label();
       ((System.ComponentModel.ISupportInitialize)(this.commands)).BeginInit();
       ((System.ComponentModel.ISupportInitialize)(this.localization)).BeginInit();
@@ -969,7 +969,7 @@ namespace JALLELIX.ESign.WinControls
       this.signatureWizard.NextButton.Name = "btnNext";
       this.signatureWizard.NextButton.TabIndex = 4;
       this.signatureWizard.NextButton.Text = "&Next";
-      this.signatureWizard.Pages.AddRange(new JALLELIX.ESign.WinControls.Wizard.WizardPage[] {
+      this.signatureWizard.Pages.AddRange(new JALLELIX.Windows.Forms.Wizard.WizardPage[] {
             this.page_Initialized,
             this.page_TrackInfo,
             this.page_CounterSignatures,
@@ -997,7 +997,7 @@ namespace JALLELIX.ESign.WinControls
       this.page_Initialized.Name = "page_Initialized";
       this.page_Initialized.Size = new System.Drawing.Size(491, 285);
       this.page_Initialized.TabIndex = 1;
-      this.page_Initialized.CloseFromNext += new JALLELIX.ESign.WinControls.Wizard.PageEventHandler(this.Page_CloseFromNext);
+      this.page_Initialized.CloseFromNext += new JALLELIX.Windows.Forms.Wizard.PageEventHandler(this.Page_CloseFromNext);
       // 
       // pnl_TimestampType
       // 
@@ -1175,7 +1175,7 @@ namespace JALLELIX.ESign.WinControls
       this.page_CounterSignatures.Name = "page_CounterSignatures";
       this.page_CounterSignatures.Size = new System.Drawing.Size(491, 333);
       this.page_CounterSignatures.TabIndex = 2;
-      this.page_CounterSignatures.CloseFromNext += new JALLELIX.ESign.WinControls.Wizard.PageEventHandler(this.Page_CloseFromNext);
+      this.page_CounterSignatures.CloseFromNext += new JALLELIX.Windows.Forms.Wizard.PageEventHandler(this.Page_CloseFromNext);
       this.page_CounterSignatures.ShowFromNext += new System.EventHandler(this.Page_ShowFromNext);
       // 
       // signatureVerification
@@ -1213,7 +1213,7 @@ namespace JALLELIX.ESign.WinControls
       this.page_PinCode.Name = "page_PinCode";
       this.page_PinCode.Size = new System.Drawing.Size(491, 333);
       this.page_PinCode.TabIndex = 3;
-      this.page_PinCode.CloseFromNext += new JALLELIX.ESign.WinControls.Wizard.PageEventHandler(this.Page_CloseFromNext);
+      this.page_PinCode.CloseFromNext += new JALLELIX.Windows.Forms.Wizard.PageEventHandler(this.Page_CloseFromNext);
       // 
       // txt_PinCode
       // 

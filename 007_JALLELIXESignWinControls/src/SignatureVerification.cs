@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using JALLELIX.Windows.Forms;
 using JALLELIX.ESign;
 using System.Diagnostics;
-using JALLELIX.IO;
 using System.Security.Cryptography.X509Certificates;
 
 namespace JALLELIX.ESign.WinControls

@@ -1,12 +1,9 @@
-using JALLELIX.Net;
 using JALLELIX.Xml;
-using JALLELIX.ESign.Licensing;
+using JALLELIX.ESign.License;
 using System.Windows.Forms;
 using System.ComponentModel;
-using JALLELIX.IO;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Windows.Forms;
-using JALLELIX.ESign.Net;
 
 namespace JALLELIX.ESign.WinControls
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace JALLELIX.ESign.WinControls
 {
-    public partial class TempFolderSettings : JALLELIX.Windows.Forms.UserControlBase
+    public partial class TempFolderSettings : UserControlBase
     {
         string initializedValue;
 

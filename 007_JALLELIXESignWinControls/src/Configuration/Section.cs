@@ -47,6 +47,8 @@ namespace JALLELIX.ESign.WinControls.Configuration
 
 		private ConfigurationProperty disableTimestampType;
 		private ConfigurationProperty defaultTimestampTypeValue;
+		private ConfigurationProperty tempFolder;
+		private ConfigurationProperty logMoniker;
 
 		public Section()
 		{
@@ -77,6 +79,8 @@ namespace JALLELIX.ESign.WinControls.Configuration
 
 			this.disableTimestampType = new ConfigurationProperty("disableTimestampType", typeof(bool), false);
 			this.defaultTimestampTypeValue = new ConfigurationProperty("defaultTimestampTypeValue", typeof(string), "T2");
+			this.tempFolder = new ConfigurationProperty( "tempFolder", typeof(string), string.Empty );
+			this.logMoniker = new ConfigurationProperty( "logMoniker", typeof(bool), false );
 
 			this.Properties.Add( this.logo );
 			this.Properties.Add( this.certificatePath );
@@ -102,6 +106,8 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			this.Properties.Add(this.defaultLongTermSignatureValue);
 			this.Properties.Add( this.disableTimestampType );
 			this.Properties.Add( this.defaultTimestampTypeValue );
+			this.Properties.Add( this.tempFolder );
+			this.Properties.Add( this.logMoniker );
 		}
 
 		/// <summary>
@@ -367,6 +373,18 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			{
 				type1Button.Checked = true;
 			}
+		}
+
+		public string TempFolder
+		{
+			get { return base[ this.tempFolder ] as string; }
+			set { base[ this.tempFolder ] = value; }
+		}
+
+		public bool LogMoniker
+		{
+			get { return (bool) base[ this.logMoniker ]; }
+			set { base[ this.logMoniker ] = value; }
 		}
 
 		/// <summary>

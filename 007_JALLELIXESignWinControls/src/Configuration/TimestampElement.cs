@@ -36,14 +36,14 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		/// An empty or missing policy gives null instead of an identifier; setting null clears the
 		/// stored value.
 		/// </summary>
-		public JALLELIX.Security.Cryptography.Asn1.DerObjectIdentifier PolicyOid
+		public Org.BouncyCastle.Asn1.DerObjectIdentifier PolicyOid
 		{
 			get 
 			{ 
 				string rv = (string)base[this.policyOid];
 
 				if( !string.IsNullOrEmpty( rv ) )
-					return new JALLELIX.Security.Cryptography.Asn1.DerObjectIdentifier( (string)base[this.policyOid] ); 
+					return new Org.BouncyCastle.Asn1.DerObjectIdentifier( (string)base[this.policyOid] ); 
 
 				return null;
 			}
