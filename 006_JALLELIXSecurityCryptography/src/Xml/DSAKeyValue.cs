@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using JALLELIX.Security.Cryptography.Common.Utils;
 using DSAAlgorithmWrapper = JALLELIX.Security.Cryptography.Providers.Internal.DSAAlgorithmWrapper;
 using System.Security.Cryptography;
 

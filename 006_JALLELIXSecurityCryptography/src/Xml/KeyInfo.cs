@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using JALLELIX.Security.Cryptography.Xml.X509;
-using JALLELIX.Security.Cryptography.Common.Utils;
 using KeyInfoX509DataInternal = JALLELIX.Security.Cryptography.Xml.X509.KeyInfoX509Data;
 
 namespace JALLELIX.Security.Cryptography.Xml

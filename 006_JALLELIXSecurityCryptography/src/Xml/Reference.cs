@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Xml;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
-using JALLELIX.Security.Cryptography.Xml.Resolvers;
-using JALLELIX.Security.Cryptography.Common.Utils;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
 
 namespace JALLELIX.Security.Cryptography.Xml
 {
@@ -35,7 +33,7 @@ namespace JALLELIX.Security.Cryptography.Xml
             this.RegisterChild("Transforms", XmlNodeType.Element);
             this.RegisterChild("DigestMethod", XmlNodeType.Element);
             this.RegisterChild("DigestValue", XmlNodeType.Element);
-            digestAlgorithm = new AlgorithmIdentifier("1.3.14.3.2.26", DerNull.Instance);
+            digestAlgorithm = new AlgorithmIdentifier(new DerObjectIdentifier("1.3.14.3.2.26"), DerNull.Instance);
         }
 
         public override bool IsEmpty()

@@ -1,9 +1,10 @@
 namespace JALLELIX.Security.Cryptography.Xml
 {
     using JALLELIX.Security.Cryptography;
-    using JALLELIX.Security.Cryptography.Asn1;
-    using JALLELIX.Security.Cryptography.Asn1.Ocsp;
-    using JALLELIX.Security.Cryptography.Asn1.X509;
+    using Org.BouncyCastle.Asn1;
+    using Org.BouncyCastle.Asn1.Ocsp;
+    using Org.BouncyCastle.Asn1.X509;
+    using Org.BouncyCastle.Utilities.IO;
     using JALLELIX.Security.Cryptography.Tsp;
     using JALLELIX.Security.Cryptography.X509;
     using JALLELIX.Security.Cryptography.X509.Store;
@@ -13,6 +14,7 @@ namespace JALLELIX.Security.Cryptography.Xml
     using System.Collections.Generic;
     using System.IO;
     using System.Xml;
+    using CertID = JALLELIX.Security.Cryptography.Xml.Xades.CertID;
 
     /// <summary>
     /// Object model of an XML-DSig Signature element with optional XAdES qualifying properties;
@@ -52,7 +54,7 @@ namespace JALLELIX.Security.Cryptography.Xml
             RegisterChild("SignatureValue", XmlNodeType.Element);
             RegisterChild("KeyInfo", XmlNodeType.Element);
             RegisterList("Object", Objects);
-            digestAlgorithm = new AlgorithmIdentifier("1.3.14.3.2.26", DerNull.Instance);
+            digestAlgorithm = new AlgorithmIdentifier(new DerObjectIdentifier("1.3.14.3.2.26"), DerNull.Instance);
             signatureAlgorithm = "http://www.w3.org/2000/09/xmldsig#rsa-sha1";
         }
 

@@ -44,7 +44,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
 			get
 			{
 				if (digestAlgAndValue == null)
-					digestAlgAndValue = new DigestAlgAndValue(OwnerDocument, Constants.Element.CertDigest);
+					digestAlgAndValue = new DigestAlgAndValue(OwnerDocument, Constants.Element.DigestAlgAndValue);
 				return digestAlgAndValue;
 			}
 			internal set{ digestAlgAndValue = value; }

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using JALLELIX.Security.Cryptography.X509;
-using Mvp.Xml.Common;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

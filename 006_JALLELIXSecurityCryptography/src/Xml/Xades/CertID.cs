@@ -6,6 +6,7 @@ using System.Xml;
 using System.Xml.Schema;
 
 using JALLELIX.Security.Cryptography.Xml.X509;
+using X509IssuerSerial = JALLELIX.Security.Cryptography.Xml.X509.X509IssuerSerial;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

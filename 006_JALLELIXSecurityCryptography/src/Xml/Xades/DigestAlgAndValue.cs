@@ -1,6 +1,6 @@
+using System.Security.Cryptography.Xml;
 using System.Xml;
 using JALLELIX.Security.Cryptography.Xml;
-using Mvp.Xml.Common;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

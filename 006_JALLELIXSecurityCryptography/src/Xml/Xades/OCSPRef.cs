@@ -1,5 +1,4 @@
 using System.Xml;
-using Mvp.Xml.Common;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {
@@ -73,9 +72,9 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
             {
                 if (digestAlgAndValue == null)
                 {
-                    // The digest object is created under the local name "CertDigest". Its
+                    // The digest object is created under the local name "DigestAlgAndValue". Its
                     // algorithm defaults through DigestAlgAndValue to SHA-1.
-                    digestAlgAndValue = new DigestAlgAndValue(OwnerDocument, "CertDigest");
+                    digestAlgAndValue = new DigestAlgAndValue(OwnerDocument, "DigestAlgAndValue");
                 }
                 return digestAlgAndValue;
             }

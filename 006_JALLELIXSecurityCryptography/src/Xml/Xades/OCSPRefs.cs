@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
-using Mvp.Xml.Common;
-using JALLELIX.Security.Cryptography.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Ocsp;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

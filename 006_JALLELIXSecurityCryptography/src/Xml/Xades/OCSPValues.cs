@@ -1,8 +1,7 @@
 using System;
 using System.Xml;
 using JALLELIX.Security.Cryptography.X509;
-using Mvp.Xml.Common;
-using JALLELIX.Security.Cryptography.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Ocsp;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

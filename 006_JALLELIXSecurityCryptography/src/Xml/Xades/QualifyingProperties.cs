@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Mvp.Xml.Common;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {

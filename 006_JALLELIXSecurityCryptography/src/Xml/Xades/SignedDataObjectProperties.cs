@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using Mvp.Xml.Common;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {
