@@ -132,11 +132,6 @@ namespace JALLELIX.Security.Cryptography.Xml.X509 {
                     UpdateChild(obj);
                 }
             }
-            if (issuerSerials != null) {
-                foreach (X509IssuerSerial obj in issuerSerials) {
-                    UpdateChild(obj);
-                }
-            }
             if (subjectKeyIds != null) {
                 foreach (X509SKI obj in subjectKeyIds) {
                     UpdateChild(obj);

@@ -1,4 +1,3 @@
-using System.Security.Cryptography.Xml;
 using System.Xml;
 using JALLELIX.Security.Cryptography.Xml;
 
@@ -23,8 +22,8 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
         {
             // Both children are in the XML-DSig namespace, even though this element is in the
             // XAdES namespace.
-            RegisterChild("DigestMethod", XmlNodeType.Element, SignedXml.XmlDsigNamespaceUri);
-            RegisterChild("DigestValue", XmlNodeType.Element, SignedXml.XmlDsigNamespaceUri);
+            RegisterChild("DigestMethod", XmlNodeType.Element, XadesSignedXml.XmlDsigNamespaceUri);
+            RegisterChild("DigestValue", XmlNodeType.Element, XadesSignedXml.XmlDsigNamespaceUri);
         }
 
         /// <summary>
@@ -83,7 +82,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
                 // DigestValue.
                 if( digestValue == null )
                 {
-                    digestValue = new CryptoBinary( OwnerDocument, "DigestValue", SignedXml.XmlDsigNamespaceUri );
+                    digestValue = new CryptoBinary( OwnerDocument, "DigestValue", XadesSignedXml.XmlDsigNamespaceUri );
                 }
                 return digestValue;
             }
