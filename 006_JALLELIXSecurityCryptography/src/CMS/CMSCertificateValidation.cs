@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JALLELIX.Security.Cryptography.Utility;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 
@@ -464,7 +463,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             CrlIdentifier crlIdentifier = new CrlIdentifier(
                 crl.IssuerDN,
                 crl.ThisUpdate,
-                new Org.BouncyCastle.Asn1.DerInteger( /* CRL Number */
+                Org.BouncyCastle.Math.BigInteger.ValueOf( /* CRL Number */
                     Convert.ToInt32(crl.GetExtensionValue(X509Extensions.CrlNumber).ToString().Substring(5), 16)));
 
             byte[] crlData = DigestFactory.CreateDigest("2.16.840.1.101.3.4.2.1").ComputeDigest(crl.GetEncoded());
@@ -472,7 +471,7 @@ namespace JALLELIX.Security.Cryptography.CMS
                 new OtherHash(
                     new OtherHashAlgAndValue(
                         new AlgorithmIdentifier(
-                            "2.16.840.1.101.3.4.2.1", 
+                            new DerObjectIdentifier("2.16.840.1.101.3.4.2.1"), 
                             Org.BouncyCastle.Asn1.DerNull.Instance),
                         crlData)),
                 crlIdentifier);
@@ -489,13 +488,13 @@ namespace JALLELIX.Security.Cryptography.CMS
         {
             OcspIdentifier ocspIdentifier = new OcspIdentifier(
                 ocspResponse.TbsResponseData.ResponderID,
-                ocspResponse.TbsResponseData.ProducedAt);
+                ocspResponse.TbsResponseData.ProducedAt.ToDateTime());
 
             byte[] ocspData = DigestFactory.CreateDigest("2.16.840.1.101.3.4.2.1").ComputeDigest(ocspResponse.GetEncoded());
             OtherHash ocspHash = new OtherHash(
                     new OtherHashAlgAndValue(
                         new AlgorithmIdentifier(
-                            "2.16.840.1.101.3.4.2.1",
+                            new DerObjectIdentifier("2.16.840.1.101.3.4.2.1"),
                             Org.BouncyCastle.Asn1.DerNull.Instance),
                         ocspData));
             OcspResponsesID ocspId = new OcspResponsesID(ocspIdentifier, ocspHash);

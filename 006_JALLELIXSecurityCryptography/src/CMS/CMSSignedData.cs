@@ -2,12 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Asn1.Esf;
 using Org.BouncyCastle.Asn1.Ocsp;
 using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Utilities.IO;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 
@@ -323,11 +325,11 @@ namespace JALLELIX.Security.Cryptography.CMS
 
 			content = new CMSContent();
 
-			if (signedData.EncapContentInfo.HasData)
+			if (signedData.EncapContentInfo.Content != null)
 			{
 				// Attached content is read back from the encapsulated content info itself, so it
 				// can be saved again without a separate data source.
-				content.Source = signedData.EncapContentInfo;
+				content.Source = new ContentInfoSource(signedData.EncapContentInfo);
 				content.Detached = false;
 			}
 			else
@@ -377,7 +379,7 @@ namespace JALLELIX.Security.Cryptography.CMS
 			if (stream == null)
 				throw new ArgumentNullException("stream");
 
-			ContentInfo contentInfo = ContentInfo.GetInstance(stream);
+			ContentInfo contentInfo = ContentInfo.GetInstance(Asn1Object.FromStream(stream));
 			Load(contentInfo);
 		}
 
@@ -412,7 +414,7 @@ namespace JALLELIX.Security.Cryptography.CMS
 			{
 				Asn1Encodable certStr = c.GetStructure();
 
-				if (!certificates.Contains(certStr))
+				if (!certificates.Cast<Asn1Encodable>().Contains(certStr))
 					certificates.Add(certStr);
 			}
 

@@ -4,6 +4,11 @@ using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Asn1.Ess;
 using Org.BouncyCastle.Asn1.Esf;
+using JALLELIX.Security.Cryptography.X509;
+
+using ESSCertIDv2 = Org.BouncyCastle.Asn1.Ess.EssCertIDv2;
+using OtherCertID = Org.BouncyCastle.Asn1.Esf.OtherCertID;
+using OtherSigningCertificate = Org.BouncyCastle.Asn1.Esf.OtherSigningCertificate;
 
 namespace JALLELIX.Security.Cryptography.CMS
 {
@@ -142,9 +147,9 @@ namespace JALLELIX.Security.Cryptography.CMS
                 v.Add(idt.Save(v2, false));
 
 			if (v2)
-                return new SigningCertificateV2(v);
+                return SigningCertificateV2.GetInstance(new DerSequence(new DerSequence(v)));
 
-            return new SigningCertificate(v);
+            return Org.BouncyCastle.Asn1.Ess.SigningCertificate.GetInstance(new DerSequence(new DerSequence(v)));
 		}
 	}
 }

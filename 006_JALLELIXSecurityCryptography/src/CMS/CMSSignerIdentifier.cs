@@ -3,6 +3,9 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Asn1.Ess;
 using Org.BouncyCastle.Asn1.Esf;
 
+using ESSCertIDv2 = Org.BouncyCastle.Asn1.Ess.EssCertIDv2;
+using OtherCertID = Org.BouncyCastle.Asn1.Esf.OtherCertID;
+
 namespace JALLELIX.Security.Cryptography.CMS
 {
 	/// <summary>
@@ -120,11 +123,11 @@ namespace JALLELIX.Security.Cryptography.CMS
 
 			if (otherType)
 				return new OtherCertID(
-					new OtherHash(new OtherHashAlgAndValue(new AlgorithmIdentifier(digest.DigestAlgorithm, DerNull.Instance), digest.DigestValue)),
+					new OtherHash(new OtherHashAlgAndValue(new AlgorithmIdentifier(new DerObjectIdentifier(digest.DigestAlgorithm), DerNull.Instance), digest.DigestValue)),
 					issuerSerial);
 
 			if (v2)
-				return new ESSCertIDv2(new AlgorithmIdentifier(digest.DigestAlgorithm, DerNull.Instance), digest.DigestValue, issuerSerial);
+				return new ESSCertIDv2(new AlgorithmIdentifier(new DerObjectIdentifier(digest.DigestAlgorithm), DerNull.Instance), digest.DigestValue, issuerSerial);
 
 			return new EssCertID(digest.DigestValue, issuerSerial);
 		}

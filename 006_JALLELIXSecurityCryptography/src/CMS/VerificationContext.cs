@@ -6,7 +6,6 @@ using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Asn1.Esf;
 using JALLELIX.Security.Cryptography.X509;
-using JALLELIX.Security.Cryptography.X509.Extensions;
 using JALLELIX.Security.Cryptography.X509.Store;
 
 namespace JALLELIX.Security.Cryptography.CMS

@@ -13,6 +13,12 @@ using JALLELIX.Security.Cryptography.Tsp;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 
+using OtherCertID = Org.BouncyCastle.Asn1.Esf.OtherCertID;
+using OtherSigningCertificate = Org.BouncyCastle.Asn1.Esf.OtherSigningCertificate;
+using SignerInfo = Org.BouncyCastle.Asn1.Cms.SignerInfo;
+using IssuerAndSerialNumber = Org.BouncyCastle.Asn1.Cms.IssuerAndSerialNumber;
+using Time = Org.BouncyCastle.Asn1.Cms.Time;
+
 namespace JALLELIX.Security.Cryptography.CMS
 {
     /// <summary>
@@ -31,8 +37,8 @@ namespace JALLELIX.Security.Cryptography.CMS
             this.contentType = contentType;
             this.subject = subject;
 
-            signatureAlgorithm = new AlgorithmIdentifier("1.2.840.113549.1.1.1", DerNull.Instance);
-            digestAlgorithm = new AlgorithmIdentifier("1.3.14.3.2.26", DerNull.Instance);
+            signatureAlgorithm = new AlgorithmIdentifier(new DerObjectIdentifier("1.2.840.113549.1.1.1"), DerNull.Instance);
+            digestAlgorithm = new AlgorithmIdentifier(new DerObjectIdentifier("1.3.14.3.2.26"), DerNull.Instance);
 
             signedAttributes = new CMSAttributes(null);
             unsignedAttributes = new CMSAttributes(null);
@@ -54,7 +60,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             contentType = CmsObjectIdentifiers.Data.Id;
             signingCertificate = null;
 
-            foreach (Asn1.Cms.Attribute attr in signedAttributes.attributes)
+            foreach (Org.BouncyCastle.Asn1.Cms.Attribute attr in signedAttributes.attributes)
             {
                 if (attr.AttrType.Equals(PkcsObjectIdentifiers.Pkcs9AtSigningTime))
                 {
@@ -68,10 +74,10 @@ namespace JALLELIX.Security.Cryptography.CMS
                 }
                 else if (attr.AttrType.Equals(PkcsObjectIdentifiers.IdAASigningCertificate))
                 {
-                    SigningCertificate certificates = SigningCertificate.GetInstance(Asn1Sequence.GetInstance(attr.AttrValues[0]));
+                    SigningCertificate certificates = Org.BouncyCastle.Asn1.Ess.SigningCertificate.GetInstance(Asn1Sequence.GetInstance(attr.AttrValues[0]));
                     signingCertificate = new CMSSignerIdentiferList(this, certificates);
                 }
-                else if (attr.AttrType.Equals(PkcsObjectIdentifiers.IdAASigningCertificate2))
+                else if (attr.AttrType.Equals(PkcsObjectIdentifiers.IdAASigningCertificateV2))
                 {
                     SigningCertificateV2 certificates = SigningCertificateV2.GetInstance(Asn1Sequence.GetInstance(attr.AttrValues[0]));
                     signingCertificate = new CMSSignerIdentiferList(this, certificates);
@@ -90,7 +96,7 @@ namespace JALLELIX.Security.Cryptography.CMS
         /// </summary>
         void LoadUnsignedAttributes()
         {
-            foreach (Asn1.Cms.Attribute attr in unsignedAttributes.attributes)
+            foreach (Org.BouncyCastle.Asn1.Cms.Attribute attr in unsignedAttributes.attributes)
             {
                 if (attr.AttrType.Equals(PkcsObjectIdentifiers.Pkcs9AtCounterSignature))
                 {
@@ -477,7 +483,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             if (this.SigningCertificate.Count > 0)
             {
                 DerObjectIdentifier signingCertificateOid = signingCertificate.IsV2Type()
-                                                            ? PkcsObjectIdentifiers.IdAASigningCertificate2
+                                                            ? PkcsObjectIdentifiers.IdAASigningCertificateV2
                                                             : PkcsObjectIdentifiers.IdAASigningCertificate;
                 SignedAttributes.SetValue(signingCertificateOid, signingCertificate.Save().ToAsn1Object());
             }
@@ -623,7 +629,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             {
                 throw new SignatureValidationException(LocalizedStrings.CertificateHashDoesNotMatch);
             }
-            if (identifier.Issuer != null && !identifier.Issuer.Equals(new GeneralNames(context.SigningCertificate.IssuerDN)))
+            if (identifier.Issuer != null && !identifier.Issuer.Equals(new GeneralNames(new GeneralName(context.SigningCertificate.IssuerDN))))
             {
                 throw new SignatureValidationException(LocalizedStrings.CertificateNameDoesNotMatch);
             }
@@ -667,9 +673,9 @@ namespace JALLELIX.Security.Cryptography.CMS
                     if (BufferHelper.CompareArray(response.CertId.IssuerKeyHash.GetOctets(), digest.ComputeDigest(issuerCertificate.PublicKey.PublicKeyData.GetBytes())) &&
                         BufferHelper.CompareArray(response.CertId.IssuerNameHash.GetOctets(), digest.ComputeDigest(validatingCertificate.IssuerDN.GetEncoded())))
                     {
-                        if (response.CertStatus.IsRevoked)
+                        if (response.CertStatus.TagNo == 1)
                         {
-                            RevokedInfo info = response.CertStatus.GetRevokeInfo();
+                            RevokedInfo info = RevokedInfo.GetInstance(response.CertStatus.Status);
                             // A certificate revoked after the signing time still passes, because
                             // the signature was made while it was valid.
                             if (signingTime > info.RevocationTime.ToDateTime())
@@ -677,7 +683,7 @@ namespace JALLELIX.Security.Cryptography.CMS
                                 throw new CertificateRevokedException(LocalizedStrings.CertificateRevoked);
                             }
                         }
-                        else if (response.CertStatus.IsUnknown)
+                        else if (response.CertStatus.TagNo == 2)
                         {
                             throw new CertificateRevokedException(LocalizedStrings.CertificateUnknown);
                         }
@@ -722,7 +728,7 @@ namespace JALLELIX.Security.Cryptography.CMS
         {
             if (!certificateValidationData.IsEndCert)
             {
-                if (certificateValidationData.Identifier.Issuer != null && !certificateValidationData.Identifier.Issuer.Equals(new GeneralNames(validatingCertificate.IssuerDN)))
+                if (certificateValidationData.Identifier.Issuer != null && !certificateValidationData.Identifier.Issuer.Equals(new GeneralNames(new GeneralName(validatingCertificate.IssuerDN))))
                 {
                     throw new CertificateException(LocalizedStrings.CertificateNameDoesNotMatch);
                 }
@@ -1037,7 +1043,7 @@ namespace JALLELIX.Security.Cryptography.CMS
             CertificateValidationData.ReferenceOnly = options.ReferencesOnly;
             foreach (X509Certificate certificate in chain)
             {
-                OtherCertID id = new OtherCertID(certificate.DigestAlgorithm, certificate);
+                OtherCertID id = new OtherCertID(new OtherHash(new OtherHashAlgAndValue(certificate.DigestAlgorithm, certificate.GetDigest(certificate.DigestAlgorithm.Algorithm.Id))), new IssuerSerial(new GeneralNames(new GeneralName(certificate.IssuerDN)), certificate.SerialNumber));
                 CMSCertificateValidationItem item = new CMSCertificateValidationItem(id);
                 item.Certificate = certificate;
                 // Only the signer certificate itself is marked as the end certificate.
@@ -1198,7 +1204,7 @@ namespace JALLELIX.Security.Cryptography.CMS
         {
             if (!brokenVersion)
             {
-                foreach (Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
+                foreach (Org.BouncyCastle.Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
                 {
                     if (attribute.AttrType.Equals(PkcsObjectIdentifiers.IdAAEtsCertificateRefs))
                     {
@@ -1224,7 +1230,7 @@ namespace JALLELIX.Security.Cryptography.CMS
         {
             if (!brokenVersion)
             {
-                foreach (Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
+                foreach (Org.BouncyCastle.Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
                 {
                     if (attribute.AttrType.Equals(PkcsObjectIdentifiers.IdAAEtsRevocationRefs))
                     {
@@ -1270,7 +1276,7 @@ namespace JALLELIX.Security.Cryptography.CMS
                     digest.TransformBlock(imprint, 0, imprint.Length);
                     if (!brokenVersion)
                     {
-                        foreach (Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
+                        foreach (Org.BouncyCastle.Asn1.Cms.Attribute attribute in unsignedAttributes.attributes)
                         {
                             if (attribute.AttrType.Equals(PkcsObjectIdentifiers.IdAASignatureTimeStampToken))
                             {
