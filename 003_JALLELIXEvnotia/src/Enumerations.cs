@@ -70,6 +70,9 @@ namespace JALLELIX.Evnotia
         pinBlocked = 3,
     }
 
+    // SignatureStatus stays out: the copy in Enums.cs is built; it has the Waiting status that
+    // GetSignature polling needs.
+#if DUPLICATE_ENUMS
     public enum SignatureStatus
     {
         /// <summary>
@@ -81,6 +84,7 @@ namespace JALLELIX.Evnotia
         CertificateNotFound
     }
 
+#endif
     /// <summary>
     /// Details about error in the system
     /// </summary>

@@ -33,6 +33,9 @@ namespace JALLELIX.Evnotia
 		CancelBuying = 0x8,
 	}
 	
+	// LogType and ErrorCodes stay out: the copies in Enumerations.cs are built, the ones Log.cs
+	// ("LogType values start at 1") and WebServiceResults.cs (ErrorCode "OK") describe.
+#if DUPLICATE_ENUMS
 	public enum LogType
 	{
 		None = 0x0,
@@ -83,6 +86,7 @@ namespace JALLELIX.Evnotia
 		Unknown = 0x4E20,
 	}
 	
+#endif
 	/// <summary>
 	/// These values are not distinct bits; Error has every low bit set, so flag tests would match
 	/// the other statuses too.
