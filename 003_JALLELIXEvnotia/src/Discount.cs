@@ -50,7 +50,7 @@ namespace JALLELIX.Evnotia
             get { return rate; }
             set
             {
-                if (value < 0 && value > 100)
+                if (value < 0 || value > 100)
                 {
                     throw new InvalidOperationException("Rate value must be a number between 0 and 100.");
                 }

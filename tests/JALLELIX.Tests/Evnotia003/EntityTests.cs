@@ -25,5 +25,15 @@ namespace JALLELIX.Tests.Evnotia003
 			Assert.Equal(new[] { "ApplicationType", "Date", "Description", "Type", "Username" }, log.Properties.Keys);
 			Assert.Equal(ColumnType.Integer, log.Properties["Type"].Field.Type);
 		}
+
+		[Fact]
+		public void DiscountRateOutsidePercentIsRefused()
+		{
+			Discount discount = new Discount();
+			discount.Rate = 100;
+			Assert.Throws<System.InvalidOperationException>(() => discount.Rate = 101);
+			Assert.Throws<System.InvalidOperationException>(() => discount.Rate = -1);
+			Assert.Equal(100, discount.Rate);
+		}
 	}
 }
