@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -18,22 +15,32 @@ namespace JALLELIX.Tests.WinForms005
 	{
 		static readonly object gate = new object();
 
+		static bool stringsAdded;
+
 		/// <summary>
-		/// Registers a resource service unless one is there, and 005's own IconService (internal,
-		/// private constructor), as the program's start does.
+		/// Registers 001's ResourceService (from the test App.config's resources section) with
+		/// this folder's Strings.resx added, and 005's IconService, as the program's start does:
+		/// both are internal with private constructors.
 		/// </summary>
 		public static IResourceService Services()
 		{
 			lock (gate)
 			{
-				if (!ServiceContainer.IsExisting(typeof(IResourceService)))
-					ServiceContainer.Add(new TestResources());
+				Type resourceType = typeof(IResourceService).Assembly.GetType("JALLELIX.ResourceService", true);
+				if (!ServiceContainer.IsExisting(resourceType))
+					ServiceContainer.Add((IService)Activator.CreateInstance(resourceType, true));
+				IResourceService resources = ServiceContainer.Get<IResourceService>();
+				if (!stringsAdded && resourceType.IsInstanceOfType(resources))
+				{
+					resourceType.GetMethod("AddResourceAssembly").Invoke(resources, new object[] { typeof(Ui).Assembly, "JALLELIX.Tests.WinForms005.Strings" });
+					stringsAdded = true;
+				}
 				if (!ServiceContainer.IsExisting(typeof(IIconService)))
 				{
-					Type type = typeof(IIconService).Assembly.GetType("JALLELIX.Windows.Forms.IconService", true);
-					ServiceContainer.Add((IService)Activator.CreateInstance(type, true));
+					Type iconType = typeof(IIconService).Assembly.GetType("JALLELIX.Windows.Forms.IconService", true);
+					ServiceContainer.Add((IService)Activator.CreateInstance(iconType, true));
 				}
-				return ServiceContainer.Get<IResourceService>();
+				return resources;
 			}
 		}
 
@@ -141,58 +148,6 @@ namespace JALLELIX.Tests.WinForms005
 		public static T Find<T>(Control parent, string name) where T : Control
 		{
 			return (T)parent.Controls.Find(name, true).Single();
-		}
-
-		public static void Pump(int times)
-		{
-			for (int i = 0; i < times; i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
-		/// <summary>
-		/// A resource service for the tests: known keys give short English texts, others the key.
-		/// </summary>
-		sealed class TestResources : IResourceService
-		{
-			static readonly Dictionary<string, string> texts = new Dictionary<string, string>
-			{
-				{ "Confirm_DeleteItem", "Delete {0}?" },
-				{ "Title_Delete", "Delete" },
-				{ "TimePickerFormat_Time", "{0:HH:mm}" },
-				{ "TimePickerFormat_TimeAndDuration", "{0:HH:mm} ({1})" },
-				{ "TimePickerFormat_MinuteDuration", "{0} minute" },
-				{ "TimePickerFormat_MinutesDuration", "{0} minutes" },
-				{ "TimePickerFormat_Hour", "{0} hour" },
-				{ "TimePickerFormat_Hours", "{0} hours" },
-				{ "TimePickerFormat_Day", "{0} day" },
-				{ "TimePickerFormat_Days", "{0} days" },
-				{ "TimePickerFormat_Week", "{0} week" },
-				{ "TimePickerFormat_Weeks", "{0} weeks" },
-			};
-
-			public CultureInfo CurrentCulture { get { return CultureInfo.InvariantCulture; } }
-
-			public string GetString(string resourceKey)
-			{
-				string text;
-				if (resourceKey != null && texts.TryGetValue(resourceKey, out text))
-					return text;
-				return resourceKey;
-			}
-
-			public string GetString(string prefix, string resourceKey) { return GetString(prefix + resourceKey); }
-
-			public string GetString(string prefix, string resourceKey, params object[] args)
-			{
-				return string.Format(CurrentCulture, GetString(prefix + resourceKey), args);
-			}
-
-			public Stream GetStream(string resourceKey) { return null; }
-
-			public object GetObject(string resourceKey) { return null; }
 		}
 	}
 }
