@@ -101,6 +101,7 @@ namespace LocalServices
 			using (client)
 			using (NetworkStream stream = client.GetStream())
 			{
+				stream.ReadTimeout = 10000;
 				try
 				{
 					byte[] header = ReadFully(stream, 5);

@@ -219,8 +219,9 @@ namespace JALLELIX.Security.Cryptography.CMS
         /// </summary>
         public void AssignRevocationValues(RevocationValues revocationValues)
         {
-            CertificateList[] crls = revocationValues.GetCrlVals();
-            BasicOcspResponse[] ocsps = revocationValues.GetOcspVals();
+            // BouncyCastle 1.9 throws from GetCrlVals/GetOcspVals when that field is absent.
+            CertificateList[] crls = HasValues(revocationValues, 0) ? revocationValues.GetCrlVals() : null;
+            BasicOcspResponse[] ocsps = HasValues(revocationValues, 1) ? revocationValues.GetOcspVals() : null;
 
             if (crls != null)
                 foreach (CertificateList cert in crls)
@@ -229,6 +230,14 @@ namespace JALLELIX.Security.Cryptography.CMS
             if (ocsps != null)
                 foreach (BasicOcspResponse ocsp in ocsps)
                     ocspValues.Add(ocsp);
+        }
+
+        private static bool HasValues(RevocationValues revocationValues, int tagNo)
+        {
+            foreach (Asn1TaggedObject field in Asn1Sequence.GetInstance(revocationValues.ToAsn1Object()))
+                if (field.TagNo == tagNo)
+                    return true;
+            return false;
         }
 
         public RevocationValues GetRevocationValues()
