@@ -98,14 +98,20 @@ namespace JALLELIX.Security.Cryptography.Xml
 
         /// <summary>
         /// Canonicalizes an element of the signature by the signature's canonicalization method,
-        /// with the namespaces in scope at the signature element.
+        /// with the namespaces in scope at the signature element; a signature not yet placed in
+        /// its document is taken to go under the document element, as an enveloped one does.
         /// </summary>
         internal static Stream Canonicalize(Signature signature, XmlElement element)
         {
             XmlDocument document = new XmlDocument();
             document.PreserveWhitespace = true;
             document.LoadXml(element.OuterXml);
-            Reference.FixupNamespaceNodes(signature.OwnerElement, document.DocumentElement, true);
+            XmlElement context = signature.OwnerElement;
+            if (context.ParentNode == null && signature.OwnerDocument.DocumentElement != null)
+            {
+                Reference.FixupNamespaceNodes(signature.OwnerDocument.DocumentElement, document.DocumentElement, true);
+            }
+            Reference.FixupNamespaceNodes(context, document.DocumentElement, true);
             Stream stream = signature.SignedInfo.CanonicalizationMethod.Canonicalize(document);
             stream.Position = 0;
             return stream;

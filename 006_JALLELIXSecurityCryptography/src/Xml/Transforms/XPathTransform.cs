@@ -72,7 +72,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Transforms {
 
         private XmlNodeList Transform(XPathNavigator navigator) {
             // Compiled once with the namespace manager, then evaluated per node.
-            XPathExpression xPathExpression = XPathExpression.Compile(String.Format(MatchingXPath, this.xpath), nsManager);
+            XPathExpression xPathExpression = XPathExpression.Compile(String.Format(MatchingXPath, this.XPath.Value), nsManager);
             NodeList nodeList = new NodeList();
             XPathNodeIterator xPathNodeIterator = navigator.Select(SelectAllNodesXPath);
             foreach (XPathNavigator navigator2 in xPathNodeIterator) {
