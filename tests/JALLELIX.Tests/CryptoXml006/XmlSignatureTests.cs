@@ -1,0 +1,123 @@
+using System;
+using System.Security.Cryptography;
+using System.Xml;
+using JALLELIX.Security.Cryptography;
+using JALLELIX.Security.Cryptography.Providers.Internal;
+using JALLELIX.Security.Cryptography.Xml.Xades;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+using Xunit;
+using Certificate = JALLELIX.Security.Cryptography.X509.X509Certificate;
+using XmlReference = JALLELIX.Security.Cryptography.Xml.Reference;
+using XmlSignature = JALLELIX.Security.Cryptography.Xml.Signature;
+
+namespace JALLELIX.Tests.CryptoXml006
+{
+	public class XmlSignatureTests
+	{
+		/// <summary>
+		/// The root declares namespaces, which are in scope at an enveloped signature.
+		/// </summary>
+		private const string Document = "<inv:invoice xmlns:inv=\"urn:invoice\" xmlns:x=\"urn:x\"><inv:amount>10</inv:amount></inv:invoice>";
+
+		/// <summary>
+		/// A self-signed RSA certificate whose private key is an RSA CSP key made here.
+		/// </summary>
+		private static Certificate MakeCertificate()
+		{
+			RsaKeyPairGenerator generator = new RsaKeyPairGenerator();
+			generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
+			AsymmetricCipherKeyPair pair = generator.GenerateKeyPair();
+			X509Name name = new X509Name("CN=XML signer,O=JALLELIX test");
+			X509V3CertificateGenerator certificateGenerator = new X509V3CertificateGenerator();
+			certificateGenerator.SetSerialNumber(BigInteger.ValueOf(4711));
+			certificateGenerator.SetIssuerDN(name);
+			certificateGenerator.SetSubjectDN(name);
+			certificateGenerator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+			certificateGenerator.SetNotAfter(DateTime.UtcNow.AddDays(1));
+			certificateGenerator.SetPublicKey(pair.Public);
+			byte[] encoded = certificateGenerator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private)).GetEncoded();
+			RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+			rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+			return new Certificate(X509CertificateStructure.GetInstance(encoded), null,
+				delegate(string digestOid) { return new RSAAlgorithmWrapper(rsa); });
+		}
+
+		/// <summary>
+		/// Signs the document with an enveloped reference and returns the signed XML.
+		/// </summary>
+		private static string Sign(Certificate certificate, bool advanced, DateTime? signingTime)
+		{
+			XmlDocument document = new XmlDocument();
+			document.PreserveWhitespace = true;
+			document.LoadXml(Document);
+			XmlSignature signature = new XmlSignature(document);
+			if (signingTime != null)
+			{
+				signature.SigningTime = signingTime;
+			}
+			XmlReference reference = new XmlReference(document);
+			reference.URI = "";
+			reference.Transforms.Add("http://www.w3.org/2000/09/xmldsig#enveloped-signature");
+			signature.SignedInfo.References.Add(reference);
+			SigningOptions options = new SigningOptions();
+			options.AdvancedSignature = advanced;
+			signature.ComputeSignature(certificate, options);
+			document.DocumentElement.AppendChild(signature.GetXml());
+			return document.OuterXml;
+		}
+
+		private static XmlSignature Load(string xml)
+		{
+			XmlDocument document = new XmlDocument();
+			document.PreserveWhitespace = true;
+			document.LoadXml(xml);
+			XmlSignature signature = new XmlSignature(document);
+			signature.LoadXml((XmlElement)document.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#")[0]);
+			return signature;
+		}
+
+		[Fact]
+		public void EnvelopedSignatureVerifiesByItsKeyInfoCertificate()
+		{
+			string xml = Sign(MakeCertificate(), false, null);
+
+			Assert.True(Load(xml).CheckSignature(true));
+		}
+
+		[Fact]
+		public void TamperedDocumentFailsVerification()
+		{
+			string xml = Sign(MakeCertificate(), false, null);
+
+			string tampered = xml.Replace("<inv:amount>10</inv:amount>", "<inv:amount>99</inv:amount>");
+
+			Assert.NotEqual(xml, tampered);
+			Assert.False(Load(tampered).CheckSignature(false));
+		}
+
+		[Fact]
+		public void XadesBesCarriesSigningTimeAndSigningCertificate()
+		{
+			Certificate certificate = MakeCertificate();
+			DateTime signingTime = new DateTime(2026, 12, 14, 7, 0, 0, DateTimeKind.Utc);
+
+			XmlSignature signature = Load(Sign(certificate, true, signingTime));
+
+			Assert.True(signature.CheckSignature(true));
+			Assert.Equal(signingTime, signature.SigningTime);
+			CertIDList signingCertificate = signature.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningCertificate;
+			Assert.Equal(1, signingCertificate.Count);
+			CertID certId = signingCertificate[0];
+			Assert.Equal(certificate.IssuerDN.ToString(), certId.IssuerSerial.X509IssuerName.Name);
+			Assert.Equal("4711", certId.IssuerSerial.X509SerialNumber.SerialNumber);
+			Assert.Equal(certificate.GetDigest(certId.CertDigest.DigestMethod.Algorithm), certId.CertDigest.DigestValue.Bytes);
+		}
+	}
+}
