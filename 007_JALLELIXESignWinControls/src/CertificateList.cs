@@ -152,7 +152,7 @@ namespace JALLELIX.ESign.WinControls
 			// BeginGroup starts a new group at Delete, separating it from View.
 			deleteCommandItem.BeginGroup = true;
 			CommandBarItem exportCommandItem = new CommandBarItem(CommandStore.Import);
-			exportCommandItem.MergeAction = MergeAction.MergeIfExists;
+			exportCommandItem.MergeAction = MergeAction.Append;
 			exportCommandItem.MergeIndex = 0;
 
 			MergeCommandBarItems(true, new CommandBarItem[] { viewCommandItem, deleteCommandItem });
@@ -189,14 +189,14 @@ namespace JALLELIX.ESign.WinControls
 			if (column.ColumnName == "IssuedTo")
 			{
 				// When the name holds several CN values, only the first is shown.
-				ArrayList subjectCommonName = item.SubjectDN.GetValues(X509Name.CN);
+				IList subjectCommonName = item.SubjectDN.GetValueList(X509Name.CN);
 
 				if (subjectCommonName.Count > 0)
 					return subjectCommonName[0];
 			}
 			else if (column.ColumnName == "IssuedBy")
 			{
-				ArrayList issuerCommonName = item.IssuerDN.GetValues(X509Name.CN);
+				IList issuerCommonName = item.IssuerDN.GetValueList(X509Name.CN);
 
 				if (issuerCommonName.Count > 0)
 					return issuerCommonName[0];

@@ -30,7 +30,7 @@ namespace JALLELIX.ESign.WinControls
         else
           creation.InputFilename = fileName;
 
-        creation.TrustedCertificates = Service.TrustedCertificates;
+        creation.TrustedCertificates = new JALLELIX.List<JALLELIX.Security.Cryptography.X509.X509Certificate>(Service.TrustedCertificates);
         creation.Timestamp = Service.ESignSection.Timestamp;
         creation.SetTrackInfo = Service.ESignSection.TrackInformation;
         creation.SkipCompletionPage = skipCompletionPage;

@@ -76,9 +76,9 @@ namespace JALLELIX.ESign.WinControls
 			foreach( TreeNode node in nodes ) {
 				X509Certificate certificate = node.Tag as X509Certificate;
 				// A certificate without a CN is saved under the name "[None]".
-				ArrayList values = certificate.SubjectDN.GetValues( X509Name.CN );
+				IList values = certificate.SubjectDN.GetValueList( X509Name.CN );
 				string text = values.Count > 0 ? values[0].ToString() : "[None]";
-				string serial_number = certificate.SerialNumber.ToHexString();
+				string serial_number = certificate.SerialNumber.Value.ToString(16);
 				string filename = null;
 				// Generate unique file name
 				foreach( string part in text.Split( new char[]{' '}, StringSplitOptions.RemoveEmptyEntries ) )
@@ -198,7 +198,7 @@ namespace JALLELIX.ESign.WinControls
 		/// </summary>
 		private TreeNode CreateNode( TreeNodeCollection nodes, X509Certificate certificate )
 		{
-			ArrayList values = certificate.SubjectDN.GetValues( X509Name.CN );
+			IList values = certificate.SubjectDN.GetValueList( X509Name.CN );
 			string text = values.Count > 0 ? values[0].ToString() : "[None]";
 			// If a child element with the same text already exists and it isn't equal to
 			// the specified certificate, replace it.

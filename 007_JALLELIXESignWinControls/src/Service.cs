@@ -288,7 +288,7 @@ namespace JALLELIX.ESign.WinControls
                         X509Certificate certficate = new X509Certificate(File.ReadAllBytes(fileName));
                         selector.Subject = certficate.SubjectDN;
 
-                        IList<X509Certificate> matches = trustedCertificates.GetMatches(selector);
+                        System.Collections.Generic.IList<X509Certificate> matches = trustedCertificates.GetMatches(selector);
                         if (matches.Count == 0)
                         {
                             trustedCertificates.Add(certficate);

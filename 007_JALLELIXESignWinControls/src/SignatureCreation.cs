@@ -15,11 +15,9 @@ using JALLELIX.Security.Cryptography.X509.Store;
 using JALLELIX.ESign.WinControls.Configuration;
 using System.Collections.Generic;
 using JALLELIX.Security.Cryptography.X509;
-using JALLELIX.Security.Cryptography.Verification;
 using System.Net;
 using JALLELIX.Windows.Forms;
 using System.Drawing;
-using JALLELIX.Security.Cryptography.Pkix;
 using System.Diagnostics;
 
 namespace JALLELIX.ESign.WinControls
@@ -271,10 +269,10 @@ namespace JALLELIX.ESign.WinControls
       if (this.signingCertificate != null)
       {
         X509Name name = this.signingCertificate.SubjectDN;
-        System.Collections.ArrayList al = name.GetValues(X509Name.CN);
+        System.Collections.IList al = name.GetValueList(X509Name.CN);
         if (al.Count > 0)
           this.txt_Certificate.Text = ((string)al[0]);
-        al = name.GetValues(X509Name.SerialNumber);
+        al = name.GetValueList(X509Name.SerialNumber);
         if (al.Count > 0)
           this.txt_Certificate.Text += " - " + (string)al[0];
         // An expired or not yet valid certificate only causes a warning. It stays selected and can
