@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using JALLELIX.Security.Cryptography;
@@ -106,6 +107,22 @@ namespace JALLELIX.Tests.Crypto006Tsp
 				Assert.Equal(SignatureValidity.Valid, signature.Verify(Options(SignatureForm.AdvancedSignature)));
 			else
 				Assert.Equal(error, Assert.Throws<CertificateRevokedException>(() => signature.Verify(Options(SignatureForm.AdvancedSignature))).Message);
+		}
+
+		[Fact]
+		public void VerifyFallsBackToTheCrlWhenTheResponderFails()
+		{
+			CMSSignature signature = Reload(Sign("revoked", standIn.Trusted()));
+			Action<HttpListenerContext> ocsp = standIn.Services.Handlers["/ocsp"];
+			standIn.Services.Handlers.Remove("/ocsp");
+			try
+			{
+				Assert.Equal("The certificate is revoked.", Assert.Throws<CertificateRevokedException>(() => signature.Verify(Options(SignatureForm.AdvancedSignature))).Message);
+			}
+			finally
+			{
+				standIn.Services.Handlers["/ocsp"] = ocsp;
+			}
 		}
 	}
 }
