@@ -5,8 +5,9 @@ using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 
 using JALLELIX.Security.Cryptography;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Math;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
 

@@ -4,8 +4,8 @@ using System.Collections;
 using System.Xml;
 using System.Xml.XPath;
 using JALLELIX.Security.Cryptography.X509;
-using JALLELIX.Security.Cryptography.Asn1;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
 
 namespace JALLELIX.ESign
 {

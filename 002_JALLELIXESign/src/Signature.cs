@@ -1,8 +1,9 @@
 namespace JALLELIX.ESign
 {
     using JALLELIX.Security.Cryptography;
-    using JALLELIX.Security.Cryptography.Asn1;
-    using JALLELIX.Security.Cryptography.Asn1.Cms;
+    using Org.BouncyCastle.Asn1;
+    using Org.BouncyCastle.Asn1.Cms;
+    using Org.BouncyCastle.Math;
     using JALLELIX.Security.Cryptography.CMS;
     using JALLELIX.Security.Cryptography.Document.pdf;
     using JALLELIX.Security.Cryptography.Tsp;
@@ -221,7 +222,7 @@ namespace JALLELIX.ESign
                 CertID certId = signature.QualifyingProperties.SignedProperties.SignedSignatureProperties.SigningCertificate[0];
                 X509CertStoreSelector selector = new X509CertStoreSelector();
 
-                selector.Issuer = new JALLELIX.Security.Cryptography.Asn1.X509.X509Name(certId.IssuerSerial.X509IssuerName.Name);
+                selector.Issuer = new Org.BouncyCastle.Asn1.X509.X509Name(certId.IssuerSerial.X509IssuerName.Name);
                 selector.SerialNumber = new DerInteger(new BigInteger(certId.IssuerSerial.X509SerialNumber.SerialNumber));
                 cert = X509StoreUtil.FindFirstCertificate(this.signedData.Store.List, selector);
             }

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using System.Xml.Serialization.Advanced;
 
 using JALLELIX.Xml;
-using JALLELIX.Security.Cryptography.Asn1;
+using Org.BouncyCastle.Asn1;
 
 namespace JALLELIX.ESign
 {
@@ -103,7 +103,7 @@ namespace JALLELIX.ESign
         /// </summary>
         public static XmlQualifiedName GetProviderSchema(XmlSchemaSet schemaSet)
         {
-            IXmlSerializable serializable = new TrackAttribute();
+            System.Xml.Serialization.IXmlSerializable serializable = new TrackAttribute();
             XmlSchema schema = serializable.GetSchema();
             if (!schemaSet.Contains(schema))
             {
