@@ -117,7 +117,7 @@ namespace JALLELIX.ESign
     {
       X509CertStoreSelector storeSelector = new X509CertStoreSelector();
       storeSelector.Subject = subjectDN;
-      IList<X509Certificate> result = store.GetMatches(storeSelector);
+      System.Collections.Generic.IList<X509Certificate> result = store.GetMatches(storeSelector);
       return result.Count > 0;
     }
 
@@ -125,7 +125,7 @@ namespace JALLELIX.ESign
     {
       X509CertStoreSelector storeSelector = new X509CertStoreSelector();
       storeSelector.SerialNumber = serialNumber;
-      IList<X509Certificate> result = store.GetMatches(storeSelector);
+      System.Collections.Generic.IList<X509Certificate> result = store.GetMatches(storeSelector);
       return result.Count > 0;
     }
 

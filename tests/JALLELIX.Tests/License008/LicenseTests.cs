@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using JALLELIX.ESign.License;
+using LicenseProvider = JALLELIX.ESign.License.LicenseProvider;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
@@ -122,7 +123,7 @@ namespace JALLELIX.Tests.License008
 			server.Start();
 			try
 			{
-				Assert.ThrowsAny<Exception>(() => LicenseProvider.CheckOldLicense(url, licensable));
+				Assert.ThrowsAny<System.Web.Services.Protocols.SoapException>(() => LicenseProvider.CheckOldLicense(url, licensable));
 				Assert.Empty(Directory.GetFiles(folder));
 			}
 			finally
