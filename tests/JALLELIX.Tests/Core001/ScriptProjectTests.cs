@@ -82,6 +82,13 @@ namespace JALLELIX.Tests.Core001
 			}
 		}
 
+		public class OddTask
+		{
+			public OddTask(string text)
+			{
+			}
+		}
+
 		[Fact]
 		public void RegisteredAliasesCreateTheirTasksAndUnknownOnesGiveTheResourceMessage()
 		{
@@ -91,6 +98,10 @@ namespace JALLELIX.Tests.Core001
 
 			ScriptingException error = Assert.Throws<ScriptingException>(() => project.CreateTask("NoSuchTask"));
 			Assert.Equal("The task 'NoSuchTask' has not been registered.", error.Message);
+
+			project.RegisterTask("Odd", typeof(OddTask));
+			error = Assert.Throws<ScriptingException>(() => project.CreateTask("Odd"));
+			Assert.Equal("Task 'Odd' constructor could not be found.", error.Message);
 		}
 	}
 }

@@ -441,7 +441,7 @@ namespace JALLELIX.Xml.Scripting
 
             if (o == null)
             {
-                throw new ScriptingException(Strings.TaskConstructorNotFound);
+                throw new ScriptingException(string.Format(CultureInfo.CurrentCulture, Strings.TaskConstructorNotFound, name));
             }
 
             ITask task = o as ITask;
