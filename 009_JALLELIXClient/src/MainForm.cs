@@ -1,0 +1,82 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using JALLELIX.Windows.Forms;
+using JALLELIX.Windows.Forms.Commands;
+
+namespace JALLELIX.Client
+{
+	/// <summary>
+	/// The shell's main window: a command bar filled from the hosted service's band items, and
+	/// the band item controls the service loads docked below it.
+	/// </summary>
+	public class MainForm : FormBase, ICommandBindingsProvider, IBandManagerService
+	{
+		private IClientService service;
+		private CommandBindingCollection commandBindings;
+		private CommandBar commandBar;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="MainForm"/> class.
+		/// </summary>
+		/// <param name="service">The hosted client service, or null when there is none.</param>
+		public MainForm(IClientService service)
+		{
+			this.service = service;
+			this.commandBindings = service != null ? service.CommandBindings : new CommandBindingCollection();
+
+			this.Text = Resources.GetString("Caption_Client");
+			this.ClientSize = new Size(800, 600);
+			this.StartPosition = FormStartPosition.CenterScreen;
+
+			this.commandBar = new CommandBar();
+			this.commandBar.Dock = DockStyle.Top;
+			this.Controls.Add(this.commandBar);
+
+			if (service != null)
+			{
+				CommandBarItem.PopulateToolStrip(this.commandBar, false, service.BandItems, this);
+			}
+		}
+
+		/// <summary>
+		/// Gets the command bar.
+		/// </summary>
+		public CommandBar CommandBar
+		{
+			get { return this.commandBar; }
+		}
+
+		/// <summary>
+		/// Runs the service's load command once the window is shown.
+		/// </summary>
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			this.CommandManager.ExecuteCommand(new ExecuteEventArgs("ESign.Load", null));
+		}
+
+		/// <summary>
+		/// Gets the bindings of the hosted service (Load, Help, CheckUpdates, About).
+		/// </summary>
+		public CommandBindingCollection CommandBindings
+		{
+			get { return this.commandBindings; }
+		}
+
+		/// <summary>
+		/// Creates the control of the given type, docks it below the command bar and gives it the
+		/// focus, so that its command bindings take part in routing.
+		/// </summary>
+		public Control LoadBandItem(string text, string type)
+		{
+			Control control = (Control)Activator.CreateInstance(Type.GetType(type, true));
+			control.Name = text;
+			control.Dock = DockStyle.Fill;
+			this.Controls.Add(control);
+			control.BringToFront();
+			this.ActiveControl = control;
+			return control;
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using JALLELIX.Client;
+using JALLELIX.Windows.Forms;
+using Xunit;
+
+namespace JALLELIX.Tests.Client009
+{
+	[Collection("WinForms")]
+	public class ShellTests
+	{
+		/// <summary>
+		/// Runs the program's Main in an application domain of its own with the program's
+		/// JALLELIX.Client.exe.config, looks at the window once it is idle and closes it.
+		/// </summary>
+		[Fact]
+		public void MainShowsTheWindowAndEndsWhenItCloses()
+		{
+			string bin = AppDomain.CurrentDomain.BaseDirectory;
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = bin;
+			setup.ConfigurationFile = Path.Combine(bin, "JALLELIX.Client.exe.config");
+			AppDomain domain = AppDomain.CreateDomain("JALLELIX.Client", null, setup);
+			try
+			{
+				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
+				string seen = probe.Run();
+
+				Assert.Equal("JALLELIX ESign|icon|", seen);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		public class Probe : MarshalByRefObject
+		{
+			public string Run()
+			{
+				string seen = null;
+				Exception error = null;
+				Thread thread = new Thread(() =>
+				{
+					EventHandler idle = null;
+					idle = delegate
+					{
+						MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
+						if (form == null || !form.Visible)
+							return;
+						Application.Idle -= idle;
+						seen = form.Text
+							+ "|" + (ServiceContainer.Get<IIconService>().GetImageIndex("sign") >= 0 ? "icon" : "no icon")
+							+ "|" + string.Join(",", form.CommandBar.Items.Cast<ToolStripItem>().Select(i => i.Text));
+						form.Close();
+					};
+					Application.Idle += idle;
+					try { Program.Main(); }
+					catch (Exception e) { error = e; }
+				});
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.Start();
+				if (!thread.Join(TimeSpan.FromSeconds(60)))
+					throw new TimeoutException("The program did not end within 60 s.");
+				if (error != null)
+					throw new Exception("Main failed: " + error);
+				return seen;
+			}
+		}
+	}
+}
