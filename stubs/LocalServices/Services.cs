@@ -38,6 +38,7 @@ namespace LocalServices
 			handlers["/tsa"] = tsa.Handle;
 			handlers["/ocsp"] = ocsp.Handle;
 			handlers[TestPki.CrlPath] = crl.Handle;
+			handlers[LicenseService.Path] = LicenseService.Handle;
 
 			listener.Prefixes.Add(BaseUrl);
 		}

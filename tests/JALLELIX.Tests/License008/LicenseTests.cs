@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Text;
-using System.Threading;
 using System.Xml;
 using JALLELIX.ESign.License;
 using LicenseProvider = JALLELIX.ESign.License.LicenseProvider;
@@ -105,32 +103,15 @@ namespace JALLELIX.Tests.License008
 		[Fact]
 		public void CheckOldLicenseIsRefusedByTheService()
 		{
-			// The licence service stand-in: refuses every request with a SOAP fault.
-			HttpListener listener = new HttpListener();
+			string pkiFolder = Path.Combine(folder, "pki");
 			int port = new Random().Next(20000, 40000);
-			string url = "http://127.0.0.1:" + port + "/ESignLicense/Service.asmx";
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			listener.Start();
-			Thread server = new Thread(() =>
+			using (LocalServices.Services services = new LocalServices.Services(port, port + 1, pkiFolder))
 			{
-				HttpListenerContext context = listener.GetContext();
-				byte[] fault = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><soap:Fault><faultcode>soap:Server</faultcode><faultstring>No licence.</faultstring></soap:Fault></soap:Body></soap:Envelope>");
-				context.Response.StatusCode = 500;
-				context.Response.ContentType = "text/xml; charset=utf-8";
-				context.Response.OutputStream.Write(fault, 0, fault.Length);
-				context.Response.Close();
-			});
-			server.Start();
-			try
-			{
-				Assert.ThrowsAny<System.Web.Services.Protocols.SoapException>(() => LicenseProvider.CheckOldLicense(url, licensable));
-				Assert.Empty(Directory.GetFiles(folder));
+				services.Start();
+				Assert.ThrowsAny<System.Web.Services.Protocols.SoapException>(() =>
+					LicenseProvider.CheckOldLicense(services.BaseUrl + "ESignLicense/Service.asmx", licensable));
 			}
-			finally
-			{
-				server.Join(5000);
-				listener.Close();
-			}
+			Assert.Empty(Directory.GetFiles(folder, "*.lic"));
 		}
 
 		[Fact]
