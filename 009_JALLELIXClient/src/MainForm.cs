@@ -40,14 +40,6 @@ namespace JALLELIX.Client
 		}
 
 		/// <summary>
-		/// Gets the command bar.
-		/// </summary>
-		public CommandBar CommandBar
-		{
-			get { return this.commandBar; }
-		}
-
-		/// <summary>
 		/// Runs the service's load command once the window is shown.
 		/// </summary>
 		protected override void OnShown(EventArgs e)

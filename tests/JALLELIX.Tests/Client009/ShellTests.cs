@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using JALLELIX.Client;
 using JALLELIX.Windows.Forms;
+using JALLELIX.Windows.Forms.Commands;
 using Xunit;
 
 namespace JALLELIX.Tests.Client009
@@ -54,7 +55,7 @@ namespace JALLELIX.Tests.Client009
 						Application.Idle -= idle;
 						seen = form.Text
 							+ "|" + (ServiceContainer.Get<IIconService>().GetImageIndex("sign") >= 0 ? "icon" : "no icon")
-							+ "|" + string.Join(",", form.CommandBar.Items.Cast<ToolStripItem>().Select(i => i.Text));
+							+ "|" + string.Join(",", form.Controls.OfType<CommandBar>().Single().Items.Cast<ToolStripItem>().Select(i => i.Text));
 						form.Close();
 					};
 					Application.Idle += idle;
