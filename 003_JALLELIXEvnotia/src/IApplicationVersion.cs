@@ -13,8 +13,11 @@ namespace JALLELIX.Evnotia
 	/// interfaces from that one well-known object. Before each call the client puts the member's
 	/// e-mail and SHA1 password string (HashingHelper.SHA1AsString) into the logical call context
 	/// under "evnotia.username" and "evnotia.password" (CallContext.LogicalSetData); the server
-	/// checks them on every call and throws MemberNotFoundException, MemberAcountLockedException or
-	/// PasswordExpireException.
+	/// checks them on every call and throws MemberNotFoundException (unknown e-mail or wrong
+	/// password), MemberAcountLockedException or PasswordExpireException. The logon itself is a
+	/// SearchMembers(e-mail) call, whose record also gives the credit state. CheckNewVersion and
+	/// ReportLog come without a logon, with the default server's stored user and its password
+	/// only when kept.
 	/// </remarks>
 	public interface IApplicationVersion
 	{

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
-using JALLELIX.Resources;
 using JALLELIX.Security.Cryptography;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Windows.Forms;

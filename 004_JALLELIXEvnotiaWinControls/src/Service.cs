@@ -199,10 +199,9 @@ namespace JALLELIX.Evnotia.WinControls
 			if (File.Exists(sourceFile))
 			{
 				string root = Path.GetPathRoot(destinationFile);
-				// The path root ends in a separator (for "C:\docs\a.tms" it is "C:\"), so the last
-				// character is cut before the drive is passed to the native call. A zero result
-				// from a failed query makes every copy fail the space check.
-				long freeBytes = GetDiskFreeSpace(root.Substring(0, root.Length - 1));
+				// The path root of the destination ("C:\" for "C:\docs\a.tms", "/" on Unix)
+				// names the volume whose free space is asked for.
+				long freeBytes = GetDiskFreeSpace(root);
 
 				FileInfo info = new FileInfo(sourceFile);
 				// The whole source length must be strictly below the free bytes on the destination
@@ -709,24 +708,11 @@ namespace JALLELIX.Evnotia.WinControls
 			}
 		}
 
-		[DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
-		static extern bool GetDiskFreeSpace(string lpRootPathName, out uint lpSectorsPerCluster, out uint lpBytesPerSector, out uint lpNumberOfFreeClusters, out uint lpTotalNumberOfClusters);
-
 		private long GetDiskFreeSpace(string drive)
 		{
-			long result = 0;
-
-			uint sectorsPerCluster, bytesPerSector, freeClusters, clusters;
-
-			if (GetDiskFreeSpace(drive, out sectorsPerCluster, out bytesPerSector, out freeClusters, out clusters))
-			{
-				// The cluster size is multiplied in uint before widening; for example 8 sectors of
-				// 512 bytes give 4096 bytes per cluster, and 1,000,000 free clusters give
-				// 4,096,000,000 bytes once widened to long.
-				result = (long)(sectorsPerCluster * bytesPerSector) * freeClusters;
-			}
-
-			return result;
+			// The framework asks the system (kernel32 GetDiskFreeSpaceEx on Windows, statvfs
+			// elsewhere); the kernel32 P/Invoke this replaced does not exist under Mono.
+			return new DriveInfo(drive).AvailableFreeSpace;
 		}
 
 

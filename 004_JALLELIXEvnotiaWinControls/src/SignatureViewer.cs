@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using JALLELIX.Security.Cryptography;
-using JALLELIX.Security.Cryptography.Asn1;
+using Org.BouncyCastle.Asn1;
 using System.Collections;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Cms;
 using JALLELIX.Security.Cryptography.Tsp;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.X509;
@@ -107,8 +107,8 @@ namespace JALLELIX.Evnotia.WinControls
 
                 // The first certificate is taken as the signer's; common name and serial number
                 // attributes are read from its subject.
-                ArrayList names = signedData.Certificates[0].SubjectDN.GetValues(new DerObjectIdentifier(OID_NAME));
-                ArrayList idNumbers = signedData.Certificates[0].SubjectDN.GetValues(new DerObjectIdentifier(OID_IDNUMBER));
+                IList names = signedData.Certificates[0].SubjectDN.GetValueList(new DerObjectIdentifier(OID_NAME));
+                IList idNumbers = signedData.Certificates[0].SubjectDN.GetValueList(new DerObjectIdentifier(OID_IDNUMBER));
 
                 // A missing attribute gives an empty label rather than an exception.
                 lbl_SignerName.Text = names.Count > 0 ? (string)names[0] : string.Empty;

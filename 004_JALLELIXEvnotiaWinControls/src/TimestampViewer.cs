@@ -1,5 +1,5 @@
 using System.IO;
-using JALLELIX.Security.Cryptography.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Cms;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.Tsp;
 using JALLELIX.Security.Cryptography;

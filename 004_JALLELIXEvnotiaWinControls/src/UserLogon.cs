@@ -7,6 +7,7 @@ using System.ComponentModel;
 namespace JALLELIX.Evnotia.WinControls
 {
 	using JALLELIX.Evnotia.WinControls.Configuration;
+	using JALLELIX.Windows.Forms;
 	
 	/// <summary>
 	/// Provides a user control to input user's information.
