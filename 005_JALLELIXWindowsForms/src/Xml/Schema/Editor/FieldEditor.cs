@@ -6,7 +6,6 @@ namespace JALLELIX.Windows.Forms.Xml.Schema.Editor
 	using System.Drawing;
 	using System.Windows.Forms;
 	using System.Xml.Schema;
-	using JALLELIX.Core;
 	
 	/// <summary>
 	/// Represents a field editor control.
