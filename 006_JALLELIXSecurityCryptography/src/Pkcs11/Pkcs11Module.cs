@@ -25,14 +25,52 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         private List<Pkcs11Session> sessionList = new List<Pkcs11Session>();
         private static TraceSource general;
 
-        [DllImport("kernel32", SetLastError=true)]
-        private static extern IntPtr LoadLibrary(string librayName);
+        /// <summary>
+        /// Where kernel32 exists the library is loaded with LoadLibrary, elsewhere (Linux) with dlopen
+        /// from libdl.
+        /// </summary>
+        private static readonly bool isWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
 
-        [DllImport("kernel32", CharSet=CharSet.Ansi, SetLastError=true)]
-        private static extern IntPtr GetProcAddress(IntPtr hModule, string procedureName);
+        /// <summary>
+        /// The size of the platform's C unsigned long (CK_ULONG): 4 bytes on Windows, the pointer
+        /// size elsewhere (8 bytes on 64-bit Linux).
+        /// </summary>
+        internal static readonly int ULongSize = isWindows ? 4 : IntPtr.Size;
 
-        [DllImport("kernel32.dll", SetLastError=true)]
-        private static extern bool FreeLibrary(IntPtr hModule);
+        private const int RTLD_NOW = 2;
+
+        [DllImport("kernel32", EntryPoint="LoadLibrary", SetLastError=true)]
+        private static extern IntPtr Win32LoadLibrary(string librayName);
+
+        [DllImport("kernel32", EntryPoint="GetProcAddress", CharSet=CharSet.Ansi, SetLastError=true)]
+        private static extern IntPtr Win32GetProcAddress(IntPtr hModule, string procedureName);
+
+        [DllImport("kernel32.dll", EntryPoint="FreeLibrary", SetLastError=true)]
+        private static extern bool Win32FreeLibrary(IntPtr hModule);
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlopen(string fileName, int flags);
+
+        [DllImport("libdl.so.2")]
+        private static extern IntPtr dlsym(IntPtr handle, string symbol);
+
+        [DllImport("libdl.so.2")]
+        private static extern int dlclose(IntPtr handle);
+
+        private static IntPtr LoadLibrary(string librayName)
+        {
+            return isWindows ? Win32LoadLibrary(librayName) : dlopen(librayName, RTLD_NOW);
+        }
+
+        private static IntPtr GetProcAddress(IntPtr hModule, string procedureName)
+        {
+            return isWindows ? Win32GetProcAddress(hModule, procedureName) : dlsym(hModule, procedureName);
+        }
+
+        private static bool FreeLibrary(IntPtr hModule)
+        {
+            return isWindows ? Win32FreeLibrary(hModule) : dlclose(hModule) == 0;
+        }
 
         /// <summary>
         /// Loads the library, checks that C_GetFunctionList exists and returns a non-zero pointer,
@@ -139,21 +177,33 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             {
                 IntPtr ptr;
                 GetSlotList delegateForFunctionPointer = this.GetDelegate<GetSlotList>();
-                int pulCount = 0;
+                IntPtr pulCount = IntPtr.Zero;
                 // The first call passes no buffer and only asks for the slot count. The second
                 // call fills an array of that size, and pulCount is passed again so the driver can
                 // update it.
                 delegateForFunctionPointer(false, IntPtr.Zero, ref pulCount);
-                if (pulCount > 0)
+                if ((int)pulCount > 0)
                 {
-                    int[] numArray = new int[pulCount];
-                    ptr = Marshal.UnsafeAddrOfPinnedArrayElement(numArray, 0);
-                    int num2 = delegateForFunctionPointer(false, ptr, ref pulCount);
-                    if (num2 != 0)
+                    // The slot ids are CK_ULONGs, so the array is laid out in native memory.
+                    ptr = Marshal.AllocHGlobal((int)pulCount * ULongSize);
+                    try
                     {
-                        throw new Pkcs11Exception(num2);
+                        int num2 = delegateForFunctionPointer(false, ptr, ref pulCount);
+                        if (num2 != 0)
+                        {
+                            throw new Pkcs11Exception(num2);
+                        }
+                        int[] numArray = new int[(int)pulCount];
+                        for (int i = 0; i < numArray.Length; i++)
+                        {
+                            numArray[i] = ReadULong(ptr, i);
+                        }
+                        return numArray;
                     }
-                    return numArray;
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
+                    }
                 }
                 // No slots gives an empty array, never null.
                 return new int[0];
@@ -174,10 +224,24 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             try
             {
                 CK_SLOT_INFO ck_slot_info = new CK_SLOT_INFO();
-                int num = this.GetDelegate<GetSlotInfo>()(slotId, ref ck_slot_info);
-                if (num != 0)
+                // Native CK_SLOT_INFO: slotDescription[64], manufacturerID[32], then the CK_ULONG
+                // flags and two 2-byte versions; 128 bytes hold it on every platform.
+                IntPtr pInfo = Marshal.AllocHGlobal(128);
+                try
                 {
-                    throw new Pkcs11Exception(num);
+                    int num = this.GetDelegate<GetSlotInfo>()((IntPtr)slotId, pInfo);
+                    if (num != 0)
+                    {
+                        throw new Pkcs11Exception(num);
+                    }
+                    byte[] description = new byte[64];
+                    Marshal.Copy(pInfo, description, 0, description.Length);
+                    ck_slot_info.slotDescription = System.Text.Encoding.UTF8.GetString(description).TrimEnd(' ', '\0');
+                    ck_slot_info.flags = ReadULong(pInfo + 96, 0);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(pInfo);
                 }
                 return ck_slot_info;
             }
@@ -237,19 +301,19 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             {
                 throw new ObjectDisposedException("Pkcs11Module");
             }
-            int phSession = 0;
+            IntPtr phSession = IntPtr.Zero;
             General.TraceEvent(TraceEventType.Start, 0x186a7, "Slot id {0}", new object[] { slotId });
             try
             {
                 // Flags value 6 is CKF_RW_SESSION | CKF_SERIAL_SESSION (0x02 | 0x04), which
                 // requests a read-write serial session. No application pointer or notify callback
                 // is passed.
-                int num2 = this.GetDelegate<OpenSession>()(slotId, 6, IntPtr.Zero, IntPtr.Zero, out phSession);
+                int num2 = this.GetDelegate<OpenSession>()((IntPtr)slotId, (IntPtr)6, IntPtr.Zero, IntPtr.Zero, out phSession);
                 if (num2 != 0)
                 {
                     throw new Pkcs11Exception(num2);
                 }
-                Pkcs11Session item = new Pkcs11Session(this, phSession);
+                Pkcs11Session item = new Pkcs11Session(this, (int)phSession);
                 lock (this.sessionList)
                 {
                     this.sessionList.Add(item);
@@ -279,7 +343,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             General.TraceEvent(TraceEventType.Start, 0x186a8, "Session id {0}", new object[] { session.Id });
             try
             {
-                int num = this.GetDelegate<CloseSession>()(session.Id);
+                int num = this.GetDelegate<CloseSession>()((IntPtr)session.Id);
                 if (num != 0)
                 {
                     throw new Pkcs11Exception(num);
@@ -327,6 +391,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 functionList.Add(typeof(EncryptInit), "EncryptInit");
                 functionList.Add(typeof(DecryptInit), "DecryptInit");
                 functionList.Add(typeof(Decrypt), "Decrypt");
+                functionList.Add(typeof(Encrypt), "Encrypt");
             }
             Type key = typeof(T);
             // Exported names carry the "C_" prefix, so CloseSession resolves to "C_CloseSession".
@@ -351,23 +416,76 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         /// <summary>
         /// Copies the values one after another into a single unmanaged block and returns its start.
         /// The caller owns the block and must free it with Marshal.FreeHGlobal. For example, three
-        /// 8-byte structures need 24 bytes, and element i starts at offset 8 * i.
+        /// 24-byte structures need 72 bytes, and element i starts at offset 24 * i.
         /// </summary>
-        internal static IntPtr AllocateStructure<T>(params T[] value) where T: struct
+        internal static IntPtr AllocateStructure(params CK_ATTRIBUTE[] value)
         {
-            int cb = Marshal.SizeOf(typeof(T));
+            int cb = RecordSize;
             int length = cb * value.Length;
             IntPtr zero = Marshal.AllocHGlobal(length);
             IntPtr ptrToStructure = zero;
             for (int i = 0; i < value.Length; i++)
             {
-                Marshal.StructureToPtr(value[i], ptrToStructure, false);
+                WriteRecord(ptrToStructure, value[i].type, value[i].pValue, value[i].ulValueLen);
                 // Each element starts cb bytes after the previous one, with no padding between
                 // elements.
-                ptrToStructure = new IntPtr(ptrToStructure.ToInt32() + cb);
+                ptrToStructure = IntPtr.Add(ptrToStructure, cb);
             }
             General.TraceEvent(TraceEventType.Verbose, 0x1adb2, "Total size {0}", new object[] { length });
             return zero;
+        }
+
+        /// <summary>
+        /// Copies the mechanism into unmanaged memory; the caller frees it with Marshal.FreeHGlobal.
+        /// </summary>
+        internal static IntPtr AllocateStructure(CK_MECHANISM value)
+        {
+            IntPtr ptr = Marshal.AllocHGlobal(RecordSize);
+            WriteRecord(ptr, value.mechanism, value.pParameter, value.ulParameterLen);
+            return ptr;
+        }
+
+        /// <summary>
+        /// Reads back the attribute at the given index of a block made by AllocateStructure.
+        /// </summary>
+        internal static CK_ATTRIBUTE ReadAttribute(IntPtr ptr, int index)
+        {
+            IntPtr record = IntPtr.Add(ptr, index * RecordSize);
+            return new CK_ATTRIBUTE(ReadULong(record, 0), Marshal.ReadIntPtr(record, ULongSize), ReadULong(IntPtr.Add(record, ULongSize + IntPtr.Size), 0));
+        }
+
+        /// <summary>
+        /// CK_ATTRIBUTE and CK_MECHANISM are both { CK_ULONG, pointer, CK_ULONG }. Windows packs
+        /// PKCS#11 structures to 1 byte, elsewhere the fields are naturally aligned; with CK_ULONG
+        /// as 4 bytes on Windows and pointer-sized elsewhere both give the pointer at offset
+        /// ULongSize and the length right after it.
+        /// </summary>
+        private static int RecordSize
+        {
+            get { return 2 * ULongSize + IntPtr.Size; }
+        }
+
+        private static void WriteRecord(IntPtr ptr, int type, IntPtr pValue, int length)
+        {
+            WriteULong(ptr, 0, type);
+            Marshal.WriteIntPtr(ptr, ULongSize, pValue);
+            WriteULong(IntPtr.Add(ptr, ULongSize + IntPtr.Size), 0, length);
+        }
+
+        /// <summary>
+        /// Reads the CK_ULONG at the given index of a native CK_ULONG array.
+        /// </summary>
+        internal static int ReadULong(IntPtr ptr, int index)
+        {
+            return ULongSize == 8 ? (int)Marshal.ReadInt64(ptr, index * 8) : Marshal.ReadInt32(ptr, index * 4);
+        }
+
+        private static void WriteULong(IntPtr ptr, int index, int value)
+        {
+            if (ULongSize == 8)
+                Marshal.WriteInt64(ptr, index * 8, (uint)value);
+            else
+                Marshal.WriteInt32(ptr, index * 4, value);
         }
 
         /// <summary>
@@ -383,12 +501,13 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         }
 
         /// <summary>
-        /// Writes a 4-byte integer to native memory. The caller frees it with Marshal.FreeHGlobal.
+        /// Writes a CK_ULONG (ULongSize bytes) to native memory. The caller frees it with
+        /// Marshal.FreeHGlobal.
         /// </summary>
         internal static IntPtr AllocateInteger(int value)
         {
-            IntPtr ptr = Marshal.AllocHGlobal(4);
-            Marshal.WriteInt32(ptr, value);
+            IntPtr ptr = Marshal.AllocHGlobal(ULongSize);
+            WriteULong(ptr, 0, value);
             General.TraceEvent(TraceEventType.Verbose, 0x1adb4, "Value {0}", new object[] { value });
             return ptr;
         }

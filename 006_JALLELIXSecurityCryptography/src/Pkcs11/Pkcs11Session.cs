@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using JALLELIX.Security.Cryptography.X509;
 using System.Runtime.InteropServices;
-using JALLELIX.Security.Cryptography.Asn1.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.IO;
@@ -156,8 +157,8 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             this.certificates = new List<X509Certificate>();
             try
             {
-                CK_ATTRIBUTE attribute1 = new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_CERTIFICATE), 4);
-                CK_ATTRIBUTE attribute2 = new CK_ATTRIBUTE(CKA_CERTIFICATE_TYPE, Pkcs11Module.AllocateInteger(CKC_X_509), 4);
+                CK_ATTRIBUTE attribute1 = new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_CERTIFICATE), Pkcs11Module.ULongSize);
+                CK_ATTRIBUTE attribute2 = new CK_ATTRIBUTE(CKA_CERTIFICATE_TYPE, Pkcs11Module.AllocateInteger(CKC_X_509), Pkcs11Module.ULongSize);
                 // FindObjectsFromAttribute returns at most 256 handles, so a card with more
                 // certificates is listed only in part; objectCount stays 0 when nothing is found.
                 IntPtr hObjects = FindObjectsFromAttribute(new CK_ATTRIBUTE[] { attribute1, attribute2 }, ref objectCount);
@@ -167,7 +168,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 for (int i = 0; i < objectCount; i++)
                 {
-                    int hObject = Marshal.ReadInt32(hObjects, i * 4);
+                    int hObject = Pkcs11Module.ReadULong(hObjects, i);
                     // Two-call pattern: the first call passes a null buffer so the token reports
                     // the value length, the second call fills a buffer of exactly that length.
                     CK_ATTRIBUTE attribute = new CK_ATTRIBUTE(CKA_VALUE, IntPtr.Zero, 0);
@@ -240,7 +241,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 {
                     // pin.Length counts UTF-16 characters, so the length passed to the token
                     // matches the byte count only when every pin character takes one byte.
-                    int result = module.GetDelegate<Login>().Invoke(hSession, isSO ? CKU_SO : CKU_USER, pin, pin.Length);
+                    int result = module.GetDelegate<Login>().Invoke((IntPtr)hSession, (IntPtr)(isSO ? CKU_SO : CKU_USER), pin, (IntPtr)pin.Length);
                     switch (result)
                     {
                         // An already logged-in session counts as success, so a login made earlier
@@ -288,7 +289,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 try
                 {
-                    module.GetDelegate<Logout>().Invoke(hSession);
+                    module.GetDelegate<Logout>().Invoke((IntPtr)hSession);
 
                     // isLogin is cleared only when the Logout call returns, and the token result
                     // is not checked.
@@ -319,7 +320,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100012, "Session id {0}", hSession);
             try
             {
-                int result = module.GetDelegate<SetPIN>().Invoke(hSession, oldPin, oldPin.Length, newPin, newPin.Length);
+                int result = module.GetDelegate<SetPIN>().Invoke((IntPtr)hSession, oldPin, (IntPtr)oldPin.Length, newPin, (IntPtr)newPin.Length);
 
                 if (result == CKR_OK)
                     return true;
@@ -357,7 +358,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 {
                     try
                     {
-                        int result = module.GetDelegate<InitPIN>().Invoke(hSession, newUserPin, newUserPin.Length);
+                        int result = module.GetDelegate<InitPIN>().Invoke((IntPtr)hSession, newUserPin, (IntPtr)newUserPin.Length);
                         // Any non-zero InitPIN result ends in false instead of an exception, and
                         // isLocked stays true even when the reset succeeds.
                         if (result == 0) return true;
@@ -421,7 +422,9 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 // equal a CKM_ digest constant such as CKM_SHA_1 or CKM_SHA256.
                 mechanism.mechanism = Convert.ToInt32(type);
 
-                int result = module.GetDelegate<DigestInit>().Invoke(hSession, ref mechanism);
+                IntPtr pMechanism = Pkcs11Module.AllocateStructure(mechanism);
+                int result = module.GetDelegate<DigestInit>().Invoke((IntPtr)hSession, pMechanism);
+                Marshal.FreeHGlobal(pMechanism);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
                 DigestUpdate digestUpdate = module.GetDelegate<DigestUpdate>();
@@ -432,7 +435,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 bufferLenth = dataStream.Read(buffer, 0, bufferLenth);
                 while (bufferLenth > 0)
                 {
-                    result = digestUpdate(hSession, buffer, bufferLenth);
+                    result = digestUpdate((IntPtr)hSession, buffer, (IntPtr)bufferLenth);
                     if (result != CKR_OK)
                         throw new Pkcs11Exception(result);
                     // bufferLenth is reused as the requested count, so after a short read later
@@ -453,7 +456,9 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                     bufferLenth = 100;
 
                 byte[] digest = new byte[bufferLenth];
-                result = digestFinal(hSession, digest, ref bufferLenth);
+                IntPtr digestLength = (IntPtr)bufferLenth;
+                result = digestFinal((IntPtr)hSession, digest, ref digestLength);
+                bufferLenth = (int)digestLength;
                 // The token writes the real digest length back into bufferLenth, and the array is
                 // cut to it, e.g. 100 bytes shrink to 48 for SHA-384.
                 if (digest.Length > bufferLenth)
@@ -485,7 +490,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100028, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100028, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
             try
             {
                 int hObject = 0;
@@ -511,18 +516,20 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 // signing alike.
                 CK_MECHANISM mechanism = new CK_MECHANISM(CKM_RSA_PKCS, IntPtr.Zero, 0);
 
-                int result = module.GetDelegate<DecryptInit>().Invoke(hSession, ref mechanism, keyId);
+                IntPtr pMechanism = Pkcs11Module.AllocateStructure(mechanism);
+                int result = module.GetDelegate<DecryptInit>().Invoke((IntPtr)hSession, pMechanism, (IntPtr)keyId);
+                Marshal.FreeHGlobal(pMechanism);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                int decryptedDataLength = 0;
+                IntPtr decryptedDataLength = IntPtr.Zero;
                 Decrypt decrypt = module.GetDelegate<Decrypt>();
                 // First call with a null output buffer only asks the token for the output length;
                 // the second call does the real operation.
-                result = decrypt(hSession, encryptedData, encryptedData.Length, null, ref decryptedDataLength);
+                result = decrypt((IntPtr)hSession, encryptedData, (IntPtr)encryptedData.Length, null, ref decryptedDataLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                byte[] decryptedData = new byte[decryptedDataLength];
-                result = decrypt(hSession, encryptedData, encryptedData.Length, decryptedData, ref decryptedDataLength);
+                byte[] decryptedData = new byte[(int)decryptedDataLength];
+                result = decrypt((IntPtr)hSession, encryptedData, (IntPtr)encryptedData.Length, decryptedData, ref decryptedDataLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
                 return decryptedData;
@@ -547,7 +554,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100027, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100027, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
             try
             {
 
@@ -567,16 +574,18 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 CK_MECHANISM mechanism = new CK_MECHANISM(CKM_RSA_PKCS, IntPtr.Zero, 0);
 
-                int result = module.GetDelegate<EncryptInit>().Invoke(hSession, ref mechanism, keyId);
+                IntPtr pMechanism = Pkcs11Module.AllocateStructure(mechanism);
+                int result = module.GetDelegate<EncryptInit>().Invoke((IntPtr)hSession, pMechanism, (IntPtr)keyId);
+                Marshal.FreeHGlobal(pMechanism);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                int encryptedDataLength = 0;
+                IntPtr encryptedDataLength = IntPtr.Zero;
                 Encrypt encrypt = module.GetDelegate<Encrypt>();
-                result = encrypt(hSession, data, data.Length, null, ref encryptedDataLength);
+                result = encrypt((IntPtr)hSession, data, (IntPtr)data.Length, null, ref encryptedDataLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                byte[] encryptedData = new byte[encryptedDataLength];
-                result = encrypt(hSession, data, data.Length, encryptedData, ref encryptedDataLength);
+                byte[] encryptedData = new byte[(int)encryptedDataLength];
+                result = encrypt((IntPtr)hSession, data, (IntPtr)data.Length, encryptedData, ref encryptedDataLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
                 return encryptedData;
@@ -601,7 +610,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100014, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100014, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
             try
             {
                 int hObject = 0;
@@ -642,7 +651,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         /// <returns>DigestInfo verisi</returns>
         private byte[] GetDigestInfo(byte[] digest, string digestAlgorithm)
         {
-            DigestInfo digestInfo = new DigestInfo(new AlgorithmIdentifier(digestAlgorithm), digest);
+            DigestInfo digestInfo = new DigestInfo(new AlgorithmIdentifier(new DerObjectIdentifier(digestAlgorithm), DerNull.Instance), digest);
             return digestInfo.GetEncoded();
         }
 
@@ -659,7 +668,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100015, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100015, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
 
             // The data is hashed here and wrapped in a DER DigestInfo, because raw CKM_RSA_PKCS
             // signs the given bytes as they are and adds no hash or algorithm id.
@@ -685,18 +694,20 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 CK_MECHANISM mechanism = new CK_MECHANISM(CKM_RSA_PKCS, IntPtr.Zero, 0);
 
-                int result = module.GetDelegate<SignInit>().Invoke(hSession, ref mechanism, keyId);
+                IntPtr pMechanism = Pkcs11Module.AllocateStructure(mechanism);
+                int result = module.GetDelegate<SignInit>().Invoke((IntPtr)hSession, pMechanism, (IntPtr)keyId);
+                Marshal.FreeHGlobal(pMechanism);
                 if (result != CKR_OK)
                     throw new Pkcs11Exception(result);
 
 
-                int signatureLength = 0;
+                IntPtr signatureLength = IntPtr.Zero;
                 Sign sign = module.GetDelegate<Sign>();
-                result = sign(hSession, data, data.Length, null, ref signatureLength);
+                result = sign((IntPtr)hSession, data, (IntPtr)data.Length, null, ref signatureLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                byte[] signature = new byte[signatureLength];
-                result = sign(hSession, data, data.Length, signature, ref signatureLength);
+                byte[] signature = new byte[(int)signatureLength];
+                result = sign((IntPtr)hSession, data, (IntPtr)data.Length, signature, ref signatureLength);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
                 return signature;
 
@@ -723,7 +734,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100016, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100016, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
 
             try
             {
@@ -760,7 +771,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100017, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100017, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
 
             // Verify rebuilds the same DigestInfo as Sign, so the algorithm name has to match the
             // one used when signing.
@@ -781,10 +792,12 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 CK_MECHANISM mechanism = new CK_MECHANISM(CKM_RSA_PKCS, IntPtr.Zero, 0);
 
-                int result = module.GetDelegate<VerifyInit>().Invoke(hSession, ref mechanism, keyId);
+                IntPtr pMechanism = Pkcs11Module.AllocateStructure(mechanism);
+                int result = module.GetDelegate<VerifyInit>().Invoke((IntPtr)hSession, pMechanism, (IntPtr)keyId);
+                Marshal.FreeHGlobal(pMechanism);
                 if (result != CKR_OK) throw new Pkcs11Exception(result);
 
-                result = module.GetDelegate<Verify>().Invoke(hSession, data, data.Length, signature, signature.Length);
+                result = module.GetDelegate<Verify>().Invoke((IntPtr)hSession, data, (IntPtr)data.Length, signature, (IntPtr)signature.Length);
                 // A bad signature returns false; every other error is thrown.
                 if (result == CKR_OK) return true;
                 if (result == CKR_SIGNATURE_INVALID) return false;
@@ -811,7 +824,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             if (certificate == null)
                 throw new ArgumentNullException("certificate");
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100018, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100018, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
             try
             {
 
@@ -826,10 +839,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 CK_ATTRIBUTE[] certificateAttributes =
                 {
                     //Type
-                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_CERTIFICATE), 4),
+                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_CERTIFICATE), Pkcs11Module.ULongSize),
 
                     //Format
-                    new CK_ATTRIBUTE(CKA_CERTIFICATE_TYPE, Pkcs11Module.AllocateInteger(CKC_X_509), 4), 
+                    new CK_ATTRIBUTE(CKA_CERTIFICATE_TYPE, Pkcs11Module.AllocateInteger(CKC_X_509), Pkcs11Module.ULongSize), 
 
                     //Store type
                     new CK_ATTRIBUTE(CKA_TOKEN, Pkcs11Module.AllocateBoolean(true), 1), 
@@ -850,10 +863,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 CK_ATTRIBUTE[] publicKeyAttributes =
                 {
                     //Type
-                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_PUBLIC_KEY), 4),
+                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_PUBLIC_KEY), Pkcs11Module.ULongSize),
 
                     //AlgorithmID
-                    new CK_ATTRIBUTE(CKA_KEY_TYPE, Pkcs11Module.AllocateInteger(CKK_RSA), 4), 
+                    new CK_ATTRIBUTE(CKA_KEY_TYPE, Pkcs11Module.AllocateInteger(CKK_RSA), Pkcs11Module.ULongSize), 
                  
                     //Store type
                     new CK_ATTRIBUTE(CKM_RSA_PKCS, Pkcs11Module.AllocateBoolean(true), 1), 
@@ -872,10 +885,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 CK_ATTRIBUTE[] privateKeyAttributes =
                 {
                     //Type
-                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_PRIVATE_KEY), 4),
+                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(CKO_PRIVATE_KEY), Pkcs11Module.ULongSize),
 
                     //Algorithm ID
-                    new CK_ATTRIBUTE(CKA_KEY_TYPE, Pkcs11Module.AllocateInteger(CKK_RSA), 4), 
+                    new CK_ATTRIBUTE(CKA_KEY_TYPE, Pkcs11Module.AllocateInteger(CKK_RSA), Pkcs11Module.ULongSize), 
 
                     //Store type
                     new CK_ATTRIBUTE(CKM_RSA_PKCS, Pkcs11Module.AllocateBoolean(true), 1), 
@@ -936,7 +949,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 throw new ArgumentNullException("certificate");
 
 
-            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100019, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.ToHexString());
+            Pkcs11Module.General.TraceEvent(TraceEventType.Start, 100019, "Session id {0}, certificate id {1}", hSession, certificate.SerialNumber.Value.ToString(16));
             try
             {
                 int hObject = 0;
@@ -954,7 +967,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 int header = GetKeyFromX509Cert(hObject, CKO_PUBLIC_KEY);
                 if (header != 0)
                 {
-                    result = destroyObject(hSession, header);
+                    result = destroyObject((IntPtr)hSession, (IntPtr)header);
                     if (result != CKR_OK)
                         throw new Pkcs11Exception(result);
                 }
@@ -962,19 +975,19 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 header = GetKeyFromX509Cert(hObject, CKO_PRIVATE_KEY);
                 if (header != 0)
                 {
-                    result = destroyObject(hSession, header);
+                    result = destroyObject((IntPtr)hSession, (IntPtr)header);
                     if (result != CKR_OK)
                         throw new Pkcs11Exception(result);
                 }
 
-                result = destroyObject(hSession, hObject);
+                result = destroyObject((IntPtr)hSession, (IntPtr)hObject);
                 // On result 130 the certificate list is reloaded and the destroy retried once with
                 // the handle found in the fresh list.
                 if (result == 130)
                 {
                     LoadCertificates();
                     if (certificateHashIds.TryGetValue(id, out hObject))
-                        result = destroyObject(hSession, hObject);
+                        result = destroyObject((IntPtr)hSession, (IntPtr)hObject);
                 }
 
                 if (result != CKR_OK)
@@ -1023,7 +1036,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 if (certificate != null && attributeType == CKA_SIGN)
                 {
-                    foreach (string subjectDNEntries in certificate.IssuerDN.GetValues())
+                    foreach (string subjectDNEntries in certificate.IssuerDN.GetValueList())
                     {
                         // This issuer check works only for CKA_SIGN with a certificate given; the
                         // two-argument overload never reaches it.
@@ -1049,7 +1062,9 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 IntPtr pTemplate = Pkcs11Module.AllocateStructure(attributes);
 
                 //Parametre
-                int result = createObject(hSession, pTemplate, attributes.Length, ref phObject);
+                IntPtr hObject = (IntPtr)phObject;
+                int result = createObject((IntPtr)hSession, pTemplate, (IntPtr)attributes.Length, ref hObject);
+                phObject = (int)hObject;
 
                 //ptr serbest bırak
                 Marshal.FreeHGlobal(pTemplate);
@@ -1091,7 +1106,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
                 CK_ATTRIBUTE[] attributes =
                 {
-                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(keyType), 4), 
+                    new CK_ATTRIBUTE(CKA_CLASS, Pkcs11Module.AllocateInteger(keyType), Pkcs11Module.ULongSize), 
                     p1
                 };
 
@@ -1106,7 +1121,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 {
                     // Only the first matching key is used when several share the same id and
                     // class.
-                    hkey = Marshal.ReadInt32(objs);
+                    hkey = Pkcs11Module.ReadULong(objs, 0);
                     Marshal.FreeHGlobal(objs);
                 }
 
@@ -1127,10 +1142,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 // The attribute is copied to native memory; only the length written back by the
                 // token is copied out, so value bytes reach the caller through pValue alone.
                 IntPtr pResult = Pkcs11Module.AllocateStructure(new CK_ATTRIBUTE[] { attribute });
-                int result = getAttributeValue(hSession, hObject, pResult, 1);
+                int result = getAttributeValue((IntPtr)hSession, (IntPtr)hObject, pResult, (IntPtr)1);
                 if (result == CKR_OK)
                 {
-                    CK_ATTRIBUTE objResult = (CK_ATTRIBUTE)Marshal.PtrToStructure(pResult, typeof(CK_ATTRIBUTE));
+                    CK_ATTRIBUTE objResult = Pkcs11Module.ReadAttribute(pResult, 0);
                     attribute.ulValueLen = objResult .ulValueLen;
                 }
                 Marshal.FreeHGlobal(pResult);
@@ -1153,23 +1168,26 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 //Parametre
                 IntPtr pTemplate = Pkcs11Module.AllocateStructure(attributes);
 
-                if (module.GetDelegate<FindObjectsInit>().Invoke(hSession, pTemplate, attributes.Length) == CKR_OK)
+                if (module.GetDelegate<FindObjectsInit>().Invoke((IntPtr)hSession, pTemplate, (IntPtr)attributes.Length) == CKR_OK)
                 {
                     FindObjects findObjects = module.GetDelegate<FindObjects>();
-                    // The result buffer holds 256 handles of 4 bytes each; the incoming
+                    // The result buffer holds 256 handles of one CK_ULONG each; the incoming
                     // objectCount is overwritten and does not limit the search.
                     objectCount = 256;
-                    result = Marshal.AllocHGlobal(objectCount * 4);
+                    result = Marshal.AllocHGlobal(objectCount * Pkcs11Module.ULongSize);
+                    IntPtr foundCount = IntPtr.Zero;
+                    int found = findObjects((IntPtr)hSession, result, (IntPtr)objectCount, ref foundCount);
+                    objectCount = (int)foundCount;
                     // On failure or no matches IntPtr.Zero is returned, and callers must free a
                     // non-zero pointer themselves.
-                    if (findObjects(hSession, result, objectCount, ref objectCount) != CKR_OK || objectCount == 0)
+                    if (found != CKR_OK || objectCount == 0)
                     {
                         Marshal.FreeHGlobal(result);
                         result = IntPtr.Zero;
                     }
                     // The find is always finished, since a token allows only one active search per
                     // session.
-                    module.GetDelegate<FindObjectsFinal>().Invoke(hSession);
+                    module.GetDelegate<FindObjectsFinal>().Invoke((IntPtr)hSession);
                 }
 
                 //ptr serbest bırak

@@ -4,7 +4,8 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 {
     /// <summary>
     /// The field layout must match the native attribute record read by the token library; pValue
-    /// points to ulValueLen bytes.
+    /// points to ulValueLen bytes. The record is written to native memory by
+    /// Pkcs11Module.AllocateStructure, with type and ulValueLen as the platform's CK_ULONG.
     /// </summary>
     internal struct CK_ATTRIBUTE
     {
@@ -22,7 +23,8 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
 
     /// <summary>
     /// The field layout must match the native mechanism record; pParameter and its length may be
-    /// zero or zero-length when the mechanism takes no parameter.
+    /// zero or zero-length when the mechanism takes no parameter. Like CK_ATTRIBUTE it is written to
+    /// native memory by Pkcs11Module.AllocateStructure.
     /// </summary>
     internal struct CK_MECHANISM
     {
@@ -36,5 +38,16 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             this.pParameter = pParameter;
             this.ulParameterLen = ulParameterLen;
         }
+    }
+
+    /// <summary>
+    /// The slot information the driver gives for a slot: its description (blank padded) and flags.
+    /// </summary>
+    internal struct CK_SLOT_INFO
+    {
+        public const int CKF_TOKEN_PRESENT = 0x01;
+
+        public string slotDescription;
+        public int flags;
     }
 }
