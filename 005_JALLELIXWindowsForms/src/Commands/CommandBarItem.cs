@@ -446,6 +446,10 @@ namespace JALLELIX.Windows.Forms.Commands {
             PopulateToolStrip( toolStrip, isMenu, commandBarItems, null, null );
         }
 
+        public static void PopulateToolStrip( ToolStrip toolStrip, bool isMenu, params CommandBarItem[] commandBarItems ) {
+            PopulateToolStrip( toolStrip, isMenu, commandBarItems, null, null );
+        }
+
         /// <summary>
         /// Rebuilds the strip from the item definitions and registers each item with the command
         /// manager for idle state updates.

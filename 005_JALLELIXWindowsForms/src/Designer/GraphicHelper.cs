@@ -15,7 +15,7 @@ namespace JALLELIX.Windows.Forms.Designer
 		/// Reuses an existing bounds anchor at the given position, so repeated calls never stack
 		/// duplicate anchors on the object.
 		/// </summary>
-		public static Anchor GetOrCreateAnchor(GraphicObject obj, AnchorPosition position)
+		public static Anchor GetOrCreateAnchor(this GraphicObject obj, AnchorPosition position)
 		{
 			foreach (Anchor anchor in obj.Anchors)
 			{
@@ -33,7 +33,7 @@ namespace JALLELIX.Windows.Forms.Designer
 		/// <summary>
 		/// Same lookup as the positional overload, fixed to the center anchor.
 		/// </summary>
-		public static Anchor GetOrCreateAnchor(GraphicObject obj)
+		public static Anchor GetOrCreateAnchor(this GraphicObject obj)
 		{
 			if (obj == null)
 				throw new ArgumentNullException("obj");

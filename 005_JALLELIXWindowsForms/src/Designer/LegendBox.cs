@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ILOG.Diagrammer.Graphic;
 using ILOG.Diagrammer;
 using ILOG.Diagrammer.GraphLayout;
-using JALLELIX.Designer;
 
 namespace JALLELIX.Windows.Forms.Designer
 {

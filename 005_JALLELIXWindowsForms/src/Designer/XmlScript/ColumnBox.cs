@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 
 using JALLELIX.Xml;
-using JALLELIX.Xml.Schema;
 using JALLELIX.Xml.Scripting;
 using JALLELIX.Xml.Scripting.Tasks;
-using JALLELIX.Xml.Scripting.MicrosoftSqlServer;
 
 using JALLELIX.PropertyBag;
 using JALLELIX.Windows.Forms.Commands;
@@ -17,7 +15,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 	/// </summary>
 	public class ColumnBox : ValueBasedTaskBox<Column>, IEditingPropertyProvider
 	{
-		PropertyBag editingProperties;
+		PropertyBag.PropertyBag editingProperties;
 
 		public ColumnBox()
 		{ }
@@ -61,7 +59,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 			editingProperties.SetValue += delegate { UpdateContent(); };
 		}
 
-		PropertyBag IEditingPropertyProvider.EditingProperties
+		PropertyBag.PropertyBag IEditingPropertyProvider.EditingProperties
 		{
 			get
 			{

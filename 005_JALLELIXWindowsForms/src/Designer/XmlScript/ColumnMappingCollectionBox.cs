@@ -1,7 +1,6 @@
 using System.ComponentModel;
 
 using JALLELIX.Xml;
-using JALLELIX.Xml.Schema;
 using JALLELIX.Xml.Scripting;
 using JALLELIX.Windows.Forms.Commands;
 

@@ -14,6 +14,9 @@ using ILOG.Diagrammer.GraphLayout;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript
 {
+    using Criteria = JALLELIX.Xml.Scripting.Criteria;
+    using CriteriaCollection = JALLELIX.Xml.Scripting.CriteriaCollection;
+
     /// <summary>
     /// Shows a criteria collection as a vertical flow from a start symbol through one collapsed box
     /// per criteria to an exit symbol, and offers New and Delete commands for it.

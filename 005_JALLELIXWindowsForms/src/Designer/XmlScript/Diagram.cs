@@ -5,7 +5,6 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
 
-	using JALLELIX.Core;
 	using JALLELIX.Xml.Scripting;
     using JALLELIX.Windows.Forms.Commands;
 	using ILOG.Diagrammer;

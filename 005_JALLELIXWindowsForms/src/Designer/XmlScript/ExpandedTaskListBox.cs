@@ -5,15 +5,12 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 	using System.Windows.Forms; 
     using System.Collections.Generic;
 
-    using JALLELIX.Core; 
     using JALLELIX.Windows.Forms.Commands;
     using JALLELIX.Xml.Scripting;
 	
     using ILOG.Diagrammer;
     using ILOG.Diagrammer.Graphic;
-    using ILOG.Diagrammer.AutomaticLayout;
 	
-    using AutomaticLayout = JALLELIX.Windows.Forms.AutomaticLayout;
     
     /// <summary>
     /// Summary description for ExpandedTaskListBox.

@@ -11,6 +11,9 @@ using ILOG.Diagrammer.Graphic;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript
 {
+    using Criteria = JALLELIX.Xml.Scripting.Criteria;
+    using CriteriaCollection = JALLELIX.Xml.Scripting.CriteriaCollection;
+
     /// <summary>
     /// Picks and builds the designer box for each script element, and reads task names and
     /// descriptions for display.
@@ -218,7 +221,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
             return conditionBox;
         }
 
-        public static ColumnBox Create(Diagram diagram, DesignContext designContext, Xml.Scripting.Column column)
+        public static ColumnBox Create(Diagram diagram, DesignContext designContext, global::JALLELIX.Xml.Scripting.Column column)
         {
             var columnBox = new ColumnBox();
             columnBox.Initialize(diagram, designContext, column);
@@ -234,7 +237,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
             return parameterBox;
         }
 
-        public static ColumnCollectionBox Create(Diagram diagram, DesignContext designContext, ColumnCollection<Xml.Scripting.Column> columns)
+        public static ColumnCollectionBox Create(Diagram diagram, DesignContext designContext, ColumnCollection<global::JALLELIX.Xml.Scripting.Column> columns)
         {
             var cols = new ColumnCollectionBox();
             cols.Initialize(diagram, designContext, columns);
@@ -242,7 +245,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
             return cols;
         }
 
-        public static ColumnMappingCollectionBox Create(Diagram diagram, DesignContext designContext, ColumnCollection<Xml.Scripting.ColumnMapping> columns)
+        public static ColumnMappingCollectionBox Create(Diagram diagram, DesignContext designContext, ColumnCollection<global::JALLELIX.Xml.Scripting.ColumnMapping> columns)
         {
             var cols = new ColumnMappingCollectionBox();
             cols.Initialize(diagram, designContext, columns);

@@ -7,7 +7,6 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	
-    using JALLELIX.Core;
     using JALLELIX.Windows.Forms;
     using JALLELIX.Xml.Scripting;
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using JALLELIX.Xml;
-using JALLELIX.Xml.Schema;
 using JALLELIX.Xml.Scripting;
 using JALLELIX.Xml.Scripting.Tasks;
 
@@ -16,7 +15,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 	/// </summary>
 	public class ParameterBox : ValueBasedTaskBox<Parameter>, IEditingPropertyProvider
 	{
-		PropertyBag editingProperties;
+		PropertyBag.PropertyBag editingProperties;
 
 		public ParameterBox()
 		{ }
@@ -58,7 +57,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 			editingProperties.SetValue += delegate { UpdateContent(); };
 		}
 
-		PropertyBag IEditingPropertyProvider.EditingProperties
+		PropertyBag.PropertyBag IEditingPropertyProvider.EditingProperties
 		{
 			get
 			{

@@ -4,12 +4,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using JALLELIX.Xml;
-using JALLELIX.Xml.Schema;
 using JALLELIX.Xml.Scripting;
 using JALLELIX.Xml.Scripting.Tasks;
-using JALLELIX.Xml.Scripting.MicrosoftSqlServer;
 using JALLELIX.PropertyBag;
 using JALLELIX.Windows.Forms.Commands;
+using ILOG.Diagrammer;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript
 {

@@ -13,7 +13,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
         /// <summary>
         /// Finds the parent task of the given Object, or null if its not part of a task.
         /// </summary>
-        public static ITaskGraphic FindParentTask(GraphicObject obj)
+        public static ITaskGraphic FindParentTask(this GraphicObject obj)
         {
             if (obj == null)
             {

@@ -14,7 +14,6 @@ using JALLELIX.Xml.Xsl;
 using System.Xml.Schema;
 using System.Xml.XPath;
 using System.Web.Services.Description;
-using JALLELIX.Xml.Schemas;
 using JALLELIX.Configuration;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript
@@ -97,7 +96,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
         {
             // MoveUp
             CommandBinding mo = new CommandBinding(CommandStore.MoveUp);
-            mo.QueryState += delegate(object sender, QueryStateEventArgs e)
+            mo.QueryState += delegate(QueryStateEventArgs e)
             {
                 // Enabled only when something is selected, the selection belongs to a task box,
                 // and that task is not already first; a task not in this list gives -1 and stays
@@ -111,7 +110,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                         e.CanExecute = this.Tasks.IndexOf(box.Task) > 0;
                 }
             };
-            mo.Execute += delegate(object sender, ExecuteEventArgs e)
+            mo.Execute += delegate(ExecuteEventArgs e)
             {
                 ITaskGraphic box = this.Diagram.Selection.PrimarySelection.FindParentTask();
                 // Relies on QueryState having confirmed the index is at least 1, so index - 1 is a
@@ -131,7 +130,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 
             // MoveDown
             CommandBinding md = new CommandBinding(CommandStore.MoveDown);
-            md.QueryState += delegate(object sender, QueryStateEventArgs e)
+            md.QueryState += delegate(QueryStateEventArgs e)
             {
                 e.CanExecute = this.Diagram.Selection.SelectedCount > 0;
                 if (e.CanExecute)
@@ -142,7 +141,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                         e.CanExecute = this.Tasks.IndexOf(box.Task) < this.Tasks.Count - 1;
                 }
             };
-            md.Execute += delegate(object sender, ExecuteEventArgs e)
+            md.Execute += delegate(ExecuteEventArgs e)
             {
                 ITaskGraphic box = this.Diagram.Selection.PrimarySelection.FindParentTask();
                 int index = this.Tasks.IndexOf(box.Task);
@@ -158,7 +157,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 
             // Delete
             CommandBinding d = new CommandBinding(CommandStore.Delete);
-            d.QueryState += delegate(object sender, QueryStateEventArgs e)
+            d.QueryState += delegate(QueryStateEventArgs e)
             {
                 e.CanExecute = this.Diagram.Selection.SelectedCount > 0;
                 if (e.CanExecute)
@@ -172,7 +171,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                         e.CanExecute = true;
                 }
             };
-            d.Execute += delegate(object sender, ExecuteEventArgs e)
+            d.Execute += delegate(ExecuteEventArgs e)
             {
                 ITaskGraphic box = this.Diagram.Selection.PrimarySelection.FindParentTask();
                 int index = this.Tasks.IndexOf(box.Task);
@@ -187,7 +186,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 
 
             CommandBinding ne = new CommandBinding(CommandStore.New);
-            ne.Execute += delegate(object sender, ExecuteEventArgs e)
+            ne.Execute += delegate(ExecuteEventArgs e)
             {
                 using (NewTaskDialog dlg = new NewTaskDialog())
                 {
@@ -214,7 +213,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
             CommandBinding cb = new CommandBinding(CommandStore.TemplateList);
             // Builds one menu level: templates whose category equals the current one become leaf
             // items, deeper categories become one submenu each.
-            cb.PopulateItems += delegate(object sender, PopulateItemsEventArgs e)
+            cb.PopulateItems += delegate(PopulateItemsEventArgs e)
                 {
                     e.Items.Clear();
                     TemplateList templateList = this.GetTemplateList();
@@ -263,7 +262,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                 };
             this.CommandBindings.Add(cb);
             CommandBinding tm = new CommandBinding(CommandStore.Template);
-            tm.Execute += delegate(object sender, ExecuteEventArgs e)
+            tm.Execute += delegate(ExecuteEventArgs e)
                 {
                     Template template = e.Arguments as Template;
                     string s = ProcessTemplate(template);

@@ -12,7 +12,6 @@ using System.Resources;
 
 
 
-using JALLELIX.Xml.Scripting.Architecture;
 
 
 using JALLELIX.Xml.Scripting;

@@ -1,5 +1,4 @@
 using System;
-using JALLELIX.Drawing.Designers;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Windows.Forms.Design;

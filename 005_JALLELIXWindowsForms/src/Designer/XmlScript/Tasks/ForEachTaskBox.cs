@@ -3,13 +3,11 @@ using System.Text;
 using JALLELIX.Windows.Forms.Commands;
 using ILOG.Diagrammer;
 using ILOG.Diagrammer.Graphic;
-using JALLELIX.Windows.Forms.Properties;
 using JALLELIX.Xml.Scripting.Tasks;
 using ILOG.Diagrammer.GraphLayout;
 using JALLELIX.Xml.Scripting;
 using System.Collections;
 using System.Windows.Forms;
-using JALLELIX.Xml.Scripting.Values;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks
 {

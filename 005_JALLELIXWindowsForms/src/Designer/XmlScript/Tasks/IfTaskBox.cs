@@ -6,10 +6,8 @@ using ILOG.Diagrammer.Graphic;
 using ILOG.Diagrammer.GraphLayout;
 using JALLELIX.Windows.Forms.Commands;
 using JALLELIX.Xml.Scripting;
-using JALLELIX.Windows.Forms.Properties;
 using System.Windows.Forms;
 using System.Collections;
-using JALLELIX.Xml.Scripting.Values;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks
 {

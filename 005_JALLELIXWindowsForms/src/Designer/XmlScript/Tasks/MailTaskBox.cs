@@ -3,7 +3,6 @@ using JALLELIX.Windows.Forms.Commands;
 using JALLELIX.Xml.Scripting;
 using JALLELIX.Xml.Scripting.Tasks.Mail;
 using ILOG.Diagrammer;
-using ILOG.Diagrammer.GDF;
 using ILOG.Diagrammer.Graphic;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks

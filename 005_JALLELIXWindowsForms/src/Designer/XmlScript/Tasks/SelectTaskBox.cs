@@ -1,5 +1,4 @@
 using JALLELIX.Xml.Scripting.Tasks;
-using JALLELIX.Xsl;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using JALLELIX.Windows.Forms.Commands;
 using JALLELIX.Xml.Scripting.Tasks;
 using ILOG.Diagrammer;
-using ILOG.Diagrammer.GDF;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks
 {

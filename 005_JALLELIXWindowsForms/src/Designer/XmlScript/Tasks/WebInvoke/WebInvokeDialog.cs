@@ -179,7 +179,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks.WebInvoke
         /// </summary>
         private void InitializeComponent()
         {
-            this.picker = new JALLELIX.Windows.Forms.Designer.XmlScript.Tasks.WebInvoke.WebServicePicker();
+            this.picker = new JALLELIX.Windows.Forms.WebServicePicker();
             this.lblInput = new System.Windows.Forms.Label();
             this.txtInput = new System.Windows.Forms.TextBox();
             this.btnInput = new System.Windows.Forms.Button();
