@@ -189,5 +189,47 @@ namespace JALLELIX.Tests.SchemaEditor005
 				}
 			});
 		}
+		[Fact]
+		public void RenamedNodeRenamesItsElement()
+		{
+			Ui.Run(() =>
+			{
+				using (Form form = new FormBase())
+				{
+					XmlSchemaEditor editor = Load(form, OrderSchema);
+					editor.TreeView.SelectedNode = Node(editor, "Order/Customer");
+					form.ActiveControl = editor.TreeView;
+					Assert.True(CommandManager.ExecuteCommand(new ExecuteEventArgs(CommandStore.RenameComplete, "Client"), editor.TreeView));
+					Assert.IsType<Section>(editor.GetRoot().FindElement("/Order/Client"));
+					Assert.Contains("<xs:element name=\"Client\">", Save(editor));
+				}
+			});
+		}
+
+		[Fact]
+		public void EncryptedSectionKeepsItsAttributeThroughSaveAndReload()
+		{
+			Ui.Run(() =>
+			{
+				using (Form form = new FormBase())
+				{
+					XmlSchemaEditor editor = Load(form, OrderSchema);
+					editor.TreeView.SelectedNode = Node(editor, "Order/Customer");
+					Ui.Find<CheckBox>(Ui.Find<SectionEditor>(editor, "SectionEditor"), "encrypted").Checked = true;
+					string saved = Save(editor);
+
+					using (Form second = new FormBase())
+					{
+						XmlSchemaEditor reloaded = Load(second, saved);
+						reloaded.TreeView.ExpandAll();
+						reloaded.TreeView.SelectedNode = Node(reloaded, "Order/Customer");
+						SectionEditor sectionEditor = Ui.Find<SectionEditor>(reloaded, "SectionEditor");
+						Assert.True(Ui.Find<CheckBox>(sectionEditor, "encrypted").Checked);
+						ListView attributes = Ui.Find<AttributeListView>(sectionEditor, "attributeListView1");
+						Assert.Equal("Encrypted|string|true", string.Join("|", attributes.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text)));
+					}
+				}
+			});
+		}
 	}
 }
