@@ -84,7 +84,7 @@ namespace JALLELIX.Evnotia.WinControls
             base.Verify(contentFilename, cryptedFilename);
             cryptedFileBuffer = System.IO.File.ReadAllBytes(cryptedFilename);
             CMSSignedData signedData = new CMSSignedData();
-            signedData.Load(ContentInfo.GetInstance(cryptedFileBuffer));
+            signedData.Load(ContentInfo.GetInstance(Asn1Object.FromByteArray(cryptedFileBuffer)));
             if (signedData.SignatureCount > 0 &&
                 signedData.Certificates.Count > 0)
             {
@@ -132,7 +132,7 @@ namespace JALLELIX.Evnotia.WinControls
         {
             base.VerifyHash(fileName, fileHash);
             CMSSignedData signedData = new CMSSignedData();
-            signedData.Load(ContentInfo.GetInstance(cryptedFileBuffer));
+            signedData.Load(ContentInfo.GetInstance(Asn1Object.FromByteArray(cryptedFileBuffer)));
 
             // Only detached signatures get the hash source; embedded content is verified as it
             // stands.

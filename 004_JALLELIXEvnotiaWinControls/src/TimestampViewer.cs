@@ -48,7 +48,7 @@ namespace JALLELIX.Evnotia.WinControls
             base.Verify(contentFilename, cryptedFilename);
             byte[] cryptedFileBuffer = System.IO.File.ReadAllBytes(cryptedFilename);
             CMSSignedData signedData = new CMSSignedData();
-            signedData.Load(ContentInfo.GetInstance(cryptedFileBuffer));
+            signedData.Load(ContentInfo.GetInstance(Org.BouncyCastle.Asn1.Asn1Object.FromByteArray(cryptedFileBuffer)));
 
             timestampToken = new TimeStampToken(signedData );
             lbl_Time.Text = timestampToken.TimeStampInfo.GenTime.ToLocalTime().ToString(DateFormat, JALLELIX.Windows.Forms.UserControlBase.Resources.CurrentCulture);

@@ -13,6 +13,9 @@ namespace JALLELIX.Evnotia.WinControls.Configuration
 			this.username = new ConfigurationProperty("username", typeof(string));
 			this.password = new ConfigurationProperty("password", typeof(string));
 			this.keepPassword = new ConfigurationProperty("keepPassword", typeof(bool), false);
+			// The property collection is shared by all instances of the type (Mono adds every
+			// instance's copies again, and then saves defaults), so it is filled once.
+			if (this.Properties.Contains("url")) return;
 			this.Properties.Add(url);
 			this.Properties.Add(username);
 			this.Properties.Add(password);
@@ -95,6 +98,7 @@ namespace JALLELIX.Evnotia.WinControls.Configuration
 			this.cacheFolder = new ConfigurationProperty("cacheFolder", typeof(string), folder);
 			this.defaultServer = new ConfigurationProperty("defaultServer", typeof(string));
 			this.servers = new ConfigurationProperty("servers", typeof(ServerElementCollection));
+			if (this.Properties.Contains("certsPath")) return;
 			this.Properties.Add(this.certsPath);
 			this.Properties.Add(this.cacheFolder);
 			this.Properties.Add(this.defaultServer);

@@ -1,0 +1,125 @@
+using System;
+using System.Windows.Forms;
+using JALLELIX.Evnotia;
+using JALLELIX.Evnotia.WinControls;
+using JALLELIX.Tests.WinForms005;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Tsp;
+using Xunit;
+using SignatureStatus = JALLELIX.Evnotia.WinControls.SignatureStatus;
+
+namespace JALLELIX.Tests.EvnotiaWin004
+{
+	[Collection("WinForms")]
+	public class ConnectionTests
+	{
+		static readonly TestServer server = TestServer.Instance;
+
+		static ConnectionTests()
+		{
+			server.Add("ayse@example.org", "secret1", 7);
+			server.Add("locked@example.org", "secret2", 1);
+			server.Locked.Add("locked@example.org");
+		}
+
+		/// <summary>
+		/// Opens the connection, typing the server, user and password into the logon dialog as a
+		/// user does. Gives the error the dialog shows (and then cancels), or null when it closed.
+		/// </summary>
+		static string LogOn(Connection connection, string username, string password, out bool opened)
+		{
+			Client.Start();
+			string error = null;
+			bool result = false;
+			Ui.Run(() =>
+			{
+				Ui.WhenShown<LogonDialog>(dialog =>
+				{
+					Ui.Find<ComboBox>(dialog, "cmb_ServerUrl").Text = server.Url;
+					Ui.Find<TextBox>(dialog, "txt_UserName").Text = username;
+					Ui.Find<TextBox>(dialog, "txt_Password").Text = password;
+					dialog.AcceptButton.PerformClick();
+					Label message = Ui.Find<Label>(dialog, "lbl_ErrorMessage");
+					if (message.Visible)
+					{
+						error = message.Text;
+						dialog.CancelButton.PerformClick();
+					}
+				});
+				result = connection.Open();
+			});
+			opened = result;
+			return error;
+		}
+
+		static Connection Open()
+		{
+			Connection connection = new Connection(null);
+			bool opened;
+			Assert.Null(LogOn(connection, "ayse@example.org", "secret1", out opened));
+			Assert.True(opened);
+			return connection;
+		}
+
+		[Fact]
+		public void LogonRefusesAWrongPasswordAndReportsALockedAccount()
+		{
+			bool opened;
+			using (Connection connection = new Connection(null))
+			{
+				Assert.Equal("Error_MemberNotFound", LogOn(connection, "ayse@example.org", "wrong", out opened));
+				Assert.False(opened);
+				Assert.Equal("Error_MemberAcountLocked", LogOn(connection, "locked@example.org", "secret2", out opened));
+				Assert.False(opened);
+			}
+		}
+
+		[Fact]
+		public void RatifyGivesATimestampTokenForTheHash()
+		{
+			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(new byte[] { 1, 2, 3 });
+			using (Connection connection = Open())
+			{
+				TimeStampToken token = new TimeStampToken(new CmsSignedData(connection.Ratify(hash, "a.txt.tms")));
+				Assert.Equal(hash, token.TimeStampInfo.GetMessageImprintDigest());
+			}
+		}
+
+		[Fact]
+		public void MobileSignatureIsPendingUntilThePhoneSigns()
+		{
+			using (Connection connection = Open())
+			{
+				string thumbprint;
+				Guid? id = connection.RequestSign("a.txt", "a.txt.sig", new byte[32], "05321234567", out thumbprint);
+				Assert.Equal("00-00", thumbprint);
+				byte[] signature;
+				Assert.Equal(SignatureStatus.Invalid, connection.GetSignature(id.Value, out signature));
+				Assert.Equal(SignatureStatus.Valid, connection.GetSignature(id.Value, out signature));
+				Assert.Equal(id.Value.ToByteArray(), signature);
+			}
+		}
+
+		[Fact]
+		public void CreditStateIsTheMembersBalance()
+		{
+			using (Connection connection = Open())
+			{
+				CreditState state = connection.GetCreditState();
+				Assert.Equal(7, state.Count);
+				Assert.Equal(new DateTime(2030, 1, 31), state.ExpiredAt);
+			}
+		}
+
+		[Fact]
+		public void CheckNewVersionGivesTheInstallerAddress()
+		{
+			using (Connection connection = Open())
+			{
+				string url;
+				Assert.True(connection.CheckNewVersion(out url));
+				Assert.Equal(server.Local.BaseUrl + "setup.exe", url);
+			}
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using JALLELIX.Evnotia.WinControls;
+using JALLELIX.Tests.WinForms005;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.X509.Store;
+using Xunit;
+
+namespace JALLELIX.Tests.EvnotiaWin004
+{
+	[Collection("WinForms")]
+	public class ViewerTests
+	{
+		static string NewFile(string name)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			string file = Path.Combine(folder, name);
+			File.WriteAllText(file, "The contract, as agreed.");
+			return file;
+		}
+
+		/// <summary>
+		/// Verifies the file in its dialog, as Service.VerifyFile does, and waits for the result
+		/// message once the content is hashed. Gives the message and the signer name, if any.
+		/// </summary>
+		static string[] Verify(string path)
+		{
+			Client.Start();
+			string[] shown = null;
+			Ui.Run(() =>
+			{
+				using (Form dialog = path.EndsWith(".tms") ? (Form)new TimestampDialog() : new SignatureDialog())
+				{
+					CryptedFileViewer viewer = dialog is TimestampDialog ? (CryptedFileViewer)((TimestampDialog)dialog).Viewer : ((SignatureDialog)dialog).Viewer;
+					dialog.Show();
+					viewer.Verify(path);
+					LinkLabel message = Ui.Find<LinkLabel>(viewer, "lbl_Message");
+					DateTime end = DateTime.Now.AddSeconds(30);
+					while (!message.Text.StartsWith("Valid") && !message.Text.StartsWith("Invalid") && DateTime.Now < end)
+					{
+						Application.DoEvents();
+						Thread.Sleep(20);
+					}
+					Control[] signer = viewer.Controls.Find("lbl_SignerName", true);
+					shown = new[] { message.Text, signer.Length > 0 ? signer[0].Text : null };
+				}
+			});
+			return shown;
+		}
+
+		[Fact]
+		public void TimestampViewerVerifiesTheTokenAndSeesTheFileChange()
+		{
+			string file = NewFile("a.txt");
+			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file));
+			File.WriteAllBytes(file + ".tms", TestServer.Instance.Token(hash));
+
+			Assert.Equal("Valid: a.txt is unchanged since its time stamp.", Verify(file + ".tms")[0]);
+			File.AppendAllText(file, " And more.");
+			Assert.Equal("Invalid: a.txt has changed. Choose the file", Verify(file + ".tms")[0]);
+		}
+
+		[Fact]
+		public void SignatureViewerShowsTheSignerAndSeesTheFileChange()
+		{
+			string file = NewFile("b.txt");
+			Pkcs12Store store = new Pkcs12Store(File.OpenRead(Path.Combine(TestServer.Instance.Folder, "signer-good.pfx")), "test".ToCharArray());
+			Org.BouncyCastle.X509.X509Certificate certificate = store.GetCertificate("signer-good").Certificate;
+			CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
+			generator.AddSigner(store.GetKey("signer-good").Key, certificate, CmsSignedGenerator.DigestSha256);
+			generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new ArrayList { certificate })));
+			File.WriteAllBytes(file + ".sig", generator.Generate(new CmsProcessableByteArray(File.ReadAllBytes(file)), false).GetEncoded());
+
+			string[] shown = Verify(file + ".sig");
+			Assert.Equal("Valid: b.txt is unchanged since it was signed.", shown[0]);
+			Assert.Equal("LocalServices Test Signer good", shown[1]);
+			File.AppendAllText(file, " And more.");
+			Assert.Equal("Invalid: b.txt has changed. Choose the file", Verify(file + ".sig")[0]);
+		}
+
+		[Fact]
+		public void HistoryListsTheSignatureAndTimestampFilesOfTheFolder()
+		{
+			string file = NewFile("c.txt");
+			File.WriteAllText(file + ".tms", "");
+			File.WriteAllText(Path.ChangeExtension(file, ".pdf.sig"), "");
+			Client.Start();
+			string[] names = null;
+			Ui.Run(() =>
+			{
+				using (HistoryDialog dialog = new HistoryDialog())
+				{
+					dialog.FileList.FolderPath = Path.GetDirectoryName(file);
+					dialog.Show();
+					Application.DoEvents();
+					names = dialog.FileList.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
+				}
+			});
+			Assert.Equal(new[] { "c.pdf.sig", "c.txt.tms" }, names);
+		}
+	}
+}
