@@ -1,5 +1,6 @@
 // Stands in for the outside servers the clients call: one HTTP listener on 127.0.0.1 whose paths
-// lead to the timestamp authority, the OCSP responder and the CRLs, plus the TCP timestamp port.
+// lead to the timestamp authority, the OCSP responder, the CRLs, the licence and version service
+// and the moniker's site, plus the TCP timestamp port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,8 @@ namespace LocalServices
 		private readonly Dictionary<string, Action<HttpListenerContext>> handlers = new Dictionary<string, Action<HttpListenerContext>>(StringComparer.OrdinalIgnoreCase);
 		private readonly TestPki pki;
 		private readonly TimestampAuthority tsa;
+		private readonly VersionService versions;
+		private readonly MonikerService moniker;
 		private readonly int port;
 		private Thread thread;
 
@@ -39,6 +42,15 @@ namespace LocalServices
 			handlers["/ocsp"] = ocsp.Handle;
 			handlers[TestPki.CrlPath] = crl.Handle;
 			handlers[LicenseService.Path] = LicenseService.Handle;
+
+			// The version service shares the licence service's URL; other actions go on to it.
+			versions = new VersionService(BaseUrl);
+			handlers[LicenseService.Path] = versions.Handle;
+			handlers[VersionService.DownloadPath] = versions.HandleDownload;
+			moniker = new MonikerService(BaseUrl, folder);
+			handlers[MonikerService.RequestPath] = moniker.HandleRequest;
+			handlers[MonikerService.FilePath] = moniker.HandleFile;
+			handlers[MonikerService.UploadPath] = moniker.HandleUpload;
 
 			listener.Prefixes.Add(BaseUrl);
 		}
@@ -64,6 +76,16 @@ namespace LocalServices
 		public TestPki Pki
 		{
 			get { return pki; }
+		}
+
+		public VersionService Versions
+		{
+			get { return versions; }
+		}
+
+		public MonikerService Moniker
+		{
+			get { return moniker; }
 		}
 
 		public IDictionary<string, Action<HttpListenerContext>> Handlers
