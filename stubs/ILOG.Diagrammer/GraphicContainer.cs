@@ -2,6 +2,7 @@
 // layout is plain: the graph layout (or, without one, a column) places the children, links are
 // drawn between their anchors, and the container grows to hold its children.
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using ILOG.Diagrammer.Graphic;
@@ -94,10 +95,8 @@ namespace ILOG.Diagrammer
 				if (!(child is Link))
 					breadth = Math.Max(breadth, row ? child.Height : child.Width);
 			float pos = row ? Padding.Left : Padding.Top;
-			foreach (GraphicObject child in Objects)
+			foreach (GraphicObject child in InLinkOrder())
 			{
-				if (child is Link)
-					continue;
 				Rectangle2D b = child.Bounds;
 				if (row)
 				{
@@ -113,6 +112,51 @@ namespace ILOG.Diagrammer
 				}
 				child.Bounds = b;
 			}
+		}
+
+		/// <summary>
+		/// The children (links left out) in the order of the links between them: a child comes
+		/// after the child its incoming link starts from; unlinked children keep their order.
+		/// </summary>
+		private List<GraphicObject> InLinkOrder()
+		{
+			List<GraphicObject> nodes = new List<GraphicObject>();
+			foreach (GraphicObject child in Objects)
+				if (!(child is Link))
+					nodes.Add(child);
+			Dictionary<GraphicObject, GraphicObject> previous = new Dictionary<GraphicObject, GraphicObject>();
+			foreach (GraphicObject child in Objects)
+			{
+				Link link = child as Link;
+				if (link == null || link.Start == null || link.End == null)
+					continue;
+				GraphicObject from = ChildHolding(link.Start.Owner), to = ChildHolding(link.End.Owner);
+				if (from != null && to != null && from != to && !previous.ContainsKey(to))
+					previous[to] = from;
+			}
+			List<GraphicObject> ordered = new List<GraphicObject>();
+			foreach (GraphicObject node in nodes)
+				AddAfterPrevious(node, previous, ordered, 0);
+			return ordered;
+		}
+
+		private static void AddAfterPrevious(GraphicObject node, Dictionary<GraphicObject, GraphicObject> previous, List<GraphicObject> ordered, int depth)
+		{
+			if (ordered.Contains(node))
+				return;
+			GraphicObject before;
+			if (depth < 1000 && previous.TryGetValue(node, out before))
+				AddAfterPrevious(before, previous, ordered, depth + 1);
+			if (!ordered.Contains(node))
+				ordered.Add(node);
+		}
+
+		/// <summary>The direct child that is or holds the object, or null.</summary>
+		private GraphicObject ChildHolding(GraphicObject obj)
+		{
+			while (obj != null && obj.Parent != this)
+				obj = obj.Parent;
+			return obj;
 		}
 
 		/// <summary>Grows to the children (and the text of an auto-sized container), never below MinimumSize.</summary>

@@ -73,9 +73,24 @@ namespace JALLELIX.Tests.Designer005
 			return saved.Run(order).ReturnValue;
 		}
 
-		static ToolStripItem Button(ToolStrip bar, string command)
+		/// <summary>
+		/// Shows the host with the control active and lets the command manager update the bars.
+		/// </summary>
+		static void Activate(Host host, Control control)
 		{
-			return bar.Items.Cast<ToolStripItem>().Single(i => i.Tag is CommandBarItem && ((CommandBarItem)i.Tag).Command == command);
+			host.Show();
+			host.ActiveControl = control;
+			Application.RaiseIdle(System.EventArgs.Empty);
+		}
+
+		static ToolStripButton Button(Control host, string bar, int index)
+		{
+			return Find<ToolStrip>(host, bar).Items.OfType<ToolStripButton>().ElementAt(index);
+		}
+
+		static string NodeOfForEach(Diagram diagram)
+		{
+			return diagram.Content.Objects.OfType<ForEachTaskBox>().Single().NodeBox.Description.Text;
 		}
 
 		[Fact]
@@ -98,6 +113,128 @@ namespace JALLELIX.Tests.Designer005
 					root.Expand();
 					Assert.Equal("Project", root.Text);
 					Assert.Equal(new[] { "SetVariable", "ForEach", "Return" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+				}
+			});
+		}
+	
+
+		[Fact]
+		public void AddsATaskFromTheTaskList()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					Diagram diagram = Find<Diagram>(host, "diagram");
+					Activate(host, diagram);
+					Ui.WhenShown<NewTaskDialog>(dialog =>
+					{
+						ListViewItem item = Find<TaskListView>(dialog, "taskListView1").Items.Cast<ListViewItem>().Single(i => i.Text == "DebugOutput");
+						item.Selected = true;
+						dialog.DialogResult = DialogResult.OK;
+					});
+					ToolStripButton add = Button(host, "commandBar", 0);
+					Assert.True(add.Enabled);
+					add.PerformClick();
+
+					Assert.Equal("DebugOutput", Factory.GetTaskName(((ITaskGraphic)TaskBoxes(diagram).Last()).Task));
+					Assert.Equal(4, host.Designer.EditingProject.Tasks.Count);
+					Assert.True(host.Designer.IsDirty);
+				}
+			});
+		}
+
+		[Fact]
+		public void EditsAPropertyInTheGridAndSavesXmlThatRuns()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					Diagram diagram = Find<Diagram>(host, "diagram");
+					PropertyGrid grid = Find<PropertyGrid>(host, "propertyGrid");
+					host.Show();
+					diagram.Selection.ClearSelection();
+					diagram.Selection.AddSelectedObject(TaskBoxes(diagram)[1]);
+
+					GridItem root = grid.SelectedGridItem;
+					while (root.Parent != null)
+						root = root.Parent;
+					GridItem node = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>().Concat(new[] { c })).Single(i => i.Label == "Node");
+					Assert.Equal("/order/line", node.Value);
+					node.PropertyDescriptor.SetValue(grid.SelectedObject, "/order/line[@price > 3]");
+
+					Assert.Equal("/order/line[@price > 3]", NodeOfForEach(diagram));
+					Assert.Equal(4m, System.Convert.ToDecimal(Run(host.Designer.UpdateProperties())));
+				}
+			});
+		}
+	
+
+		[Fact]
+		public void CodeTabShowsTheXmlAndReparsesItsEdits()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					Diagram diagram = Find<Diagram>(host, "diagram");
+					System.Windows.Forms.TabControl tabs = Find<System.Windows.Forms.TabControl>(host, "tabControl");
+					RichTextBox code = Find<RichTextBox>(host, "codeEditor");
+					host.Show();
+					tabs.SelectedIndex = 1;
+					Assert.True(host.Designer.IsInCodeView);
+					Assert.Contains("<ForEach Node=\"/order/line\">", code.Text);
+
+					code.Text = code.Text.Replace("/order/line", "/order/line[1]");
+					tabs.SelectedIndex = 0;
+
+					Assert.Equal("/order/line[1]", NodeOfForEach(diagram));
+					Assert.Equal(2.5m, System.Convert.ToDecimal(Run(host.Designer.UpdateProperties())));
+				}
+			});
+		}
+
+		[Fact]
+		public void DebuggerPanelStepsThroughTheScript()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					System.Windows.Forms.TabControl tabs = Find<System.Windows.Forms.TabControl>(host, "tabControl");
+					SplitContainer debugger = Find<SplitContainer>(host, "debuggerSplit");
+					Project project = host.Designer.EditingProject;
+					DebugThread thread = new DebugThread();
+					thread.Start += delegate
+					{
+						XmlDocument order = new XmlDocument();
+						order.LoadXml(Order);
+						project.Run(order);
+					};
+					host.Show();
+					tabs.SelectedIndex = 1;
+					host.Designer.DebugThread = thread;
+					Assert.False(debugger.Panel2Collapsed);
+					RichTextBox code = Find<RichTextBox>(host, "codeEditor");
+
+					Activate(host, code);
+					Button(host, "debugCommands", 0).PerformClick();
+					Assert.Equal("/Project/SetVariable[1]/Value", thread.CurrentTaskXPath);
+					Assert.Equal("0", Find<TextBox>(host, "debuggerTaskResult").Text);
+					Assert.Contains("<order>", Find<RichTextBox>(host, "debuggerDataViewer").Text);
+
+					Button(host, "debugCommands", 0).PerformClick();
+					Assert.Equal("/Project/SetVariable[1]", thread.CurrentTaskXPath);
+					Assert.NotNull(Find<PropertyGrid>(host, "debugScopePropertyGrid").SelectedObject);
+
+					Button(host, "debugCommands", 1).PerformClick();
+					Assert.Equal("/Project/ForEach[1]", thread.CurrentTaskXPath);
+
+					Button(host, "debugCommands", 2).PerformClick();
+					Assert.True(thread.Completed);
+					Assert.Null(host.Designer.DebugThread);
+					Assert.True(debugger.Panel2Collapsed);
 				}
 			});
 		}
