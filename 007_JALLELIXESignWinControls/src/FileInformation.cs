@@ -77,8 +77,16 @@ namespace JALLELIX.ESign.WinControls
                 // UseFileAttributes makes the shell answer from the name and the NORMAL attribute
                 // alone, so the type name comes from the extension, not the file contents.
                 SHGFI shfiFlags = SHGFI.UseFileAttributes | SHGFI.TypeName;
-                SHGetFileInfo(fileName, flags, out shinfo, (uint) cfInfo, shfiFlags);
-                result = shinfo.szTypeName;
+                try
+                {
+                    SHGetFileInfo(fileName, flags, out shinfo, (uint) cfInfo, shfiFlags);
+                    result = shinfo.szTypeName;
+                }
+                catch (DllNotFoundException)
+                {
+                    // No shell32 (Mono): the extension names the type.
+                    result = Path.GetExtension(fileName);
+                }
             }
 
             return result;
@@ -103,7 +111,14 @@ namespace JALLELIX.ESign.WinControls
                 int flags = 256;
                 int cfInfo = Marshal.SizeOf(shinfo);
                 SHGFI shfiFlags = SHGFI.Icon | SHGFI.UseFileAttributes;
-                SHGetFileInfo(fileName, flags, out shinfo, (uint) cfInfo, shfiFlags);
+                try
+                {
+                    SHGetFileInfo(fileName, flags, out shinfo, (uint) cfInfo, shfiFlags);
+                }
+                catch (DllNotFoundException)
+                {
+                    // No shell32 (Mono): no icon.
+                }
 
                 // get the icons
                 if (shinfo.hIcon != IntPtr.Zero)

@@ -12,14 +12,25 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		private ConfigurationProperty type;
 		private ConfigurationProperty isDefault;		
 
+		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
+
+		/// <summary>
+		/// Each instance keeps its own properties: Mono shares the base collection among all the
+		/// instances of a type, so values were read back and saved under the wrong properties.
+		/// </summary>
+		protected override ConfigurationPropertyCollection Properties
+		{
+			get { return this.properties; }
+		}
+
 		public FileTransferHandlerElement()
 		{
 			this.type = new ConfigurationProperty( "type", typeof(string), null, ConfigurationPropertyOptions.IsRequired );
 			// With no default given, an absent isDefault attribute reads back as false.
 			this.isDefault = new ConfigurationProperty( "isDefault", typeof(bool) );
 		
-			base.Properties.Add( this.type );
-			base.Properties.Add( this.isDefault );
+			this.Properties.Add( this.type );
+			this.Properties.Add( this.isDefault );
 		}
 
 		public string Type

@@ -16,6 +16,17 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		ConfigurationProperty fileTypes;
 		ConfigurationProperty controlType;
 
+		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
+
+		/// <summary>
+		/// Each instance keeps its own properties: Mono shares the base collection among all the
+		/// instances of a type, so values were read back and saved under the wrong properties.
+		/// </summary>
+		protected override ConfigurationPropertyCollection Properties
+		{
+			get { return this.properties; }
+		}
+
 		/// <summary>
 		/// Both attributes are required, so a configured entry missing either one fails when the
 		/// configuration is loaded.

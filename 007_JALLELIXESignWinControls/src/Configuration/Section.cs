@@ -50,6 +50,17 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		private ConfigurationProperty tempFolder;
 		private ConfigurationProperty logMoniker;
 
+		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
+
+		/// <summary>
+		/// Each instance keeps its own properties: Mono shares the base collection among all the
+		/// instances of a type, so values were read back and saved under the wrong properties.
+		/// </summary>
+		protected override ConfigurationPropertyCollection Properties
+		{
+			get { return this.properties; }
+		}
+
 		public Section()
 		{
 			this.logo = new ConfigurationProperty( "logo", typeof(string), "logo" );
