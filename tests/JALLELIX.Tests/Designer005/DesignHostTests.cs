@@ -113,6 +113,9 @@ namespace JALLELIX.Tests.Designer005
 					root.Expand();
 					Assert.Equal("Project", root.Text);
 					Assert.Equal(new[] { "SetVariable", "ForEach", "Return" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+					tree.SelectedNode = root.Nodes[1];
+					Assert.Same(boxes[1], diagram.Selection.PrimarySelection);
 				}
 			});
 		}

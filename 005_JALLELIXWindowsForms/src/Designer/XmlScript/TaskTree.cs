@@ -114,7 +114,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 					}
 				}
 				var task = ScriptingHelper.FindParentTask(obj);
-				if (task != null && task == node.Task)
+				if (task != null && task.Task == node.Task)
 				{
 					diagram.Selection.AddSelectedObject(obj);
 					break;
