@@ -29,9 +29,10 @@ namespace ILOG.Diagrammer
 			return selected.ToArray();
 		}
 
+		/// <summary>Objects that cannot be selected are left out.</summary>
 		public void AddSelectedObject(GraphicObject obj)
 		{
-			if (obj == null || selected.Contains(obj))
+			if (obj == null || !obj.CanSelect || selected.Contains(obj))
 				return;
 			selected.Add(obj);
 			view.OnSelectionChanged();
