@@ -11,7 +11,7 @@ using JALLELIX.Windows.Forms;
 namespace JALLELIX.ESign.WinControls
 {
 	/// <summary>
-	/// Imports a certificate with its private key from a PKCS#12 (.pfx, .p12) file onto the token
+	/// Imports a certificate with its private key from a PKCS#12 (.pfx, .p12) file onto a token
 	/// of a PKCS#11 library; OK does the import and stays open when it fails.
 	/// </summary>
 	public class CertificateImporterDialog : DialogBase
@@ -24,7 +24,10 @@ namespace JALLELIX.ESign.WinControls
 		private System.Windows.Forms.TextBox txt_Password;
 		private System.Windows.Forms.Label lbl_PinCode;
 		private System.Windows.Forms.TextBox txt_PinCode;
+		private System.Windows.Forms.Label lbl_Token;
+		private System.Windows.Forms.ComboBox cmb_Token;
 		private string pkcs11Library;
+		private Pkcs11Store store = new Pkcs11Store();
 
 		public CertificateImporterDialog()
 		{
@@ -40,6 +43,20 @@ namespace JALLELIX.ESign.WinControls
 		{
 			get { return pkcs11Library; }
 			set { pkcs11Library = value; }
+		}
+
+		/// <summary>
+		/// Lists the tokens of the library; the first is chosen.
+		/// </summary>
+		protected override void OnLoad( EventArgs e )
+		{
+			base.OnLoad( e );
+			if( !String.IsNullOrEmpty( pkcs11Library ) )
+			{
+				cmb_Token.Items.AddRange( store.LoadLibrary( pkcs11Library ) );
+				if( cmb_Token.Items.Count > 0 )
+					cmb_Token.SelectedIndex = 0;
+			}
 		}
 
 		private void Browse_Click( object sender, EventArgs e )
@@ -64,6 +81,13 @@ namespace JALLELIX.ESign.WinControls
 			{
 				MessageWindow.ShowLocalized( this, "Error_", "InputFileNotFound", "InputFileNotFound_Title", MessageBoxButtons.OK, MessageBoxIcon.Error );
 				txt_File.Focus();
+				args.Cancel = true;
+				return;
+			}
+			if( cmb_Token.SelectedIndex == -1 )
+			{
+				MessageWindow.ShowLocalized( this, "Error_", "TokenNotSelected", "TokenNotSelected_Title", MessageBoxButtons.OK, MessageBoxIcon.Error );
+				cmb_Token.Focus();
 				args.Cancel = true;
 				return;
 			}
@@ -96,9 +120,7 @@ namespace JALLELIX.ESign.WinControls
 
 			try
 			{
-				Pkcs11Store store = new Pkcs11Store();
-				store.LoadLibrary( pkcs11Library );
-				store.ImportCertificate( new JALLELIX.Security.Cryptography.X509.X509Certificate( pfx.RawData ), key, pin );
+				store.ImportCertificate( (string)cmb_Token.SelectedItem, new JALLELIX.Security.Cryptography.X509.X509Certificate( pfx.RawData ), key, pin );
 			}
 			catch( WrongPINException )
 			{
@@ -126,17 +148,19 @@ namespace JALLELIX.ESign.WinControls
 			this.txt_Password = new System.Windows.Forms.TextBox();
 			this.lbl_PinCode = new System.Windows.Forms.Label();
 			this.txt_PinCode = new System.Windows.Forms.TextBox();
+			this.lbl_Token = new System.Windows.Forms.Label();
+			this.cmb_Token = new System.Windows.Forms.ComboBox();
 			((System.ComponentModel.ISupportInitialize)(this.localization)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.commands)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// ButtonOK
 			// 
-			this.ButtonOK.Location = new System.Drawing.Point( 232, 118 );
+			this.ButtonOK.Location = new System.Drawing.Point( 232, 147 );
 			// 
 			// ButtonCancel
 			// 
-			this.ButtonCancel.Location = new System.Drawing.Point( 313, 118 );
+			this.ButtonCancel.Location = new System.Drawing.Point( 313, 147 );
 			// 
 			// lbl_File
 			// 
@@ -200,11 +224,30 @@ namespace JALLELIX.ESign.WinControls
 			this.txt_PinCode.TabIndex = 8;
 			this.txt_PinCode.UseSystemPasswordChar = true;
 			// 
+			// lbl_Token
+			// 
+			this.lbl_Token.Location = new System.Drawing.Point( 12, 104 );
+			this.lbl_Token.Name = "lbl_Token";
+			this.localization.SetResourceKey( this.lbl_Token, "Label_Token" );
+			this.lbl_Token.Size = new System.Drawing.Size( 100, 23 );
+			this.lbl_Token.TabIndex = 9;
+			this.lbl_Token.Text = "Token";
+			// 
+			// cmb_Token
+			// 
+			this.cmb_Token.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cmb_Token.Location = new System.Drawing.Point( 118, 101 );
+			this.cmb_Token.Name = "cmb_Token";
+			this.cmb_Token.Size = new System.Drawing.Size( 189, 21 );
+			this.cmb_Token.TabIndex = 10;
+			// 
 			// CertificateImporterDialog
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF( 6F, 13F );
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.ClientSize = new System.Drawing.Size( 400, 153 );
+			this.ClientSize = new System.Drawing.Size( 400, 182 );
+			this.Controls.Add( this.cmb_Token );
+			this.Controls.Add( this.lbl_Token );
 			this.Controls.Add( this.txt_PinCode );
 			this.Controls.Add( this.lbl_PinCode );
 			this.Controls.Add( this.txt_Password );

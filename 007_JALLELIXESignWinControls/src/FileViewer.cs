@@ -147,9 +147,7 @@ namespace JALLELIX.ESign.WinControls
       try
       {
         Service.ESignSection.Settings["pnl_Main.SplitterDistance"] = pnl_Main.SplitterDistance.ToString();
-        // Full: Mono's Modified mode leaves out the unchanged child elements (timestamp,
-        // contentHandlers, fileTransfers), so they would be lost from the file.
-        Service.Configuration.Save(ConfigurationSaveMode.Full);
+        Service.Configuration.Save();
       }
       catch
       {

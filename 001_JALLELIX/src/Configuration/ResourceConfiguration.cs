@@ -35,6 +35,15 @@ namespace JALLELIX.Configuration
             }
         }
 
+        /// <summary>
+        /// The section is always written whole: in Modified mode Mono leaves out the assemblies
+        /// when only the language changed.
+        /// </summary>
+        protected override string SerializeSection(ConfigurationElement parentElement, string name, ConfigurationSaveMode saveMode)
+        {
+            return base.SerializeSection(parentElement, name, ConfigurationSaveMode.Full);
+        }
+
         [ConfigurationProperty("assemblies")]
         public AssemblyElementCollection Assemblies
         {

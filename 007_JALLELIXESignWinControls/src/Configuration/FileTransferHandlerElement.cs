@@ -12,25 +12,17 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		private ConfigurationProperty type;
 		private ConfigurationProperty isDefault;		
 
-		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
-
-		/// <summary>
-		/// Each instance keeps its own properties: Mono shares the base collection among all the
-		/// instances of a type, so values were read back and saved under the wrong properties.
-		/// </summary>
-		protected override ConfigurationPropertyCollection Properties
-		{
-			get { return this.properties; }
-		}
-
 		public FileTransferHandlerElement()
 		{
 			this.type = new ConfigurationProperty( "type", typeof(string), null, ConfigurationPropertyOptions.IsRequired );
 			// With no default given, an absent isDefault attribute reads back as false.
 			this.isDefault = new ConfigurationProperty( "isDefault", typeof(bool) );
 		
-			this.Properties.Add( this.type );
-			this.Properties.Add( this.isDefault );
+			// The property collection is shared by all instances of the type (Mono adds every
+			// instance's copies again, and then saves defaults), so it is filled once.
+			if (this.Properties.Contains("type")) return;
+			base.Properties.Add( this.type );
+			base.Properties.Add( this.isDefault );
 		}
 
 		public string Type

@@ -16,17 +16,6 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		ConfigurationProperty fileTypes;
 		ConfigurationProperty controlType;
 
-		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
-
-		/// <summary>
-		/// Each instance keeps its own properties: Mono shares the base collection among all the
-		/// instances of a type, so values were read back and saved under the wrong properties.
-		/// </summary>
-		protected override ConfigurationPropertyCollection Properties
-		{
-			get { return this.properties; }
-		}
-
 		/// <summary>
 		/// Both attributes are required, so a configured entry missing either one fails when the
 		/// configuration is loaded.
@@ -36,6 +25,9 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			fileTypes = new ConfigurationProperty("fileTypes", typeof(string), null, ConfigurationPropertyOptions.IsRequired);
 			controlType = new ConfigurationProperty("controlType", typeof(string), null, ConfigurationPropertyOptions.IsRequired);
 
+			// The property collection is shared by all instances of the type (Mono adds every
+			// instance's copies again, and then saves defaults), so it is filled once.
+			if (this.Properties.Contains("fileTypes")) return;
 			Properties.Add(fileTypes);
 			Properties.Add(controlType);
 		}

@@ -50,17 +50,6 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		private ConfigurationProperty tempFolder;
 		private ConfigurationProperty logMoniker;
 
-		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
-
-		/// <summary>
-		/// Each instance keeps its own properties: Mono shares the base collection among all the
-		/// instances of a type, so values were read back and saved under the wrong properties.
-		/// </summary>
-		protected override ConfigurationPropertyCollection Properties
-		{
-			get { return this.properties; }
-		}
-
 		public Section()
 		{
 			this.logo = new ConfigurationProperty( "logo", typeof(string), "logo" );
@@ -93,6 +82,9 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			this.tempFolder = new ConfigurationProperty( "tempFolder", typeof(string), string.Empty );
 			this.logMoniker = new ConfigurationProperty( "logMoniker", typeof(bool), false );
 
+			// The property collection is shared by all instances of the type (Mono adds every
+			// instance's copies again, and then saves defaults), so it is filled once.
+			if (this.Properties.Contains("logo")) return;
 			this.Properties.Add( this.logo );
 			this.Properties.Add( this.certificatePath );
 			this.Properties.Add( this.bindItemTitle );
@@ -119,6 +111,16 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			this.Properties.Add( this.defaultTimestampTypeValue );
 			this.Properties.Add( this.tempFolder );
 			this.Properties.Add( this.logMoniker );
+		}
+
+		/// <summary>
+		/// The section is always written whole: in Modified mode Mono leaves out the child elements
+		/// not changed since loading (timestamp, handlers, PKCS#11 libraries), which the next
+		/// start would then miss.
+		/// </summary>
+		protected override string SerializeSection( ConfigurationElement parentElement, string name, ConfigurationSaveMode saveMode )
+		{
+			return base.SerializeSection( parentElement, name, ConfigurationSaveMode.Full );
 		}
 
 		/// <summary>

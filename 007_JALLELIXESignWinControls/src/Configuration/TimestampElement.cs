@@ -13,17 +13,6 @@ namespace JALLELIX.ESign.WinControls.Configuration
 		private ConfigurationProperty username;
 		private ConfigurationProperty password;
 
-		private ConfigurationPropertyCollection properties = new ConfigurationPropertyCollection();
-
-		/// <summary>
-		/// Each instance keeps its own properties: Mono shares the base collection among all the
-		/// instances of a type, so values were read back and saved under the wrong properties.
-		/// </summary>
-		protected override ConfigurationPropertyCollection Properties
-		{
-			get { return this.properties; }
-		}
-
 		public TimestampElement()
 		{
 			this.serverUrl = new ConfigurationProperty( "serverUrl", typeof(string), "http://ts.e-guven.com", ConfigurationPropertyOptions.IsRequired );
@@ -31,10 +20,13 @@ namespace JALLELIX.ESign.WinControls.Configuration
 			this.username = new ConfigurationProperty( "username", typeof(string), "TIMESTAMP_USERNAME_PLACEHOLDER", ConfigurationPropertyOptions.IsRequired );
 			this.password = new ConfigurationProperty( "password", typeof(string), "TIMESTAMP_PASSWORD_PLACEHOLDER", ConfigurationPropertyOptions.IsRequired );
 		
-			this.Properties.Add( this.serverUrl );
-			this.Properties.Add( this.policyOid );
-			this.Properties.Add( this.username );
-			this.Properties.Add( this.password );
+			// The property collection is shared by all instances of the type (Mono adds every
+			// instance's copies again, and then saves defaults), so it is filled once.
+			if (this.Properties.Contains("serverUrl")) return;
+			base.Properties.Add( this.serverUrl );
+			base.Properties.Add( this.policyOid );
+			base.Properties.Add( this.username );
+			base.Properties.Add( this.password );
 		}
 
 		public string ServerUrl

@@ -30,7 +30,7 @@ namespace JALLELIX.Tests.Client009
 				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
 				string seen = probe.Run();
 
-				Assert.Equal("JALLELIX ESign|icon|", seen);
+				Assert.Equal("JALLELIX ESign|icon|Open,,Sign,Extract,,Settings,,Help", seen);
 			}
 			finally
 			{
