@@ -13,13 +13,9 @@ namespace JALLELIX.Tests.EvnotiaWin004
 	[Collection("WinForms")]
 	public class ConnectionTests
 	{
-		static readonly TestServer server = TestServer.Instance;
-
-		static ConnectionTests()
+		static TestServer server
 		{
-			server.Add("ayse@example.org", "secret1", 7);
-			server.Add("locked@example.org", "secret2", 1);
-			server.Locked.Add("locked@example.org");
+			get { return TestServer.Instance; }
 		}
 
 		/// <summary>
@@ -64,6 +60,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void LogonRefusesAWrongPasswordAndReportsALockedAccount()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			bool opened;
 			using (Connection connection = new Connection(null))
 			{
@@ -77,6 +75,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void RatifyGivesATimestampTokenForTheHash()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(new byte[] { 1, 2, 3 });
 			using (Connection connection = Open())
 			{
@@ -88,6 +88,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void MobileSignatureIsPendingUntilThePhoneSigns()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			using (Connection connection = Open())
 			{
 				string thumbprint;
@@ -103,6 +105,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void CreditStateIsTheMembersBalance()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			using (Connection connection = Open())
 			{
 				CreditState state = connection.GetCreditState();
@@ -114,6 +118,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void CheckNewVersionGivesTheInstallerAddress()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			using (Connection connection = Open())
 			{
 				string url;

@@ -18,7 +18,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 {
 	/// <summary>
 	/// The least of the Evnotia server that Connection calls, on a remoting HTTP channel on
-	/// 127.0.0.1: members checked from the call context, Ratify through the LocalServices test
+	/// 127.0.0.1: two members (one locked) checked from the call context, Ratify through the LocalServices test
 	/// TSA, a signature request that waits one poll, the version query. Other members are not
 	/// served.
 	/// </summary>
@@ -30,8 +30,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		public readonly LocalServices.Services Local;
 		public readonly string Folder = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"));
 		public readonly string Url;
-		public readonly Dictionary<string, Member> Members = new Dictionary<string, Member>(StringComparer.OrdinalIgnoreCase);
-		public readonly HashSet<string> Locked = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, Member> Members = new Dictionary<string, Member>(StringComparer.OrdinalIgnoreCase);
+		readonly HashSet<string> Locked = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public readonly Version Latest = new Version(99, 0);
 		readonly LocalServices.TimestampAuthority tsa;
 		readonly Dictionary<Guid, int> polls = new Dictionary<Guid, int>();
@@ -70,6 +70,10 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			ChannelServices.RegisterChannel(channel, false);
 			RemotingServices.Marshal(this, "EvnotiaWin004.rem");
 			Url = channel.GetUrlsForUri("EvnotiaWin004.rem")[0];
+
+			Add("ayse@example.org", "secret1", 7);
+			Add("locked@example.org", "secret2", 1);
+			Locked.Add("locked@example.org");
 		}
 
 		public override object InitializeLifetimeService()
@@ -77,7 +81,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			return null;
 		}
 
-		public Member Add(string email, string password, int credits)
+		Member Add(string email, string password, int credits)
 		{
 			Member member = new Member();
 			member.Email = email;

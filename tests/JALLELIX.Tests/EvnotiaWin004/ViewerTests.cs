@@ -57,6 +57,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void TimestampViewerVerifiesTheTokenAndSeesTheFileChange()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			string file = NewFile("a.txt");
 			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file));
 			File.WriteAllBytes(file + ".tms", TestServer.Instance.Token(hash));
@@ -69,6 +71,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void SignatureViewerShowsTheSignerAndSeesTheFileChange()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			string file = NewFile("b.txt");
 			Pkcs12Store store = new Pkcs12Store(File.OpenRead(Path.Combine(TestServer.Instance.Folder, "signer-good.pfx")), "test".ToCharArray());
 			Org.BouncyCastle.X509.X509Certificate certificate = store.GetCertificate("signer-good").Certificate;
@@ -87,6 +91,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void HistoryListsTheSignatureAndTimestampFilesOfTheFolder()
 		{
+			if (Isolated.Elsewhere(this))
+				return;
 			string file = NewFile("c.txt");
 			File.WriteAllText(file + ".tms", "");
 			File.WriteAllText(Path.ChangeExtension(file, ".pdf.sig"), "");

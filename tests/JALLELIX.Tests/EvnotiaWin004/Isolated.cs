@@ -1,0 +1,61 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace JALLELIX.Tests.EvnotiaWin004
+{
+	/// <summary>
+	/// Runs this folder's tests in an application domain of their own with the test
+	/// configuration. Under Mono, once any test in the process has made a SOAP client call,
+	/// System.Web's configuration manager answers ConfigurationManager.GetSection and the
+	/// application's sections (resources, evnotia.wincontrols) read as missing.
+	/// </summary>
+	public class Isolated : MarshalByRefObject
+	{
+		const string DomainName = "EvnotiaWin004";
+		static readonly object gate = new object();
+		static Isolated runner;
+
+		/// <summary>
+		/// Outside the test domain, runs the calling test method there and gives true (the caller
+		/// returns); inside it, gives false (the caller goes on with its body).
+		/// </summary>
+		public static bool Elsewhere(object test, [CallerMemberName] string method = null)
+		{
+			if (AppDomain.CurrentDomain.FriendlyName == DomainName)
+				return false;
+			lock (gate)
+			{
+				if (runner == null)
+				{
+					AppDomainSetup setup = new AppDomainSetup();
+					setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+					setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+					AppDomain domain = AppDomain.CreateDomain(DomainName, null, setup);
+					runner = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);
+				}
+			}
+			runner.Invoke(test.GetType().FullName, method);
+			return true;
+		}
+
+		public void Invoke(string type, string method)
+		{
+			Type testType = typeof(Isolated).Assembly.GetType(type, true);
+			try
+			{
+				testType.GetMethod(method).Invoke(Activator.CreateInstance(testType), null);
+			}
+			catch (TargetInvocationException e)
+			{
+				// The failure crosses back as a plain exception, whatever its own type.
+				throw new Exception(e.InnerException.ToString());
+			}
+		}
+
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+	}
+}
