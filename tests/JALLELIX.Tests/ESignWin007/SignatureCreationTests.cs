@@ -1,5 +1,5 @@
 using System.IO;
-using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Org.BouncyCastle.Asn1;
@@ -8,26 +8,27 @@ using JALLELIX.ESign.WinControls;
 using JALLELIX.Security.Cryptography;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.X509.Store;
-using JALLELIX.Tests.Crypto006;
+using JALLELIX.Tests.Pkcs11006;
 using JALLELIX.Tests.WinForms005;
 using JALLELIX.Windows.Forms.Wizard;
 using Xunit;
 
 namespace JALLELIX.Tests.ESignWin007
 {
-	[Collection("WinForms")]
-	public class SignatureCreationTests : IClassFixture<TestPki>
+	[Collection("SoftHSM2")]
+	public class SignatureCreationTests : IClassFixture<SoftHsmToken>
 	{
-		readonly TestPki pki;
+		readonly SoftHsmToken token;
 
-		public SignatureCreationTests(TestPki pki)
+		public SignatureCreationTests(SoftHsmToken token)
 		{
-			this.pki = pki;
+			this.token = token;
 		}
 
 		/// <summary>
-		/// Behind the licence check: no Signing handler is hooked here, as FileViewer.SignFile
-		/// hooks the check.
+		/// Behind the licence check (FileViewer.SignFile hooks it; no Signing handler here): the
+		/// certificate is chosen from the PKCS#11 store of the configured SoftHSM2 library, its
+		/// PIN is asked on its page, and the token signs.
 		/// </summary>
 		[Fact]
 		public void WizardWalksItsPagesAndCompleteFileSignatureWritesAValidCms()
@@ -35,46 +36,64 @@ namespace JALLELIX.Tests.ESignWin007
 			byte[] content = Encoding.UTF8.GetBytes("ESignWin007 content");
 			string file = Path.Combine(Path.GetTempPath(), "esignwin007-sign.txt");
 			File.WriteAllBytes(file, content);
-			Ui.Run(() =>
+			Service service = ServiceContainer.Get<Service>();
+			service.ESignSection.PKCS11Libraries["SoftHSM2"] = SoftHsmToken.Module;
+			CMSSignedData signed = null;
+			try
 			{
-				using (Form form = new Form())
+				Ui.Run(() =>
 				{
-					SignatureCreation creation = new SignatureCreation();
-					creation.Dock = DockStyle.Fill;
-					form.Controls.Add(creation);
-					form.Show();
-					Application.DoEvents();
-
-					creation.InputFilename = file;
-					// The certificate comes from a store, which gives its chain to the signature.
-					X509CertificateCollectionStore store = new X509CertificateCollectionStore();
-					store.Add(pki.Signer.Clone(store));
-					store.Add(pki.Root);
-					creation.SigningCertificate = store[0];
-					Wizard wizard = Ui.Find<Wizard>(creation, "signatureWizard");
-					Assert.Equal("page_Initialized", wizard.Page.Name);
-
-					wizard.NextButton.PerformClick();
-					Assert.Equal("page_TrackInfo", wizard.Page.Name);
-					wizard.NextButton.PerformClick();
-					Assert.Equal("page_Finished", wizard.Page.Name);
-					Assert.True(wizard.FinishButton.Visible);
-
-					CMSSignedData loaded = new CMSSignedData();
-					loaded.Load(ContentInfo.GetInstance(Asn1Object.FromByteArray(creation.SignedData.Save().GetEncoded())));
-					using (Stream stream = loaded.Content.Source.CreateNewStream())
-					using (MemoryStream copy = new MemoryStream())
+					using (Form form = new Form())
 					{
-						stream.CopyTo(copy);
-						Assert.Equal(content, copy.ToArray());
+						SignatureCreation creation = new SignatureCreation();
+						creation.Dock = DockStyle.Fill;
+						form.Controls.Add(creation);
+						form.Show();
+						Application.DoEvents();
+						try
+						{
+							creation.InputFilename = file;
+							Ui.WhenShown(f => f.Text == "Select a certificate", f => f.DialogResult = DialogResult.OK);
+							Ui.Find<Button>(creation, "btn_Choose").PerformClick();
+							Assert.Equal(token.Certificate, creation.SigningCertificate);
+
+							Wizard wizard = Ui.Find<Wizard>(creation, "signatureWizard");
+							wizard.NextButton.PerformClick();
+							Assert.Equal("page_TrackInfo", wizard.Page.Name);
+							wizard.NextButton.PerformClick();
+							Assert.Equal("page_PinCode", wizard.Page.Name);
+							Ui.Find<TextBox>(creation, "txt_PinCode").Text = SoftHsmToken.Pin;
+							wizard.NextButton.PerformClick();
+							Assert.Equal("page_Finished", wizard.Page.Name);
+							Assert.True(wizard.FinishButton.Visible);
+							signed = creation.SignedData;
+						}
+						finally
+						{
+							// The wizard's store keeps the library loaded; the other SoftHSM2 tests need it released.
+							((Pkcs11Store)typeof(SignatureCreation).GetField("store", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(creation)).Clear();
+						}
 					}
-					VerificationOptions options = new VerificationOptions();
-					options.Form = SignatureForm.AdvancedSignature;
-					options.TrustedCertificates.AddRange(new[] { pki.Root });
-					Assert.Equal(SignatureValidity.Valid, loaded[0].Verify(options));
-					Assert.NotNull(loaded[0].UnsignedAttributes[JALLELIX.ESign.TrackAttribute.OID]);
-				}
-			});
+				});
+			}
+			finally
+			{
+				service.ESignSection.PKCS11Libraries.Remove("SoftHSM2");
+			}
+
+			CMSSignedData loaded = new CMSSignedData();
+			loaded.Load(ContentInfo.GetInstance(Asn1Object.FromByteArray(signed.Save().GetEncoded())));
+			using (Stream stream = loaded.Content.Source.CreateNewStream())
+			using (MemoryStream copy = new MemoryStream())
+			{
+				stream.CopyTo(copy);
+				Assert.Equal(content, copy.ToArray());
+			}
+			VerificationOptions options = new VerificationOptions();
+			options.Form = SignatureForm.AdvancedSignature;
+			options.TrustedCertificates.AddRange(new[] { token.Certificate });
+			Assert.Equal(SignatureValidity.Valid, loaded[0].Verify(options));
+			Assert.NotNull(loaded[0].UnsignedAttributes[JALLELIX.ESign.TrackAttribute.OID]);
 		}
 	}
 }
