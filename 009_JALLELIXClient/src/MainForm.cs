@@ -13,30 +13,23 @@ namespace JALLELIX.Client
 	public class MainForm : FormBase, ICommandBindingsProvider, IBandManagerService
 	{
 		private IClientService service;
-		private CommandBindingCollection commandBindings;
-		private CommandBar commandBar;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MainForm"/> class.
 		/// </summary>
-		/// <param name="service">The hosted client service, or null when there is none.</param>
+		/// <param name="service">The hosted client service.</param>
 		public MainForm(IClientService service)
 		{
 			this.service = service;
-			this.commandBindings = service != null ? service.CommandBindings : new CommandBindingCollection();
 
 			this.Text = Resources.GetString("Caption_Client");
 			this.ClientSize = new Size(800, 600);
 			this.StartPosition = FormStartPosition.CenterScreen;
 
-			this.commandBar = new CommandBar();
-			this.commandBar.Dock = DockStyle.Top;
-			this.Controls.Add(this.commandBar);
-
-			if (service != null)
-			{
-				CommandBarItem.PopulateToolStrip(this.commandBar, false, service.BandItems, this);
-			}
+			CommandBar commandBar = new CommandBar();
+			commandBar.Dock = DockStyle.Top;
+			this.Controls.Add(commandBar);
+			CommandBarItem.PopulateToolStrip(commandBar, false, service.BandItems, this);
 		}
 
 		/// <summary>
@@ -53,7 +46,7 @@ namespace JALLELIX.Client
 		/// </summary>
 		public CommandBindingCollection CommandBindings
 		{
-			get { return this.commandBindings; }
+			get { return this.service.CommandBindings; }
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using JALLELIX.Windows.Forms;
+using JALLELIX.ESign.WinControls;
 
 namespace JALLELIX.Client
 {
@@ -25,11 +25,9 @@ namespace JALLELIX.Client
 			ServiceContainer.Add(Create("JALLELIX.ResourceService, JALLELIX"));
 			ServiceContainer.Add(Create("JALLELIX.Windows.Forms.IconService, JALLELIX.Windows.Forms"));
 
-			IClientService service = (IClientService)Create("JALLELIX.ESign.WinControls.Service, JALLELIX.ESign.WinControls");
-			if (service != null)
-			{
-				ServiceContainer.Add(service);
-			}
+			// ESign's client service; its controls find it again through ServiceContainer.
+			Service service = new Service();
+			ServiceContainer.Add(service);
 
 			using (MainForm form = new MainForm(service))
 			{
@@ -39,12 +37,11 @@ namespace JALLELIX.Client
 		}
 
 		/// <summary>
-		/// Creates a service by its type name, or gives null when the type is not built.
+		/// Creates a service by its type name through its private constructor.
 		/// </summary>
 		private static IService Create(string typeName)
 		{
-			Type type = Type.GetType(typeName, false);
-			return type == null ? null : (IService)Activator.CreateInstance(type, true);
+			return (IService)Activator.CreateInstance(Type.GetType(typeName, true), true);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace JALLELIX.Tests.Client009
 				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
 				string seen = probe.Run();
 
-				Assert.Equal("JALLELIX ESign|icon|Open,,Sign,Extract,,Settings,,Help", seen);
+				Assert.Equal("JALLELIX ESign|icon|Open,,Sign,Extract,,Settings,,Help|FileViewer", seen);
 			}
 			finally
 			{
@@ -53,10 +53,15 @@ namespace JALLELIX.Tests.Client009
 						if (form == null || !form.Visible)
 							return;
 						Application.Idle -= idle;
-						seen = form.Text
-							+ "|" + (ServiceContainer.Get<IIconService>().GetImageIndex("sign") >= 0 ? "icon" : "no icon")
-							+ "|" + string.Join(",", form.Controls.OfType<CommandBar>().Single().Items.Cast<ToolStripItem>().Select(i => i.Text));
-						form.Close();
+						// After the messages already queued (Shown, which runs ESign.Load).
+						form.BeginInvoke((MethodInvoker)delegate
+						{
+							seen = form.Text
+								+ "|" + (ServiceContainer.Get<IIconService>().GetImageIndex("sign") >= 0 ? "icon" : "no icon")
+								+ "|" + string.Join(",", form.Controls.OfType<CommandBar>().Single().Items.Cast<ToolStripItem>().Select(i => i.Text))
+								+ "|" + form.ActiveControl.GetType().Name;
+							form.Close();
+						});
 					};
 					Application.Idle += idle;
 					try { Program.Main(); }
