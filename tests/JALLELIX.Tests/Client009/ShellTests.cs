@@ -15,7 +15,8 @@ namespace JALLELIX.Tests.Client009
 	{
 		/// <summary>
 		/// Runs the program's Main in an application domain of its own with the program's
-		/// JALLELIX.Client.exe.config, looks at the window once it is idle and closes it.
+		/// JALLELIX.Client.exe.config, looks at the window once it is idle and closes it: the
+		/// bar holds ESign's commands, those that need no open file enabled.
 		/// </summary>
 		[Fact]
 		public void MainShowsTheWindowAndEndsWhenItCloses()
@@ -30,7 +31,7 @@ namespace JALLELIX.Tests.Client009
 				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
 				string seen = probe.Run();
 
-				Assert.Equal("JALLELIX ESign|icon|Open,,Sign,Extract,,Settings,,Help|FileViewer", seen);
+				Assert.Equal("JALLELIX ESign|icon|Open,,-Sign,-Extract,,Settings,,Help|FileViewer", seen);
 			}
 			finally
 			{
@@ -53,15 +54,19 @@ namespace JALLELIX.Tests.Client009
 						if (form == null || !form.Visible)
 							return;
 						Application.Idle -= idle;
-						// After the messages already queued (Shown, which runs ESign.Load).
-						form.BeginInvoke((MethodInvoker)delegate
+						// Looks once ESign.Load has run on Shown and the bar has had its idle update.
+						System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+						timer.Interval = 300;
+						timer.Tick += delegate
 						{
+							timer.Stop();
 							seen = form.Text
 								+ "|" + (ServiceContainer.Get<IIconService>().GetImageIndex("sign") >= 0 ? "icon" : "no icon")
-								+ "|" + string.Join(",", form.Controls.OfType<CommandBar>().Single().Items.Cast<ToolStripItem>().Select(i => i.Text))
+								+ "|" + string.Join(",", form.Controls.OfType<CommandBar>().Single().Items.Cast<ToolStripItem>().Select(i => (i.Enabled ? "" : "-") + i.Text))
 								+ "|" + form.ActiveControl.GetType().Name;
 							form.Close();
-						});
+						};
+						timer.Start();
 					};
 					Application.Idle += idle;
 					try { Program.Main(); }
