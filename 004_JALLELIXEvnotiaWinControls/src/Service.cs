@@ -198,9 +198,10 @@ namespace JALLELIX.Evnotia.WinControls
 
 			if (File.Exists(sourceFile))
 			{
-				string root = Path.GetPathRoot(destinationFile);
+				string root = Path.GetPathRoot(Path.GetFullPath(destinationFile));
 				// The path root of the destination ("C:\" for "C:\docs\a.tms", "/" on Unix)
-				// names the volume whose free space is asked for.
+				// names the volume whose free space is asked for; a relative cache folder is taken
+				// from the working directory.
 				long freeBytes = GetDiskFreeSpace(root);
 
 				FileInfo info = new FileInfo(sourceFile);

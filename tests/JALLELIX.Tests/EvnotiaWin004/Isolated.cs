@@ -1,14 +1,14 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace JALLELIX.Tests.EvnotiaWin004
 {
 	/// <summary>
-	/// Runs this folder's tests in an application domain of their own with the test
-	/// configuration. Under Mono, once any test in the process has made a SOAP client call,
-	/// System.Web's configuration manager answers ConfigurationManager.GetSection and the
-	/// application's sections (resources, evnotia.wincontrols) read as missing.
+	/// Runs this folder's tests in an application domain of their own with a copy of the test
+	/// configuration, which the logon saves into. Under Mono, a test that reads the shared
+	/// configuration file while it is being saved sees no sections for the rest of the run.
 	/// </summary>
 	public class Isolated : MarshalByRefObject
 	{
@@ -30,7 +30,10 @@ namespace JALLELIX.Tests.EvnotiaWin004
 				{
 					AppDomainSetup setup = new AppDomainSetup();
 					setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
-					setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+					// A copy: the logon saves into the configuration file, which the other tests
+					// read meanwhile.
+					setup.ConfigurationFile = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N") + ".config");
+					File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, setup.ConfigurationFile);
 					AppDomain domain = AppDomain.CreateDomain(DomainName, null, setup);
 					runner = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);
 				}

@@ -89,6 +89,19 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		}
 
 		[Fact]
+		public void CacheFileCopiesTheResultIntoTheCacheFolderReadOnly()
+		{
+			if (Isolated.Elsewhere(this))
+				return;
+			string file = NewFile("d.txt.tms");
+			Service service = Client.Start();
+			service.CacheFile(null, file);
+			string cached = Path.Combine("EvnotiaCache", "d.txt.tms");
+			Assert.Equal(File.ReadAllText(file), File.ReadAllText(cached));
+			Assert.True((File.GetAttributes(cached) & FileAttributes.ReadOnly) != 0);
+		}
+
+		[Fact]
 		public void HistoryListsTheSignatureAndTimestampFilesOfTheFolder()
 		{
 			if (Isolated.Elsewhere(this))
