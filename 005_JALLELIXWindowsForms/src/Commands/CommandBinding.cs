@@ -58,7 +58,9 @@ namespace JALLELIX.Windows.Forms.Commands {
                 QueryState( args );
                 return true;
             }
-            return false;
+            // A binding that only executes keeps the default state (enabled), as ExecuteCommand
+            // and CommandExtender take it; command bars would otherwise disable it for good.
+            return Execute != null;
         }
 
         public override string ToString() {

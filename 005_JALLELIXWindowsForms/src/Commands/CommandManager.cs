@@ -125,7 +125,8 @@ namespace JALLELIX.Windows.Forms.Commands {
         }
 
         /// <summary>
-        /// True only for a binding that has a query handler and reports CanExecute.
+        /// True only for a binding that has a query handler reporting CanExecute, or only an execute
+        /// handler.
         /// </summary>
         static bool QueryStateChained( CollectedCommandBindings collectedBindings, QueryStateEventArgs args ) {
             return collectedBindings.ExecuteInChain( args.Command, delegate( CommandBinding binding ) {
