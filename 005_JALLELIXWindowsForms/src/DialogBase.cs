@@ -52,8 +52,8 @@ namespace JALLELIX.Windows.Forms
 		}
 
 		/// <summary>
-		/// Validation runs before OnOkClick. ButtonOK has DialogResult.OK, so the form would close
-		/// after this click unless the result is reset.
+		/// Validation runs before OnOkClick; the form closes with DialogResult.OK only when it
+		/// passes.
 		/// </summary>
 		private void ButtonOK_Click(object sender, System.EventArgs e)
 		{
@@ -64,6 +64,12 @@ namespace JALLELIX.Windows.Forms
 			if (cea.Cancel == false)
 			{
 				this.OnOkClick();
+				// ButtonOK carries no DialogResult: Mono closes a modal form as soon as the button
+				// sets one, before validation could keep it open. OK closes the form here.
+				if (this.DialogResult == DialogResult.None)
+				{
+					this.DialogResult = DialogResult.OK;
+				}
 			}
 			else
 			{
@@ -118,7 +124,6 @@ namespace JALLELIX.Windows.Forms
 			// ButtonOK
 			// 
 			this.ButtonOK.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-			this.ButtonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.ButtonOK.Location = new System.Drawing.Point(124, 231);
 			this.ButtonOK.Name = "ButtonOK";
 			this.localization.SetResourceKey(this.ButtonOK, "Button_OK");

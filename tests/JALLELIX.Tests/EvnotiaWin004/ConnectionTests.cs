@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using JALLELIX.Evnotia;
 using JALLELIX.Evnotia.WinControls;
@@ -31,10 +32,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			{
 				Ui.WhenShown<LogonDialog>(dialog =>
 				{
-					Ui.Find<ComboBox>(dialog, "cmb_ServerUrl").Text = server.Url;
-					Ui.Find<TextBox>(dialog, "txt_UserName").Text = username;
-					Ui.Find<TextBox>(dialog, "txt_Password").Text = password;
-					dialog.AcceptButton.PerformClick();
+					Type(dialog, username, password);
 					Label message = Ui.Find<Label>(dialog, "lbl_ErrorMessage");
 					if (message.Visible)
 					{
@@ -46,6 +44,14 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			});
 			opened = result;
 			return error;
+		}
+
+		static void Type(LogonDialog dialog, string username, string password)
+		{
+			Ui.Find<ComboBox>(dialog, "cmb_ServerUrl").Text = server.Url;
+			Ui.Find<TextBox>(dialog, "txt_UserName").Text = username;
+			Ui.Find<TextBox>(dialog, "txt_Password").Text = password;
+			dialog.AcceptButton.PerformClick();
 		}
 
 		static Connection Open()
@@ -126,6 +132,31 @@ namespace JALLELIX.Tests.EvnotiaWin004
 				Assert.True(connection.CheckNewVersion(out url));
 				Assert.Equal(server.Local.BaseUrl + "setup.exe", url);
 			}
+		}
+	
+		[Fact]
+		public void OperationCreateTimestampsTheFileAndShowsTheCredits()
+		{
+			if (Isolated.Elsewhere(this))
+				return;
+			string file = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"), "e.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, "The contract, as agreed.");
+			Service service = Client.Start();
+			string credits = null;
+			Ui.Run(() =>
+			{
+				// OK is enabled once the file is hashed.
+				Ui.WhenShown(form => form.GetType().Name == "OperationDialog" && form.AcceptButton is Button && ((Button)form.AcceptButton).Enabled, form => form.AcceptButton.PerformClick());
+				Ui.WhenShown<LogonDialog>(dialog => Type(dialog, "ayse@example.org", "secret1"));
+				Ui.WhenShown<CreditNotifierDialog>(dialog => credits = Ui.Find<Label>(dialog, "lbl_Credits").Text);
+				service.OperationCreate(null, file);
+			});
+
+			TimeStampToken token = new TimeStampToken(new CmsSignedData(File.ReadAllBytes(file + ".tms")));
+			Assert.Equal(new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file)), token.TimeStampInfo.GetMessageImprintDigest());
+			Assert.True(File.Exists(Path.Combine("EvnotiaCache", "e.txt.tms")));
+			Assert.Equal("7", credits);
 		}
 	}
 }
