@@ -55,16 +55,11 @@ namespace JALLELIX.Tests.Jobs012
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = bin;
 			setup.ConfigurationFile = configFile;
+			// The domain is not unloaded: Mono 6.8 then crashes (SIGSEGV) in generic code of
+			// 005's ListView<T> when a later domain runs it again.
 			AppDomain domain = AppDomain.CreateDomain("Jobs012", null, setup);
-			try
-			{
-				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
-				return probe.Run(data);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-			}
+			Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+			return probe.Run(data);
 		}
 
 		/// <summary>

@@ -40,6 +40,8 @@ namespace JALLELIX.Tests.Jobs012
 			File.Copy(Path.Combine(Folder, "pki", "root.cer"), Path.Combine(Certs, "root.cer"));
 
 			File.WriteAllBytes(Path.Combine(Folder, "plain.txt"), Content);
+			Directory.CreateDirectory(Path.Combine(Folder, "other"));
+			File.WriteAllBytes(Path.Combine(Folder, "other", "root.cer"), other.Root.GetEncoded());
 			Sign("valid.txt.cms", Signer("good"), false);
 			Sign("revoked.txt.cms", Signer("revoked"), false);
 			Sign("untrusted.txt.cms", other.UntrustedSigner, false);
