@@ -342,7 +342,7 @@ namespace JALLELIX.Tests.Jobs012
 					try
 					{
 						Click("Contents");
-						Seen.Add("help shown");
+						Seen.Add("help shown: " + Form.Controls.OfType<FileViewer>().Single().HelpFile);
 					}
 					catch (Exception e)
 					{
@@ -354,14 +354,15 @@ namespace JALLELIX.Tests.Jobs012
 
 		/// <summary>
 		/// About (in the Help drop-down) shows the version; Contents calls the framework's Help
-		/// for the configured .chm, which Mono does not show.
+		/// for the configured .chm (esign@helpFile and the language), which Mono does not show
+		/// (its Help.ShowHelp does nothing).
 		/// </summary>
 		[Fact]
 		public void AboutShowsTheVersionAndContentsCallsHelp()
 		{
 			string[] seen = Shell.Run<AboutAndHelp>(config);
 			Assert.Equal("Version " + typeof(Service).Assembly.GetName().Version, seen[0]);
-			Assert.Equal("help shown", seen[1]);
+			Assert.Equal("help shown: EBIMZA.en.chm", seen[1]);
 		}
 	}
 }
