@@ -92,6 +92,10 @@ namespace JALLELIX.Evnotia.WinControls
         {
             StopProgress();
             lbl_CryptedFilename.Text = Path.GetFileName(cryptedFilename);
+            // The hash's result comes from a pool thread and reaches the message through Invoke,
+            // which marshals only once the label has a handle; Service.VerifyFile verifies before
+            // it shows the dialog.
+            IntPtr handle = lbl_Message.Handle;
         }
 
         /// <summary>
