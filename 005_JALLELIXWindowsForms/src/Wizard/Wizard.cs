@@ -172,6 +172,13 @@ namespace JALLELIX.Windows.Forms.Wizard
 			WizardPage next = (index >= 0 && index + 1 < this.pages.Count) ? this.pages[index + 1] : null;
 			PageEventArgs e = new PageEventArgs(next);
 			this.page.OnCloseFromNext(e);
+			if (e.Page == next)
+			{
+				// A handler may have added or taken out pages: the next one is read from the
+				// pages as they are now.
+				index = this.pages.IndexOf(this.page);
+				e.Page = (index >= 0 && index + 1 < this.pages.Count) ? this.pages[index + 1] : null;
+			}
 			if (e.Page == null || e.Page == this.page)
 				return;
 			this.history.Push(this.page);
