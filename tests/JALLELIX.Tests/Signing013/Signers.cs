@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using JALLELIX.Security.Cryptography.Pkcs11;
 using JALLELIX.Security.Cryptography.X509.Store;
+using JALLELIX.Tests.WinForms005;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
@@ -49,6 +50,11 @@ namespace JALLELIX.Tests.Signing013
 
 		public Signers()
 		{
+			// The configuration is read (and the services registered) before the slow part: a
+			// FileViewer or PKCS#11 settings page closing in a test of another collection saves
+			// the configuration file, and a first read during that write leaves the sections missing.
+			Ui.Services();
+
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -67,8 +73,11 @@ namespace JALLELIX.Tests.Signing013
 			Directory.CreateDirectory(tokens);
 			string config = Path.Combine(Folder, "softhsm2.conf");
 			File.WriteAllText(config, "directories.tokendir = " + tokens + "\nobjectstore.backend = file\nlog.level = ERROR\n");
-			Module = Path.Combine(Folder, "libsofthsm2.so");
-			File.Copy("/usr/lib/softhsm/libsofthsm2.so", Module);
+			// Beside the tests, not in the temporary folder: the configuration may be saved by
+			// another test while the wizard's library is named in it.
+			Module = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Signing013-libsofthsm2.so");
+			if (!File.Exists(Module))
+				File.Copy("/usr/lib/softhsm/libsofthsm2.so", Module);
 			ProcessStartInfo init = new ProcessStartInfo("softhsm2-util", "--init-token --free --label Signing013 --pin " + Pin + " --so-pin 5678");
 			init.UseShellExecute = false;
 			init.RedirectStandardOutput = true;
@@ -161,6 +170,12 @@ namespace JALLELIX.Tests.Signing013
 
 		public void Dispose()
 		{
+			JALLELIX.ESign.WinControls.Service service = ServiceContainer.Get<JALLELIX.ESign.WinControls.Service>();
+			if (service.ESignSection.PKCS11Libraries["Signing013"] != null)
+			{
+				service.ESignSection.PKCS11Libraries.Remove("Signing013");
+				service.Configuration.Save();
+			}
 			tokenStore.Clear();
 			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
 			store.Open(OpenFlags.ReadWrite);
