@@ -12,13 +12,31 @@ namespace JALLELIX.Tests.Signing013
 	/// </summary>
 	public class VersionProbe : MarshalByRefObject
 	{
-		public static VersionProbe Create(out AppDomain domain)
+		private static VersionProbe probe;
+
+		/// <summary>
+		/// The probe in its domain, made once; the domain stays loaded (Mono has crashed after
+		/// unloading a domain that ran Windows Forms).
+		/// </summary>
+		public static VersionProbe Instance
 		{
-			AppDomainSetup setup = new AppDomainSetup();
-			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
-			setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-			domain = AppDomain.CreateDomain("Signing013", null, setup);
-			return (VersionProbe)domain.CreateInstanceAndUnwrap(typeof(VersionProbe).Assembly.FullName, typeof(VersionProbe).FullName);
+			get
+			{
+				if (probe == null)
+				{
+					AppDomainSetup setup = new AppDomainSetup();
+					setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+					setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+					AppDomain domain = AppDomain.CreateDomain("Signing013", null, setup);
+					probe = (VersionProbe)domain.CreateInstanceAndUnwrap(typeof(VersionProbe).Assembly.FullName, typeof(VersionProbe).FullName);
+				}
+				return probe;
+			}
+		}
+
+		public override object InitializeLifetimeService()
+		{
+			return null;
 		}
 
 		/// <summary>
