@@ -65,8 +65,8 @@ namespace JALLELIX.Evnotia.WinControls
 		/// <summary>
 		/// Shows the logon dialog, filled from the section, until the server accepts the member or
 		/// the user cancels. The accepted server and user are saved as the default in the
-		/// executable's configuration file, read at the next start. Called from a worker thread,
-		/// the dialog is shown on the owner's thread.
+		/// executable's configuration. Called from a worker thread, the dialog is shown on the
+		/// owner's thread.
 		/// </summary>
 		/// <returns>True when logged on.</returns>
 		public bool Open()
@@ -89,9 +89,8 @@ namespace JALLELIX.Evnotia.WinControls
 					return false;
 			}
 
-			// Not followed by RefreshSection: under Mono in an application domain whose
-			// configuration file was set by its host, the refreshed sections read as missing.
 			configuration.Save(ConfigurationSaveMode.Modified);
+			ConfigurationManager.RefreshSection(SectionName);
 			return true;
 		}
 

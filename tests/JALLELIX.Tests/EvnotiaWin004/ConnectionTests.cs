@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using JALLELIX.Evnotia;
 using JALLELIX.Evnotia.WinControls;
 using JALLELIX.Tests.WinForms005;
@@ -21,7 +22,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 
 		/// <summary>
 		/// Opens the connection, typing the server, user and password into the logon dialog as a
-		/// user does. Gives the error the dialog shows (and then cancels), or null when it closed.
+		/// user does. Gives the error the dialog shows while it stays open (and then cancels), or
+		/// null.
 		/// </summary>
 		static string LogOn(Connection connection, string username, string password, out bool opened)
 		{
@@ -33,12 +35,21 @@ namespace JALLELIX.Tests.EvnotiaWin004
 				Ui.WhenShown<LogonDialog>(dialog =>
 				{
 					Type(dialog, username, password);
-					Label message = Ui.Find<Label>(dialog, "lbl_ErrorMessage");
-					if (message.Visible)
+					// A refused logon keeps the dialog open for another try: it is still there on
+					// a later tick.
+					Timer later = new Timer();
+					later.Interval = 300;
+					later.Tick += delegate
 					{
-						error = message.Text;
-						dialog.CancelButton.PerformClick();
-					}
+						later.Stop();
+						Label message = Ui.Find<Label>(dialog, "lbl_ErrorMessage");
+						if (dialog.Visible && message.Visible)
+						{
+							error = message.Text;
+							dialog.CancelButton.PerformClick();
+						}
+					};
+					later.Start();
 				});
 				result = connection.Open();
 			});

@@ -26,6 +26,27 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		}
 
 		/// <summary>
+		/// Appends to the file once the viewer's hashing thread has let it go.
+		/// </summary>
+		static void Change(string file)
+		{
+			for (int tries = 0; ; tries++)
+			{
+				try
+				{
+					File.AppendAllText(file, " And more.");
+					return;
+				}
+				catch (IOException)
+				{
+					if (tries == 50)
+						throw;
+					Thread.Sleep(100);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Verifies the file in its dialog, as Service.VerifyFile does, and waits for the result
 		/// message once the content is hashed. Gives the message and the signer name, if any.
 		/// </summary>
@@ -64,7 +85,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			File.WriteAllBytes(file + ".tms", TestServer.Instance.Token(hash));
 
 			Assert.Equal("Valid: a.txt is unchanged since its time stamp.", Verify(file + ".tms")[0]);
-			File.AppendAllText(file, " And more.");
+			Change(file);
 			Assert.Equal("Invalid: a.txt has changed. Choose the file", Verify(file + ".tms")[0]);
 		}
 
@@ -84,7 +105,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			string[] shown = Verify(file + ".sig");
 			Assert.Equal("Valid: b.txt is unchanged since it was signed.", shown[0]);
 			Assert.Equal("LocalServices Test Signer good", shown[1]);
-			File.AppendAllText(file, " And more.");
+			Change(file);
 			Assert.Equal("Invalid: b.txt has changed. Choose the file", Verify(file + ".sig")[0]);
 		}
 
