@@ -150,6 +150,7 @@ namespace JALLELIX.Tests.EvnotiaClient010
 				if (!process.WaitForExit(5000))
 					process.Kill();
 			}
+			Directory.Delete(Folder, true);
 		}
 	}
 }
