@@ -162,8 +162,6 @@ namespace JALLELIX.ESign.WinControls
       if (!Service.Extension.HasOpenCommand)
       {
         CommandBinding openFile = new CommandBinding(CommandStore.Open);
-        // a command bar enables only commands whose binding answers its query
-        openFile.QueryState += delegate(QueryStateEventArgs args) { args.CanExecute = true; };
         openFile.Execute += delegate(ExecuteEventArgs args)
         {
           OpenFile(); args.Handled = true;
@@ -211,7 +209,6 @@ namespace JALLELIX.ESign.WinControls
       if (!Service.Extension.HasSettingsCommand)
       {
         CommandBinding settings = new CommandBinding(Commands.Settings);
-        settings.QueryState += delegate(QueryStateEventArgs args) { args.CanExecute = true; };
         settings.Execute += delegate(ExecuteEventArgs args)
         {
           using (SettingsDialog dialog = new SettingsDialog())
@@ -241,7 +238,6 @@ namespace JALLELIX.ESign.WinControls
       }
 
       CommandBinding help = new CommandBinding(Commands.Contents);
-      help.QueryState += delegate(QueryStateEventArgs args) { args.CanExecute = true; };
       help.Execute += delegate(ExecuteEventArgs args)
       {
         Help.ShowHelp(this, HelpFile, HelpNavigator.TableOfContents);

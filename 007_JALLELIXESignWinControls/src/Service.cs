@@ -121,8 +121,6 @@ namespace JALLELIX.ESign.WinControls
                 };
 
             CommandBinding commandBinding3 = new CommandBinding(Commands.CheckUpdates);
-            // a command bar enables only commands whose binding answers its query
-            commandBinding3.QueryState += delegate(QueryStateEventArgs args) { args.CanExecute = true; };
             commandBinding3.Execute +=
                 delegate(ExecuteEventArgs args)
                 {
@@ -131,7 +129,6 @@ namespace JALLELIX.ESign.WinControls
                 };
 
             CommandBinding commandBinding4 = new CommandBinding(Commands.About);
-            commandBinding4.QueryState += delegate(QueryStateEventArgs args) { args.CanExecute = true; };
             commandBinding4.Execute +=
                 delegate(ExecuteEventArgs args)
                 {

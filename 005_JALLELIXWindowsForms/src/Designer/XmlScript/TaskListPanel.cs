@@ -186,8 +186,6 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
 
 
             CommandBinding ne = new CommandBinding(CommandStore.New);
-            // A task can always be added; without a query handler the command bars keep New disabled.
-            ne.QueryState += delegate(QueryStateEventArgs e) { e.CanExecute = true; };
             ne.Execute += delegate(ExecuteEventArgs e)
             {
                 using (NewTaskDialog dlg = new NewTaskDialog())
