@@ -25,18 +25,13 @@ namespace JALLELIX.Tests.Client009
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = bin;
 			setup.ConfigurationFile = Path.Combine(bin, "JALLELIX.Client.exe.config");
+			// The domain stays loaded: Mono has crashed after unloading a domain that ran Windows
+			// Forms while another such domain (EvnotiaWin004's, Signing013's) lives on.
 			AppDomain domain = AppDomain.CreateDomain("JALLELIX.Client", null, setup);
-			try
-			{
-				Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
-				string seen = probe.Run();
+			Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
+			string seen = probe.Run();
 
-				Assert.Equal("JALLELIX ESign|icon|Open,,-Sign,-Extract,,Settings,,Help|FileViewer", seen);
-			}
-			finally
-			{
-				AppDomain.Unload(domain);
-			}
+			Assert.Equal("JALLELIX ESign|icon|Open,,-Sign,-Extract,,Settings,,Help|FileViewer", seen);
 		}
 
 		public class Probe : MarshalByRefObject
