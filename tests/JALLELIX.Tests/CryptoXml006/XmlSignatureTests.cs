@@ -102,6 +102,26 @@ namespace JALLELIX.Tests.CryptoXml006
 			Assert.False(Load(tampered).CheckSignature(false));
 		}
 
+		/// <summary>
+		/// 002's Signature finds the XAdES signer in its store and reports the status through
+		/// this model: valid, then invalid once the document changes.
+		/// </summary>
+		[Fact]
+		public void ESignSignatureReportsTheStatusOfAnXmlSignature()
+		{
+			Certificate certificate = MakeCertificate();
+			string xml = Sign(certificate, true, DateTime.UtcNow);
+			JALLELIX.ESign.SignedData signedData = new JALLELIX.ESign.SignedData();
+			signedData.Store.Add(certificate.GetEncoded());
+
+			JALLELIX.ESign.Signature valid = new JALLELIX.ESign.Signature(signedData, JALLELIX.ESign.SignatureType.None, Load(xml));
+			JALLELIX.ESign.Signature changed = new JALLELIX.ESign.Signature(signedData, JALLELIX.ESign.SignatureType.None,
+				Load(xml.Replace("<inv:amount>10</inv:amount>", "<inv:amount>99</inv:amount>")));
+
+			Assert.Equal(JALLELIX.ESign.StatusType.Valid, valid.Status.Type);
+			Assert.NotEqual(JALLELIX.ESign.StatusType.Valid, changed.Status.Type);
+		}
+
 		[Fact]
 		public void XadesBesCarriesSigningTimeAndSigningCertificate()
 		{
