@@ -46,6 +46,19 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			}
 		}
 
+		static bool IsFree(string file)
+		{
+			try
+			{
+				File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+				return true;
+			}
+			catch (IOException)
+			{
+				return false;
+			}
+		}
+
 		/// <summary>
 		/// Verifies the file in its dialog, as Service.VerifyFile does, and waits for the result
 		/// message once the content is hashed. Gives the message and the signer name, if any.
@@ -64,6 +77,12 @@ namespace JALLELIX.Tests.EvnotiaWin004
 					LinkLabel message = Ui.Find<LinkLabel>(viewer, "lbl_Message");
 					DateTime end = DateTime.Now.AddSeconds(30);
 					while (!message.Text.StartsWith("Valid") && !message.Text.StartsWith("Invalid") && DateTime.Now < end)
+					{
+						Application.DoEvents();
+						Thread.Sleep(20);
+					}
+					// The hashing thread lets the file go only after its last call on this thread.
+					while (!IsFree(path.Substring(0, path.Length - 4)) && DateTime.Now < end)
 					{
 						Application.DoEvents();
 						Thread.Sleep(20);
