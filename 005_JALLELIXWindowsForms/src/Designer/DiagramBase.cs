@@ -7,23 +7,14 @@ namespace JALLELIX.Windows.Forms.Designer
 	/// Base of the designer diagrams: the margins its boxes use, the dirty flag, and the command
 	/// bindings of the selected object and its parents for the <see cref="CommandManager"/>.
 	/// </summary>
-	public class DiagramBase : DiagramView, IHierarchyProvider
+	public abstract class DiagramBase : DiagramView, IHierarchyProvider
 	{
 		private const float DefaultMargin = 10;
-		private ColorTheme colorTheme;
 
 		/// <summary>
-		/// Gets the colours of the legend boxes.
+		/// Gets the colours of the legend boxes: the diagram's own theme.
 		/// </summary>
-		public ColorTheme ColorTheme
-		{
-			get
-			{
-				if (colorTheme == null)
-					colorTheme = new ColorTheme();
-				return colorTheme;
-			}
-		}
+		public abstract ColorTheme ColorTheme { get; }
 
 		/// <summary>
 		/// Gets the margins between a box's border and its items.

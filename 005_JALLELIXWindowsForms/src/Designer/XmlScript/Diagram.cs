@@ -41,6 +41,11 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
             }
         }
 
+        public override Designer.ColorTheme ColorTheme
+        {
+            get { return Colors; }
+        }
+
         /// <summary>
         /// Picks what the property grid edits. The order matters: editing properties come first,
         /// then the task behind a task graphic. Any other object gives null.
