@@ -82,6 +82,26 @@ namespace JALLELIX.Tests.Core001
 			}
 		}
 
+		[Fact]
+		public void BreakEndsOnlyItsLoopAndReturnInsideTryInALoopEndsTheScript()
+		{
+			Project project = Load(@"<Project>
+  <SetVariable Name='$(n)'><Value Target='Integer'>0</Value></SetVariable>
+  <While>
+    <Condition><Value Target='Bool'>true</Value></Condition>
+    <Perform><SetVariable Name='$(n)'><Math Operator='Add'><Value>$(n)</Value><Value>1</Value></Math></SetVariable><Break/></Perform>
+  </While>
+  <ForEach Node='/r/i'><Try><Tasks><Return><Value>eval::string(.)</Value></Return></Tasks></Try></ForEach>
+  <SetVariable Name='$(after)'><Value>ran</Value></SetVariable>
+</Project>");
+
+			Scope scope = project.Run(Data("<r><i>a</i><i>b</i></r>"));
+
+			Assert.Equal("a", scope.ReturnValue);
+			Assert.Equal(1m, scope.Variables["$(n)"]);
+			Assert.Null(scope.Variables["$(after)"]);
+		}
+
 		public class OddTask
 		{
 			public OddTask(string text)

@@ -20,6 +20,8 @@ namespace JALLELIX.Xml.Scripting
 		XmlNamespaceManager nsManager;
 		Dictionary<string, Project> importedProjects;
 		bool _break = false;
+		// Set with Break by a Return, so that loops and Try pass it on instead of ending there.
+		internal bool returned;
 		object retVal;
 		const string Now = "Now", Today = "Today", StartOfMonth = "StartOfMonth", StartOfYear = "StartOfYear";
 		/// <summary>

@@ -64,6 +64,8 @@ namespace JALLELIX.Xml.Scripting
 						task.GetType().FullName,
 						w.Elapsed);
 				}
+				// A Break or Return stops the remaining tasks, so its value is the result.
+				if (scope.Break) break;
 			}
 
 			return ret;

@@ -15,8 +15,8 @@ namespace JALLELIX.Xml.Scripting.Tasks {
                 throw new ArgumentNullException("scope");
             }
 
-            // The flag is set on the scope passed in, so it is loops such as ForEach and While
-            // that test Break after each task and stop.
+            // The flag is set on the scope passed in: the task list stops there and the ForEach
+            // or While it is in ends.
             scope.Break = true;
 
             return null;

@@ -51,9 +51,10 @@ namespace JALLELIX.Xml.Scripting.Tasks {
                 Scope clone = scope.Clone(current.CreateNavigator());
                 foreach (ITask task in this) {
                     result = task.Execute(clone);
-                    // Break is read from the clone, so it stops this loop only and is not passed
-                    // up to the caller's scope.
+                    // Break is read from the clone, so it stops this loop only; a Return is
+                    // passed up to the caller's scope.
                     if (clone.Break) {
+                        if (clone.returned) scope.Break = scope.returned = true;
                         break_out_the_loop = true;
                         break;
                     }

@@ -10,8 +10,8 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     /// <summary>
-    /// Sets Break after the value is worked out, so the value task still runs, and returns that
-    /// value to the caller.
+    /// Sets Break (and marks the scope returned) after the value is worked out, so the value task
+    /// still runs, and returns that value to the caller.
     /// </summary>
     object ITask.Execute(Scope scope) {
       if(scope == null) {
@@ -21,7 +21,7 @@ namespace JALLELIX.Xml.Scripting.Tasks {
       base.EnsureValueTask();
 
       object value = base.Value.Execute(scope);
-      scope.Break = true;
+      scope.Break = scope.returned = true;
 
       return value;
     }

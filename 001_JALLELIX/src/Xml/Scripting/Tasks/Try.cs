@@ -67,9 +67,10 @@ namespace JALLELIX.Xml.Scripting.Tasks
             try
             {
                 // Work done in the cloned scope does not reach the caller's scope, as far as Clone
-                // separates them.
+                // separates them; a Break or Return is passed on.
                 Scope child = scope.Clone();
                 value = this.Tasks.Run(child);
+                scope.Break = child.Break; scope.returned = child.returned;
             }
             catch (Exception pex)
             {
@@ -80,6 +81,7 @@ namespace JALLELIX.Xml.Scripting.Tasks
                     // The exception is exposed to the Catch tasks as the variable "$(Exception)".
                     catchScope.Variables["$(Exception)"] = pex;
                     value = this.Catch.Run(catchScope);
+                    scope.Break = catchScope.Break; scope.returned = catchScope.returned;
                 }
             }
             finally

@@ -47,9 +47,9 @@ namespace JALLELIX.Xml.Scripting.Tasks {
                 // The condition is tested again before Break is checked, so it is evaluated once
                 // more even in the pass that sets Break.
                 valid = this.Condition.IsValid(scope);
-                // Break is left set on the shared scope after the loop, so an enclosing loop that
-                // checks the same scope also stops.
+                // A Break is cleared on the shared scope as it ends this loop; a Return stays set.
                 if (scope.Break) {
+                    scope.Break = scope.returned;
                     break;
                 }
                 if (loops > BREAK_AFTER) {
