@@ -82,9 +82,9 @@ namespace JALLELIX.Schedule
             bool isWeekComplete = false;
             if (recurEveryDays.Count > 0)
             {
-                // Days are walked forward until one is in the list; reaching a Monday first counts
-                // as finishing the week, so Monday acts as the week boundary.
-                while (!recurEveryDays.Contains(nextOccurence.DayOfWeek))
+                // Days are walked forward until one is in the list; reaching a Monday, listed or
+                // not, counts as finishing the week, so Monday acts as the week boundary.
+                while (!recurEveryDays.Contains(nextOccurence.DayOfWeek) || nextOccurence.DayOfWeek == DayOfWeek.Monday)
                 {
                     if (nextOccurence.DayOfWeek == DayOfWeek.Monday)
                     {
@@ -104,9 +104,9 @@ namespace JALLELIX.Schedule
                     // two whole weeks before the search resumes.
                     nextOccurence = nextOccurence.AddDays((RecurEvery - 1) * 7);
                 }
-                // The search resumes from the Monday reached, and the recursion adds a day first,
-                // so a listed Monday itself is skipped here.
-                return GetNextOccurence(nextOccurence);
+                // A listed Monday is the occurrence; otherwise the search resumes from the Monday
+                // reached, and the recursion adds a day first.
+                return recurEveryDays.Contains(DayOfWeek.Monday) ? nextOccurence : GetNextOccurence(nextOccurence);
             }
 
             return nextOccurence;

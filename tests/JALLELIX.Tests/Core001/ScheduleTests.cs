@@ -31,6 +31,17 @@ namespace JALLELIX.Tests.Core001
 		}
 
 		[Fact]
+		public void WeeklyEveryTwoWeeksSkipsAWeekWhenMondayIsListed()
+		{
+			WeeklyRecurrencePattern weekly = new WeeklyRecurrencePattern { StartDate = new DateTime(2026, 1, 5), StartTime = Nine, RecurEvery = 2 };
+			weekly.RecurEveryDays.Clear();
+			weekly.RecurEveryDays.Add(DayOfWeek.Monday);
+			weekly.RecurEveryDays.Add(DayOfWeek.Thursday);
+			Assert.Equal(new[] { new DateTime(2026, 1, 5, 9, 0, 0), new DateTime(2026, 1, 8, 9, 0, 0), new DateTime(2026, 1, 19, 9, 0, 0), new DateTime(2026, 1, 22, 9, 0, 0), new DateTime(2026, 2, 2, 9, 0, 0) },
+				weekly.GetOccurences(new DateTime(2026, 1, 5), new DateTime(2026, 2, 4), false));
+		}
+
+		[Fact]
 		public void YearlyLeapDayStartingInACommonYearBeginsAtTheNextLeapYear()
 		{
 			YearlyRecurrencePattern yearly = new YearlyRecurrencePattern { StartDate = new DateTime(2021, 3, 1), StartTime = Nine, RecurEveryMonth = Month.February, RecurEveryDayNumber = 29 };
