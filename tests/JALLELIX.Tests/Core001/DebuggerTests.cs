@@ -40,5 +40,18 @@ namespace JALLELIX.Tests.Core001
 			debugger.ExecuteCommand(DebuggerCommandType.Continue);
 			Assert.True(debugger.Completed);
 		}
+
+		[Fact]
+		public void FirstStepOverReportsTheTaskItPausedOn()
+		{
+			Project project = ScriptProjectTests.Load("<Project><SetVariable Name='$(a)'><Value>1</Value></SetVariable><SetVariable Name='$(b)'><Value>2</Value></SetVariable><SetVariable Name='$(c)'><Value>3</Value></SetVariable></Project>");
+			DebugThread debugger = new DebugThread();
+			debugger.Start += delegate { project.Run(ScriptProjectTests.Data("<root/>")); };
+
+			debugger.ExecuteCommand(DebuggerCommandType.StepOver);
+			Assert.Equal("/Project/SetVariable[1]", debugger.CurrentTaskXPath);
+			debugger.ExecuteCommand(DebuggerCommandType.StepOver);
+			Assert.Equal("/Project/SetVariable[2]", debugger.CurrentTaskXPath);
+		}
 	}
 }

@@ -83,8 +83,8 @@ namespace JALLELIX.Xml.Scripting.Debugger
                     else if (context.DebugThread.State == DebuggerCommandType.StepOver)
                     {
                         // Step over pauses only when this task is the next sibling element after
-                        // the last paused task. If nothing has paused yet, the task's own
-                        // navigator is used.
+                        // the last paused task. If nothing has paused yet, it pauses on the first
+                        // task that has a next sibling element.
                         XPathNavigator navigator = null;
                         if (context.CurrentTask != null)
                         {
@@ -94,11 +94,11 @@ namespace JALLELIX.Xml.Scripting.Debugger
                         }
                         else
                         {
-                            navigator = xmlNavigator;
+                            navigator = xmlNavigator.Clone();
                         }
                         if (navigator.MoveToNext(XPathNodeType.Element))
                         {
-                            if (navigator.IsSamePosition(this.XmlNavigator))
+                            if (context.CurrentTask == null || navigator.IsSamePosition(this.XmlNavigator))
                             {
                                 context.Pause(this, scope);
                             }
