@@ -53,5 +53,21 @@ namespace JALLELIX.Tests.Core001
 			debugger.ExecuteCommand(DebuggerCommandType.StepOver);
 			Assert.Equal("/Project/SetVariable[2]", debugger.CurrentTaskXPath);
 		}
+
+		[Fact]
+		public void BreakPointInALoopPausesOnEveryPass()
+		{
+			Project project = ScriptProjectTests.Load("<Project><ForEach Node='/r/i'><SetVariable Name='$(x)'><Value>eval::string(.)</Value></SetVariable></ForEach></Project>");
+			DebugThread debugger = new DebugThread();
+			debugger.Start += delegate { project.Run(ScriptProjectTests.Data("<r><i>a</i><i>b</i></r>")); };
+			debugger.SetBreakPoints(new string[] { "/Project/ForEach/SetVariable" });
+
+			debugger.ExecuteCommand(DebuggerCommandType.Continue);
+			Assert.Equal("a", debugger.CurrentTaskResultAsString);
+			debugger.ExecuteCommand(DebuggerCommandType.Continue);
+			Assert.Equal("b", debugger.CurrentTaskResultAsString);
+			debugger.ExecuteCommand(DebuggerCommandType.Continue);
+			Assert.True(debugger.Completed);
+		}
 	}
 }

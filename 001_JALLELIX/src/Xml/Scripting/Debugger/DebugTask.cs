@@ -55,6 +55,7 @@ namespace JALLELIX.Xml.Scripting.Debugger
             // The push is matched by the pop in the finally block, so Stack mirrors the nesting of
             // running tasks even when execution throws.
             context.Stack.Push(this);
+            bool pausedOnError = false;
             try
             {
                 try
@@ -70,11 +71,12 @@ namespace JALLELIX.Xml.Scripting.Debugger
                     // Any other failure pauses on this task with the exception and then continues,
                     // so currentTaskResult keeps its earlier value.
                     context.Pause(this, scope, ex);
+                    pausedOnError = true;
                 }
 
-                // Skipped when this task is already the current one, so that a task that paused on
-                // an error is not paused a second time.
-                if (!object.ReferenceEquals(context.CurrentTask, this))
+                // Skipped when this task has just paused on its error, so that it is not paused a
+                // second time; in a loop it pauses again on the next pass.
+                if (!pausedOnError)
                 {
                     if (context.DebugThread.State == DebuggerCommandType.StepInto)
                     {
