@@ -57,6 +57,9 @@ namespace JALLELIX.Windows.Forms.Commands {
         }
 
         protected virtual void Dispose( bool mainThread ) {
+            if( ! mainThread ) {
+                return;
+            }
             if( menuKind != null ) {
                 menuKind.Dispose();
             }
