@@ -58,9 +58,9 @@ namespace JALLELIX.Windows.Forms.Commands {
                 QueryState( args );
                 return true;
             }
-            // A binding that only executes keeps the default state (enabled), as ExecuteCommand
-            // and CommandExtender take it; command bars would otherwise disable it for good.
-            return Execute != null;
+            // A binding that only executes or only fills items keeps the default state (enabled),
+            // as ExecuteCommand and CommandExtender take it; command bars would otherwise disable it.
+            return Execute != null || PopulateItems != null;
         }
 
         public override string ToString() {
