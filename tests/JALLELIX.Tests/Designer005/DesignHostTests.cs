@@ -199,6 +199,23 @@ namespace JALLELIX.Tests.Designer005
 		}
 
 		[Fact]
+		public void DeleteIsDisabledWithTheProjectBoxSelected()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					Diagram diagram = Find<Diagram>(host, "diagram");
+					host.Show();
+					diagram.Selection.ClearSelection();
+					diagram.Selection.AddSelectedObject(diagram.Content);
+					Activate(host, diagram);
+					Assert.False(Button(host, "commandBar", 1).Enabled);
+				}
+			});
+		}
+
+		[Fact]
 		public void DebuggerPanelStepsThroughTheScript()
 		{
 			Ui.Run(() =>

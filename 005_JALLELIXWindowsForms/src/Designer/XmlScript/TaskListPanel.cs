@@ -162,13 +162,11 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                 e.CanExecute = this.Diagram.Selection.SelectedCount > 0;
                 if (e.CanExecute)
                 {
-                    // A selection with no parent task box leaves Delete enabled, but Execute still
-                    // dereferences the box.
                     ITaskGraphic box = this.Diagram.Selection.PrimarySelection.FindParentTask();
                     if (box != null)
                         e.CanExecute = this.Tasks.IndexOf(box.Task) > -1;
                     else
-                        e.CanExecute = true;
+                        e.CanExecute = false;
                 }
             };
             d.Execute += delegate(ExecuteEventArgs e)
