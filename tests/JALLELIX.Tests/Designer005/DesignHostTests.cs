@@ -199,6 +199,32 @@ namespace JALLELIX.Tests.Designer005
 		}
 
 		[Fact]
+		public void TypingInTheCodeTabMarksTheDesignerChanged()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					System.Windows.Forms.TabControl tabs = Find<System.Windows.Forms.TabControl>(host, "tabControl");
+					RichTextBox code = Find<RichTextBox>(host, "codeEditor");
+					host.Show();
+					tabs.SelectedIndex = 1;
+					code.Select(code.Text.IndexOf("/order/line") + "/order/line".Length, 0);
+					// Typed as the keyboard types: a WM_CHAR message a character.
+					foreach (char c in "[1]")
+					{
+						Message key = Message.Create(code.Handle, 0x0102, (System.IntPtr)c, System.IntPtr.Zero);
+						code.WindowTarget.OnMessage(ref key);
+					}
+					tabs.SelectedIndex = 0;
+
+					Assert.Equal("/order/line[1]", NodeOfForEach(Find<Diagram>(host, "diagram")));
+					Assert.True(host.Designer.IsDirty);
+				}
+			});
+		}
+
+		[Fact]
 		public void DeleteIsDisabledWithTheProjectBoxSelected()
 		{
 			Ui.Run(() =>

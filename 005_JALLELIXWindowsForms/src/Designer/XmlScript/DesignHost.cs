@@ -55,6 +55,8 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                     }
                 };
 
+            this.codeEditor.Change += (sender, e) => this.SetDirty(EventArgs.Empty);
+
             // Debug commands
             CommandBinding debugStepInto = 
                 new CommandBinding(CommandStore.DebugStepInto);
