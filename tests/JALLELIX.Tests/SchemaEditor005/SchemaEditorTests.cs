@@ -143,6 +143,22 @@ namespace JALLELIX.Tests.SchemaEditor005
 		}
 
 		[Fact]
+		public void SelectedFieldWithAnEmptyDefaultSavesASchemaThatCompiles()
+		{
+			Ui.Run(() =>
+			{
+				using (Form form = new FormBase())
+				{
+					XmlSchemaEditor editor = Load(form, "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='Order'><xs:complexType><xs:sequence><xs:element name='Total' type='xs:decimal'/></xs:sequence></xs:complexType></xs:element></xs:schema>");
+					editor.TreeView.SelectedNode = Node(editor, "Order/Total");
+					XmlSchemaSet saved = new XmlSchemaSet();
+					saved.Add(XmlSchema.Read(new StringReader(Save(editor)), null));
+					saved.Compile();
+				}
+			});
+		}
+
+		[Fact]
 		public void DeleteRemovesTheSelectedFieldFromTreeAndSchema()
 		{
 			Ui.Run(() =>

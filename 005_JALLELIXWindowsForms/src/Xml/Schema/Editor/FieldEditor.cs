@@ -49,7 +49,7 @@ namespace JALLELIX.Windows.Forms.Xml.Schema.Editor
 		public virtual Field UpdateProperties()
 		{
 			this.field.Type = (XmlTypeCode)EnumHelper.GetComboBoxValue (this.type);
-			this.field.DefaultValue = this.defaultValue.Text;
+			this.field.DefaultValue = this.defaultValue.Text.Length > 0 ? this.defaultValue.Text : null;
 			// Encryption is stored as an attribute on the element rather than as a property of the
 			// field.
 			FieldEditor.SetEncryption(this.field, this.encrypted.Checked);
