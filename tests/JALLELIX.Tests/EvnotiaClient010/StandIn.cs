@@ -12,13 +12,16 @@ namespace JALLELIX.Tests.EvnotiaClient010
 	/// <summary>
 	/// The Evnotia service stand-in (stubs/EvnotiaService) as the README starts it, on a free
 	/// port with a data file of its own; its console is driven through standard input and
-	/// output. Reached from the program's application domain as a remote object.
+	/// output. Reached from the program's application domain (and EvnotiaWin004's) as a remote
+	/// object.
 	/// </summary>
 	public class StandIn : MarshalByRefObject, IDisposable
 	{
 		public const string Email = "demo@example.com";
 		public const string Password = "secret";
 		public const string Mobile = "05001234567";
+		/// <summary>A second member, whom EvnotiaWin004 locks with wrong passwords.</summary>
+		public const string Other = "other@example.com";
 
 		private readonly Process process;
 		private readonly List<string> output = new List<string>();
@@ -35,6 +38,7 @@ namespace JALLELIX.Tests.EvnotiaClient010
 			File.WriteAllLines(data, new[]
 			{
 				"member " + Email + " " + Password + " 100 2099-12-31 Demo User",
+				"member " + Other + " " + Password + " 100 2099-12-31 Other User",
 				"mobile " + Mobile + " 12345678901 Demo Signer",
 				"version 99.0.0.0 setup.exe",
 			});

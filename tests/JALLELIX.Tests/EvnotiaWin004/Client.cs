@@ -6,8 +6,8 @@ namespace JALLELIX.Tests.EvnotiaWin004
 {
 	/// <summary>
 	/// What the Evnotia client's start provides: the resource and icon services (as in
-	/// WinForms005) with this folder's strings and logon image, the client Service, and the test root as the one
-	/// trusted certificate.
+	/// WinForms005) with this folder's strings and logon image, the client Service, and an empty
+	/// trusted-certificate folder.
 	/// </summary>
 	internal static class Client
 	{
@@ -28,7 +28,6 @@ namespace JALLELIX.Tests.EvnotiaWin004
 					if (Directory.Exists(certs))
 						Directory.Delete(certs, true);
 					Directory.CreateDirectory(certs);
-					File.Copy(Path.Combine(TestServer.Instance.Folder, "root.cer"), Path.Combine(certs, "root.cer"));
 					ready = true;
 				}
 				return service;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Timer = System.Windows.Forms.Timer;
 using JALLELIX.Evnotia;
 using JALLELIX.Evnotia.WinControls;
+using JALLELIX.Tests.EvnotiaClient010;
 using JALLELIX.Tests.WinForms005;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Tsp;
@@ -13,11 +14,13 @@ using SignatureStatus = JALLELIX.Evnotia.WinControls.SignatureStatus;
 namespace JALLELIX.Tests.EvnotiaWin004
 {
 	[Collection("WinForms")]
-	public class ConnectionTests
+	public class ConnectionTests : IClassFixture<StandIn>
 	{
-		static TestServer server
+		readonly StandIn server;
+
+		public ConnectionTests(StandIn server)
 		{
-			get { return TestServer.Instance; }
+			this.server = server;
 		}
 
 		/// <summary>
@@ -25,7 +28,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		/// user does. Gives the error the dialog shows while it stays open (and then cancels), or
 		/// null.
 		/// </summary>
-		static string LogOn(Connection connection, string username, string password, out bool opened)
+		string LogOn(Connection connection, string username, string password, out bool opened)
 		{
 			Client.Start();
 			string error = null;
@@ -57,7 +60,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			return error;
 		}
 
-		static void Type(LogonDialog dialog, string username, string password)
+		void Type(LogonDialog dialog, string username, string password)
 		{
 			Ui.Find<ComboBox>(dialog, "cmb_ServerUrl").Text = server.Url;
 			Ui.Find<TextBox>(dialog, "txt_UserName").Text = username;
@@ -65,11 +68,11 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			dialog.AcceptButton.PerformClick();
 		}
 
-		static Connection Open()
+		Connection Open()
 		{
 			Connection connection = new Connection(null);
 			bool opened;
-			Assert.Null(LogOn(connection, "ayse@example.org", "secret1", out opened));
+			Assert.Null(LogOn(connection, StandIn.Email, StandIn.Password, out opened));
 			Assert.True(opened);
 			return connection;
 		}
@@ -77,14 +80,17 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void LogonRefusesAWrongPasswordAndReportsALockedAccount()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			bool opened;
 			using (Connection connection = new Connection(null))
 			{
-				Assert.Equal("Error_MemberNotFound", LogOn(connection, "ayse@example.org", "wrong", out opened));
+				Assert.Equal("Error_MemberNotFound", LogOn(connection, StandIn.Other, "wrong", out opened));
 				Assert.False(opened);
-				Assert.Equal("Error_MemberAcountLocked", LogOn(connection, "locked@example.org", "secret2", out opened));
+				// The stand-in locks a member after five wrong passwords in a row.
+				for (int wrong = 1; wrong < 5; wrong++)
+					LogOn(connection, StandIn.Other, "wrong", out opened);
+				Assert.Equal("Error_MemberAcountLocked", LogOn(connection, StandIn.Other, StandIn.Password, out opened));
 				Assert.False(opened);
 			}
 		}
@@ -92,7 +98,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void RatifyGivesATimestampTokenForTheHash()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(new byte[] { 1, 2, 3 });
 			using (Connection connection = Open())
@@ -105,61 +111,66 @@ namespace JALLELIX.Tests.EvnotiaWin004
 		[Fact]
 		public void MobileSignatureIsPendingUntilThePhoneSigns()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			using (Connection connection = Open())
 			{
 				string thumbprint;
-				Guid? id = connection.RequestSign("a.txt", "a.txt.sig", new byte[32], "05321234567", out thumbprint);
-				Assert.Equal("00-00", thumbprint);
+				int from = server.Lines;
+				Guid? id = connection.RequestSign("a.txt", "a.txt.sig", new byte[32], StandIn.Mobile, out thumbprint);
+				Assert.Equal("00000000", thumbprint);
 				byte[] signature;
 				Assert.Equal(SignatureStatus.Invalid, connection.GetSignature(id.Value, out signature));
+				// The phone's owner approves on the stand-in's console.
+				server.WaitFor("request: " + StandIn.Mobile, from);
+				Assert.Equal("approved " + id.Value, server.Command("approve"));
 				Assert.Equal(SignatureStatus.Valid, connection.GetSignature(id.Value, out signature));
-				Assert.Equal(id.Value.ToByteArray(), signature);
+				Assert.Equal(1, new CmsSignedData(signature).GetSignerInfos().Count);
 			}
 		}
 
 		[Fact]
 		public void CreditStateIsTheMembersBalance()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			using (Connection connection = Open())
 			{
 				CreditState state = connection.GetCreditState();
-				Assert.Equal(7, state.Count);
-				Assert.Equal(new DateTime(2030, 1, 31), state.ExpiredAt);
+				Assert.Equal(server.Credits(), state.Count);
+				Assert.Equal(new DateTime(2099, 12, 31), state.ExpiredAt);
 			}
 		}
 
 		[Fact]
 		public void CheckNewVersionGivesTheInstallerAddress()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			using (Connection connection = Open())
 			{
 				string url;
 				Assert.True(connection.CheckNewVersion(out url));
-				Assert.Equal(server.Local.BaseUrl + "setup.exe", url);
+				Assert.Equal("http://127.0.0.1:" + (server.Port + 1) + "/setup.exe", url);
 			}
 		}
 	
 		[Fact]
 		public void OperationCreateTimestampsTheFileAndShowsTheCredits()
 		{
-			if (Isolated.Elsewhere(this))
+			if (Isolated.Elsewhere(this, server))
 				return;
 			string file = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"), "e.txt");
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllText(file, "The contract, as agreed.");
 			Service service = Client.Start();
+			int before = server.Credits();
 			string credits = null;
 			Ui.Run(() =>
 			{
 				// OK is enabled once the file is hashed.
 				Ui.WhenShown(form => form.GetType().Name == "OperationDialog" && form.AcceptButton is Button && ((Button)form.AcceptButton).Enabled, form => form.AcceptButton.PerformClick());
-				Ui.WhenShown<LogonDialog>(dialog => Type(dialog, "ayse@example.org", "secret1"));
+				Ui.WhenShown<LogonDialog>(dialog => Type(dialog, StandIn.Email, StandIn.Password));
 				Ui.WhenShown<CreditNotifierDialog>(dialog => credits = Ui.Find<Label>(dialog, "lbl_Credits").Text);
 				service.OperationCreate(null, file);
 			});
@@ -167,7 +178,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			TimeStampToken token = new TimeStampToken(new CmsSignedData(File.ReadAllBytes(file + ".tms")));
 			Assert.Equal(new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file)), token.TimeStampInfo.GetMessageImprintDigest());
 			Assert.True(File.Exists(Path.Combine("EvnotiaCache", "e.txt.tms")));
-			Assert.Equal("7", credits);
+			Assert.Equal((before - 1).ToString(), credits);
 		}
 	}
 }

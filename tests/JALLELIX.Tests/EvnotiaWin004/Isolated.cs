@@ -18,9 +18,10 @@ namespace JALLELIX.Tests.EvnotiaWin004
 
 		/// <summary>
 		/// Outside the test domain, runs the calling test method there and gives true (the caller
-		/// returns); inside it, gives false (the caller goes on with its body).
+		/// returns); inside it, gives false (the caller goes on with its body). A class fixture
+		/// given goes to the test class's constructor there (the stand-in, as a remote object).
 		/// </summary>
-		public static bool Elsewhere(object test, [CallerMemberName] string method = null)
+		public static bool Elsewhere(object test, object fixture = null, [CallerMemberName] string method = null)
 		{
 			if (AppDomain.CurrentDomain.FriendlyName == DomainName)
 				return false;
@@ -38,16 +39,16 @@ namespace JALLELIX.Tests.EvnotiaWin004
 					runner = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);
 				}
 			}
-			runner.Invoke(test.GetType().FullName, method);
+			runner.Invoke(test.GetType().FullName, method, fixture);
 			return true;
 		}
 
-		public void Invoke(string type, string method)
+		public void Invoke(string type, string method, object fixture)
 		{
 			Type testType = typeof(Isolated).Assembly.GetType(type, true);
 			try
 			{
-				testType.GetMethod(method).Invoke(Activator.CreateInstance(testType), null);
+				testType.GetMethod(method).Invoke(Activator.CreateInstance(testType, fixture == null ? new object[0] : new[] { fixture }), null);
 			}
 			catch (TargetInvocationException e)
 			{

@@ -1,14 +1,11 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using JALLELIX.Evnotia.WinControls;
+using JALLELIX.Tests.EvnotiaClient010;
 using JALLELIX.Tests.WinForms005;
-using Org.BouncyCastle.Cms;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.X509.Store;
 using Xunit;
 
 namespace JALLELIX.Tests.EvnotiaWin004
@@ -101,7 +98,7 @@ namespace JALLELIX.Tests.EvnotiaWin004
 				return;
 			string file = NewFile("a.txt");
 			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file));
-			File.WriteAllBytes(file + ".tms", TestServer.Instance.Token(hash));
+			File.WriteAllBytes(file + ".tms", new EvnotiaService.Signing().Timestamp(hash));
 
 			Assert.Equal("Valid: a.txt is unchanged since its time stamp.", Verify(file + ".tms")[0]);
 			Change(file);
@@ -114,16 +111,12 @@ namespace JALLELIX.Tests.EvnotiaWin004
 			if (Isolated.Elsewhere(this))
 				return;
 			string file = NewFile("b.txt");
-			Pkcs12Store store = new Pkcs12Store(File.OpenRead(Path.Combine(TestServer.Instance.Folder, "signer-good.pfx")), "test".ToCharArray());
-			Org.BouncyCastle.X509.X509Certificate certificate = store.GetCertificate("signer-good").Certificate;
-			CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
-			generator.AddSigner(store.GetKey("signer-good").Key, certificate, CmsSignedGenerator.DigestSha256);
-			generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new ArrayList { certificate })));
-			File.WriteAllBytes(file + ".sig", generator.Generate(new CmsProcessableByteArray(File.ReadAllBytes(file)), false).GetEncoded());
+			byte[] hash = new System.Security.Cryptography.SHA256Managed().ComputeHash(File.ReadAllBytes(file));
+			File.WriteAllBytes(file + ".sig", new EvnotiaService.Signing().Sign(StandIn.Mobile, "12345678901", "Demo Signer", hash));
 
 			string[] shown = Verify(file + ".sig");
 			Assert.Equal("Valid: b.txt is unchanged since it was signed.", shown[0]);
-			Assert.Equal("LocalServices Test Signer good", shown[1]);
+			Assert.Equal("Demo Signer", shown[1]);
 			Change(file);
 			Assert.Equal("Invalid: b.txt has changed. Choose the file", Verify(file + ".sig")[0]);
 		}
