@@ -13,6 +13,7 @@ namespace JALLELIX.Client
 	public class MainForm : FormBase, ICommandBindingsProvider, IBandManagerService
 	{
 		private IClientService service;
+		private bool loading;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MainForm"/> class.
@@ -58,10 +59,27 @@ namespace JALLELIX.Client
 			Control control = (Control)Activator.CreateInstance(Type.GetType(type, true));
 			control.Name = text;
 			control.Dock = DockStyle.Fill;
+			loading = true;
 			this.Controls.Add(control);
+			loading = false;
 			control.BringToFront();
 			this.ActiveControl = control;
 			return control;
+		}
+
+		/// <summary>
+		/// An update accepted while the control loads (autoCheckUpdates) ends the program: the
+		/// window closes once the control has loaded, from the message loop (closed during the
+		/// load, Mono loaded the control a second time and its loop did not end).
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (loading && e.CloseReason == CloseReason.ApplicationExitCall)
+			{
+				e.Cancel = true;
+				this.BeginInvoke(new MethodInvoker(Application.Exit));
+			}
+			base.OnFormClosing(e);
 		}
 	}
 }
