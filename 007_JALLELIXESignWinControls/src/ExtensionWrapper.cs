@@ -146,7 +146,7 @@ namespace JALLELIX.ESign.WinControls
         if (Path.GetExtension(fileName).Equals(".cms", StringComparison.InvariantCultureIgnoreCase))
         {
           CMSSignedData csd = new CMSSignedData();
-          csd.Load(ContentInfo.GetInstance(Org.BouncyCastle.Asn1.Asn1Object.FromByteArray(fileContent)));
+          csd.Load(new MemoryStream(fileContent));
           using (Stream contentStream = csd.Content.Source.CreateNewStream())
           {
             using (MemoryStream ms = new MemoryStream())

@@ -621,7 +621,7 @@ namespace JALLELIX.ESign.WinControls
         else
         {
           CMSSignedData sd = new CMSSignedData();
-          sd.Load(ContentInfo.GetInstance(Asn1Object.FromByteArray(System.IO.File.ReadAllBytes(fileName))));
+          sd.Load(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(fileName)));
           signature = sd.AddSignature();
         }
       }
