@@ -83,15 +83,15 @@ namespace JALLELIX.Tests.Core001
 		}
 
 		[Fact]
-		public void BreakEndsOnlyItsLoopAndReturnInsideTryInALoopEndsTheScript()
+		public void BreakInAGroupEndsOnlyItsLoopAndReturnInAGroupInsideTryInALoopEndsTheScript()
 		{
 			Project project = Load(@"<Project>
   <SetVariable Name='$(n)'><Value Target='Integer'>0</Value></SetVariable>
   <While>
     <Condition><Value Target='Bool'>true</Value></Condition>
-    <Perform><SetVariable Name='$(n)'><Math Operator='Add'><Value>$(n)</Value><Value>1</Value></Math></SetVariable><Break/></Perform>
+    <Perform><SetVariable Name='$(n)'><Math Operator='Add'><Value>$(n)</Value><Value>1</Value></Math></SetVariable><Group><Break/><SetVariable Name='$(g)'><Value>ran</Value></SetVariable></Group></Perform>
   </While>
-  <ForEach Node='/r/i'><Try><Tasks><Return><Value>eval::string(.)</Value></Return></Tasks></Try></ForEach>
+  <ForEach Node='/r/i'><Try><Tasks><Group><Return><Value>eval::string(.)</Value></Return><SetVariable Name='$(g)'><Value>ran</Value></SetVariable></Group></Tasks></Try></ForEach>
   <SetVariable Name='$(after)'><Value>ran</Value></SetVariable>
 </Project>");
 
@@ -99,6 +99,7 @@ namespace JALLELIX.Tests.Core001
 
 			Assert.Equal("a", scope.ReturnValue);
 			Assert.Equal(1m, scope.Variables["$(n)"]);
+			Assert.Null(scope.Variables["$(g)"]);
 			Assert.Null(scope.Variables["$(after)"]);
 		}
 

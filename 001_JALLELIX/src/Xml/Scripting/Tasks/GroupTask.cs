@@ -38,10 +38,11 @@ namespace JALLELIX.Xml.Scripting.Tasks
 		{
 			object result = null;
 			// Subtasks run in order on the same scope, and the last subtask's result is returned,
-			// or null when the group is empty. A Break set by a subtask does not stop the group.
+			// or null when the group is empty. A Break or Return stops the group and is passed on.
 			foreach (ITask task in this)
 			{
 				result = task.Execute(scope);
+				if (scope.Break) break;
 			}
 			return result;
 		}
