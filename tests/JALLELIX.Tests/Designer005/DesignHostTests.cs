@@ -148,6 +148,32 @@ namespace JALLELIX.Tests.Designer005
 		}
 
 		[Fact]
+		public void InsertsATemplateFromTheTemplatesDropDown()
+		{
+			string templates = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(templates, "<TemplateList><Template Name='Mark'><Script><Insert Into='/order'><marked/></Insert></Script></Template></TemplateList>");
+			Ui.Run(() =>
+			{
+				using (Host host = Open())
+				{
+					host.Designer.TemplateFilePath = templates;
+					Diagram diagram = Find<Diagram>(host, "diagram");
+					TaskTree tree = Find<TaskTree>(host, "taskTree");
+					Activate(host, tree);
+					tree.SelectedNode = tree.Nodes[0];
+					tree.ContextMenuStrip.Show(tree, 0, 0);
+					ToolStripMenuItem list = tree.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.HasDropDownItems);
+					list.ShowDropDown();
+					list.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Mark").PerformClick();
+
+					Assert.Equal("Insert", Factory.GetTaskName(((ITaskGraphic)TaskBoxes(diagram).Last()).Task));
+					Assert.True(host.Designer.IsDirty);
+				}
+			});
+			System.IO.File.Delete(templates);
+		}
+
+		[Fact]
 		public void EditsAPropertyInTheGridAndSavesXmlThatRuns()
 		{
 			Ui.Run(() =>

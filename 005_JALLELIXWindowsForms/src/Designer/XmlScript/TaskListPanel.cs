@@ -277,6 +277,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript
                             this.Tasks.Load(false, nav.SelectChildren(XPathNodeType.Element));
                         }
                         this.UpdateContent();
+                        this.Diagram.SetDirty();
                     }
                 };
             this.CommandBindings.Add(tm);
