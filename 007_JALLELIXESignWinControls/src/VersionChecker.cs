@@ -57,7 +57,7 @@ namespace JALLELIX.ESign.WinControls {
                 downloadedFile = Path.Combine(Path.GetTempPath(), Path.ChangeExtension(Path.GetRandomFileName(), Path.GetExtension(downloadUrl)));
 
                 using(DownloadDialog downloadDialog = new DownloadDialog()) {
-                    ThreadPool.QueueUserWorkItem(DoDownload, downloadDialog);
+                    downloadDialog.Shown += delegate { ThreadPool.QueueUserWorkItem(DoDownload, downloadDialog); };
                     downloadDialog.ShowDialog();
                     return !downloadDialog.IsAborted;
                 }
