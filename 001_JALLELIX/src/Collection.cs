@@ -75,9 +75,9 @@ namespace JALLELIX
                 throw new ArgumentNullException("collection");
 
             foreach ( T item in collection ) {
-                // Every item is inserted at the same index, so the inserted range ends up in
-                // reverse order. For example, inserting [a, b] at 0 into [x] gives [b, a, x].
-                this.Insert(index, item);
+                // Each item is inserted after the previous one, so the inserted range keeps its
+                // order. For example, inserting [a, b] at 0 into [x] gives [a, b, x].
+                this.Insert(index++, item);
             }
         }
 
@@ -119,9 +119,9 @@ namespace JALLELIX
             if ( ReferenceEquals (other, null) ) return false;
             if ( this.Count != other.Count ) return false;
             for ( int i = 0; i < this.Count; i++ ) {
-                // Items are compared in order with their own Equals, so a null element in this
-                // collection throws NullReferenceException.
-                if ( !this[i].Equals(other[i]) ) return false;
+                // Items are compared in order with object.Equals, so null elements compare
+                // without throwing.
+                if ( !object.Equals(this[i], other[i]) ) return false;
             }
             return true;
         }
