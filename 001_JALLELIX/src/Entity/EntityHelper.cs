@@ -63,8 +63,8 @@ namespace JALLELIX.Entity
             // Get the field information.
             EntityFieldInfo fieldInfo = GetFieldInfo(entity, property);
 
-            // Check if value is from different type, and try to convert it.
-            if (value != null && value.GetType() != fieldInfo.PropertyInfo.PropertyType)
+            // Check if value is not assignable to the property type, and try to convert it.
+            if (value != null && !fieldInfo.PropertyInfo.PropertyType.IsAssignableFrom(value.GetType()))
             {
                 // Conversion targets the declared type, so a string "5" becomes an int for an int
                 // property; a converter that cannot convert throws.
