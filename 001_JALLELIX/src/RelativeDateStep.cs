@@ -228,7 +228,7 @@ namespace JALLELIX
 					break;
 
 				case RelativeDateStepType.End:
-					span = new TimeSpan(0, 59 - date.Minute, 59 - date.Second, 100 - date.Millisecond);
+					span = new TimeSpan(0, 0, 59 - date.Minute, 59 - date.Second, 100 - date.Millisecond);
 					date = date.Add(span);
 					break;
 			}
