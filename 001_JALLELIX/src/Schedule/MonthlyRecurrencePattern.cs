@@ -88,9 +88,9 @@ namespace JALLELIX.Schedule
 		private DateTime GetSpecifiedDayInMonth(DateTime date)
 		{
 			if(this.recurEveryDayNumber > 0) {
-				// The DateTime constructor throws when the day number is past the end of this
-				// month, for example 31 in April.
-				return new DateTime(date.Year, date.Month, this.recurEveryDayNumber).Add(date.TimeOfDay);
+				// A day number past the end of this month, for example 31 in April, uses the
+				// last day of the month.
+				return new DateTime(date.Year, date.Month, Math.Min(this.recurEveryDayNumber, DateTime.DaysInMonth(date.Year, date.Month))).Add(date.TimeOfDay);
 			}
 			return DateHelper.GetDayOfMonth(date.Year, date.Month, this.recurEveryDateSequence, this.recurEveryDayType).Add(date.TimeOfDay);
 		}
