@@ -72,14 +72,17 @@ namespace JALLELIX
 		{
 			IService value;
 
-			if (!services.TryGetValue(typeof(T), out value))
+			lock (services)
 			{
-				try
+				if (!services.TryGetValue(typeof(T), out value))
 				{
-					value = Activator.CreateInstance<T>();
-					services.Add(value.GetType(), value);
+					try
+					{
+						value = Activator.CreateInstance<T>();
+						services.Add(value.GetType(), value);
+					}
+					catch { }
 				}
-				catch { }
 			}
 
 			return value as T;
@@ -92,16 +95,19 @@ namespace JALLELIX
 		{
 			IService value;
 
-			if (!services.TryGetValue(service, out value))
+			lock (services)
 			{
-				try
+				if (!services.TryGetValue(service, out value))
 				{
-					// A type that is not an IService becomes null here, and the following Add then
-					// throws, which the catch swallows, so null is returned.
-					value = Activator.CreateInstance(service) as IService;
-					services.Add(value.GetType(), value);
+					try
+					{
+						// A type that is not an IService becomes null here, and the following Add then
+						// throws, which the catch swallows, so null is returned.
+						value = Activator.CreateInstance(service) as IService;
+						services.Add(value.GetType(), value);
+					}
+					catch { }
 				}
-				catch { }
 			}
 
 			return value;
@@ -117,13 +123,15 @@ namespace JALLELIX
 
 			// Entries are added one by one, so a type already present stops the copy partway with
 			// an exception.
-			lock (this)
+			List<IService> srcSvcs;
+
+			lock (sourceSite.services)
+				srcSvcs = new List<IService>(sourceSite.services.Values);
+
+			lock (services)
 			{
-				lock (sourceSite.services)
-				{
-					foreach (IService svc in sourceSite.services.Values)
-						services.Add(svc.GetType(), svc);
-				}
+				foreach (IService svc in srcSvcs)
+					services.Add(svc.GetType(), svc);
 			}
 		}
 	}
