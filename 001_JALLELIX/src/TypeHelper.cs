@@ -20,10 +20,9 @@ namespace JALLELIX {
 			if (type == null)
 				throw new ArgumentNullException("type");
 
-			// Keeps only the type name and the assembly name from the assembly-qualified name,
-			// dropping version, culture and key.
-			string[] s = type.AssemblyQualifiedName.Split(',');
-			return s[0] + ',' + s[1];
+			// Keeps only the full type name and the assembly name, dropping version, culture
+			// and key of the type's own assembly.
+			return type.FullName + ", " + type.Assembly.GetName().Name;
 		} // GetSimpleType
 
 		/// <summary>
