@@ -47,14 +47,17 @@ namespace JALLELIX.Xml
 					}
 				}
 				else if (type.Name.StartsWith("int", StringComparison.InvariantCultureIgnoreCase))
-					code = XmlTypeCode.Int;
+					code = type == typeof(long) ? XmlTypeCode.Long : (type == typeof(short) ? XmlTypeCode.Short : XmlTypeCode.Int);
 				else
 					code = (XmlTypeCode)Enum.Parse(typeof(XmlTypeCode), this.type.Name, true);
 
-				// An array type name was already set, so only simple types take the lower-cased
+				// An array type name was already set, so only simple types take the camel-cased
 				// code name, such as "int" or "string".
 				if (string.IsNullOrEmpty(this.typeName))
-					this.typeName = code.ToString().ToLowerInvariant();
+				{
+					string codeName = code.ToString();
+					this.typeName = char.ToLowerInvariant(codeName[0]) + codeName.Substring(1);
+				}
 			}
 			catch
 			{
