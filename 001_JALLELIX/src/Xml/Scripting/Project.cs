@@ -212,7 +212,7 @@ namespace JALLELIX.Xml.Scripting
                 if (!debugMode.HasValue)
                 {
                     LocalDataStoreSlot ds = Thread.GetNamedDataSlot("_DEBUGGER");
-                    debugMode = ds != null;
+                    debugMode = Thread.GetData(ds) is DebugThread;
 
                 }
                 return debugMode.Value;
