@@ -568,8 +568,8 @@ namespace JALLELIX.Xml.Scripting
 				XmlWriterSettings outputSettings = new XmlWriterSettings();
 				
 				// In XML mode only text and attribute values are expanded; names, comments and
-				// CDATA are copied unchanged, and only local names are written, so prefixes are
-				// dropped.
+				// CDATA are copied unchanged, and only local names are written (an element in its
+				// namespace), so prefixes are dropped.
 				outputSettings.ConformanceLevel = ConformanceLevel.Fragment;
 				using (XmlWriter writer = XmlWriter.Create(output,outputSettings))
 				{
@@ -583,7 +583,7 @@ namespace JALLELIX.Xml.Scripting
 							switch (reader.NodeType)
 							{
 								case XmlNodeType.Element:
-									writer.WriteStartElement(reader.LocalName);
+									writer.WriteStartElement(reader.LocalName, reader.NamespaceURI);
 									if (reader.MoveToFirstAttribute())
 									{
 										do
