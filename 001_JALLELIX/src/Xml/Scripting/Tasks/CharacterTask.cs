@@ -102,9 +102,9 @@ namespace JALLELIX.Xml.Scripting.Tasks {
       writer.WriteAttributeString("Type", this.type.ToString());
 
       if(this.type == SpecialCharacters.Custom) {
-        // Written raw, although it was read as plain Value, so characters such as & or < would not
-        // be escaped.
-        writer.WriteRaw(this.custom);
+        // Written as text, matching how it was read as plain Value, so characters such as & or < are
+        // escaped.
+        writer.WriteString(this.custom);
       }
 
       writer.WriteEndElement();
