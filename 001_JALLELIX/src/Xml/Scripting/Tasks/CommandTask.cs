@@ -102,12 +102,14 @@ namespace JALLELIX.Xml.Scripting.Tasks
             }
             using (Process process = Process.Start(processStartInfo))
             {
-                // Output is read only after the process exits. A command that fills the redirected
-                // pipe buffer can block, so it times out and is killed instead of returning.
+                // Output is read while the process runs, so a full redirected pipe buffer does not
+                // block it.
+                var outputRead = process.StandardOutput.ReadToEndAsync();
+                var errorRead = process.StandardError.ReadToEndAsync();
                 if (process.WaitForExit(this.TimeOut))
                 {
-                    string result = process.StandardOutput.ReadToEnd();
-                    string errorResult = process.StandardError.ReadToEnd();
+                    string result = outputRead.Result;
+                    string errorResult = errorRead.Result;
                     if (!string.IsNullOrEmpty(errorResult))
                     {
                         // Any stderr text fails the command, even when the exit code is zero, and
