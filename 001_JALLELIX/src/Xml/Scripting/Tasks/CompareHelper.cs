@@ -31,6 +31,9 @@ namespace JALLELIX.Xml.Scripting.Tasks {
             if(value2 != null && value1 == null) {
                 return -1;
             }
+            if(value1 == null && value2 == null) {
+                return 0;
+            }
 
             // The second value is converted to the first one's type with the invariant culture, so
             // the string "1.5" against decimal 2 is read as 1.5m no matter what the current
