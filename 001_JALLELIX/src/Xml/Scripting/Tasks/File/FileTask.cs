@@ -146,9 +146,13 @@ namespace JALLELIX.Xml.Scripting.Tasks.File
         protected override void XmlParseCore(System.Xml.XPath.XPathNavigator xmlNavigator)
         {
             this.Path = xmlNavigator.GetAttribute("Path", "");
-            // Convert.ToBoolean throws on an empty string, so the Append attribute must be present
-            // as True or False.
-            this.Append = Convert.ToBoolean(xmlNavigator.GetAttribute("Append", ""));
+            // An absent Append attribute keeps the default append mode; when present it must be
+            // True or False.
+            string appendValue = xmlNavigator.GetAttribute("Append", "");
+            if (!string.IsNullOrEmpty(appendValue))
+            {
+                this.Append = Convert.ToBoolean(appendValue);
+            }
             this.Node = xmlNavigator.GetAttribute("Node", "");
             base.XmlParseCore(xmlNavigator);
         }
