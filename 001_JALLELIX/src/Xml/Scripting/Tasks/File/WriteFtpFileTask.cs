@@ -108,9 +108,9 @@ namespace JALLELIX.Xml.Scripting.Tasks.File
                     int BUFFER = 5000;
                     byte[] buffer = new byte[BUFFER];
                     int readCount = BUFFER;
-                    // Copies in 5000-byte blocks until a short read; for 12000 bytes that means
-                    // reads of 5000, 5000 and 2000.
-                    while (readCount == BUFFER)
+                    // Copies in blocks of up to 5000 bytes until a read returns nothing; for 12000
+                    // bytes that means reads of 5000, 5000, 2000 and 0.
+                    while (readCount > 0)
                     {
                         readCount = writeStream.Read(buffer, 0, BUFFER);
                         ftpRequestStream.Write(buffer, 0, readCount);
