@@ -74,8 +74,12 @@ namespace JALLELIX.Xml.Scripting.Tasks.File
         protected override void XmlParseCore(System.Xml.XPath.XPathNavigator xmlNavigator)
         {
             this.Path = xmlNavigator.GetAttribute("Path", "");
-            // As in FileTask, a missing Append attribute makes Convert.ToBoolean throw.
-            this.Append = Convert.ToBoolean(xmlNavigator.GetAttribute("Append", ""));
+            // A missing Append attribute keeps the default of true.
+            string appendText = xmlNavigator.GetAttribute("Append", "");
+            if (!string.IsNullOrEmpty(appendText))
+            {
+                this.Append = Convert.ToBoolean(appendText);
+            }
         }
 
         #endregion
