@@ -38,10 +38,10 @@ namespace JALLELIX.Xml.Scripting.Tasks {
             object value2 = this[1].Execute(scope);
 
             int compareResult = CompareHelper.Compare(value1, value2);
-            // Only a result of exactly 1 counts as greater. CompareHelper passes through CompareTo
-            // results, and types such as string can return other positive values, which then read
-            // as not greater.
-            if (compareResult == 1) {
+            // Any positive result counts as greater. CompareHelper passes through CompareTo
+            // results, and types such as Int16, Byte or Char return the difference, which also
+            // reads as greater.
+            if (compareResult > 0) {
                 return true;
             }
             if (this.Equal && compareResult == 0) {
