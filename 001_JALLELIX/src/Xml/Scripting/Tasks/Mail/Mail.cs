@@ -468,8 +468,13 @@ namespace JALLELIX.Xml.Scripting.Tasks.Mail
                 AddAddresses(message.CC, scope.FinalValue(this.cc));
                 AddAddresses(message.Bcc, scope.FinalValue(this.bcc));
 
-                message.Subject = GetContent(this.subject.Value.Execute(scope));
-                message.Body = GetContent(this.body.Run(scope));
+                ITask subjectValue = this.subject == null ? null : this.subject.Value;
+                message.Subject = GetContent(subjectValue == null ? null : subjectValue.Execute(scope));
+                message.Body = GetContent(this.body == null ? null : this.body.Run(scope));
+                if (this.attachments != null)
+                {
+                    this.attachments.FillAttachmentCollection(message.Attachments);
+                }
 
                 message.IsBodyHtml = ishtml;
 
