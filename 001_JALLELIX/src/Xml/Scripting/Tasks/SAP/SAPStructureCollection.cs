@@ -23,10 +23,12 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
 
         public SAPStructure Add(string name)
         {
-            return new SAPStructure(project)
+            SAPStructure structure = new SAPStructure(project)
             {
                 Name = name,
             };
+            base.Add(structure);
+            return structure;
         }
     }
 }
