@@ -74,14 +74,15 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     /// <summary>
-    /// Starts from the node that Node selects relative to the iterator's current position, then
-    /// compares against every node. The values must be parseable as invariant decimals.
+    /// Starts from the first selected node, then compares against every node; an empty
+    /// selection gives 0. The values must be parseable as invariant decimals.
     /// </summary>
     decimal GetMaximum(XPathNodeIterator nodes) {
-      decimal result = Convert.ToDecimal(nodes.Current.SelectSingleNode(this.node).Value,
-        CultureInfo.InvariantCulture);
+      decimal result = 0;
+      bool first = true;
       foreach(XPathNavigator node in nodes) {
-        if(Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture) > result) {
+        if(first || Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture) > result) {
+          first = false;
           result = Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture);
         }
       }
@@ -89,10 +90,11 @@ namespace JALLELIX.Xml.Scripting.Tasks {
     }
 
     decimal GetMinimum(XPathNodeIterator nodes) {
-      decimal result = Convert.ToDecimal(nodes.Current.SelectSingleNode(this.node).Value,
-        CultureInfo.InvariantCulture);
+      decimal result = 0;
+      bool first = true;
       foreach(XPathNavigator node in nodes) {
-        if(Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture) < result) {
+        if(first || Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture) < result) {
+          first = false;
           result = Convert.ToDecimal(node.Value, CultureInfo.InvariantCulture);
         }
       }
