@@ -139,13 +139,27 @@ namespace JALLELIX.Xml.Scripting.Tasks
                     
                     // Only XML output is parsed back into a document. Text and HTML output are
                     // returned as they were written, which is why ReturnType has no effect for
-                    // those methods.
-                    if (transformer.OutputSettings.OutputMethod == XmlOutputMethod.Xml)
+                    // those methods. Without an output method, output that does not parse or has
+                    // an html root element is taken as text or HTML.
+                    XmlOutputMethod method = transformer.OutputSettings.OutputMethod;
+                    if (method == XmlOutputMethod.Xml || method == XmlOutputMethod.AutoDetect)
                     {
                         XmlDocument xmlDocument = new XmlDocument { XmlResolver = null };
                         // The XML output must have a single root element. A fragment output throws
                         // when it is parsed here.
-                        xmlDocument.LoadXml(output);
+                        try
+                        {
+                            xmlDocument.LoadXml(output);
+                        }
+                        catch (XmlException) when (method == XmlOutputMethod.AutoDetect)
+                        {
+                            return output;
+                        }
+                        if (method == XmlOutputMethod.AutoDetect && xmlDocument.DocumentElement.NamespaceURI.Length == 0 &&
+                            string.Equals(xmlDocument.DocumentElement.LocalName, "html", StringComparison.OrdinalIgnoreCase))
+                        {
+                            return output;
+                        }
                         XPathNavigator nav = xmlDocument.CreateNavigator();
                         switch (this.returnType)
                         {
