@@ -398,7 +398,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.WebInvoke
             // Fix for XmlNamespaces being added automatically
             if(this.invokeType == InvokeType.Soap || this.invokeType == InvokeType.Soap12)
             {
-                response = response.SelectSingleNode(@"child::node()/child::node()/child::node()");
+                response = response.SelectSingleNode(@"child::node()/child::*[local-name()='Body']/child::node()");
                 if (!string.IsNullOrEmpty(this.targetNamespace))
                 {
                     XmlWriterSettings settings = new XmlWriterSettings();
@@ -490,10 +490,13 @@ namespace JALLELIX.Xml.Scripting.Tasks.WebInvoke
         {
             writer.WriteStartElement(node.LocalName, ns);
             // Write attributes
-            foreach (XPathNavigator attr in
-                node.SelectChildren(XPathNodeType.Attribute))
+            XPathNavigator attr = node.Clone();
+            if (attr.MoveToFirstAttribute())
             {
-                writer.WriteAttributeString(attr.LocalName, attr.Value, ns);
+                do
+                {
+                    writer.WriteAttributeString(attr.Prefix, attr.LocalName, attr.NamespaceURI, attr.Value);
+                } while (attr.MoveToNextAttribute());
             }
             if (node.SelectChildren(XPathNodeType.Element).Count > 0)
             {
