@@ -235,7 +235,7 @@ namespace JALLELIX.Xml
                 {
                     hasBodyTag = true;
                 }
-                else if (hasBodyTag)
+                else if (hasBodyTag && reader.NodeType == XmlNodeType.Element)
                 {
                     if (method == null)
                     {
@@ -263,12 +263,12 @@ namespace JALLELIX.Xml
                                 string outXml = reader.ReadOuterXml();
                                 // Keeps only the inner text between the first '>' and the last
                                 // '<'. For example, "<a>x</a>" gives "x". A self-closing "<a/>"
-                                // has its only '>' after its only '<', which gives a negative
-                                // length.
+                                // has its only '>' after its only '<', and is read as an empty
+                                // value.
                                 int startIndex = outXml.IndexOf('>');
                                 int endIndex = outXml.LastIndexOf('<');
                                 startIndex += 1;
-                                string message = outXml.Substring(startIndex, endIndex - startIndex);
+                                string message = endIndex >= startIndex ? outXml.Substring(startIndex, endIndex - startIndex) : String.Empty;
                                 parameters.Add(key, message);
                             }
                         }
