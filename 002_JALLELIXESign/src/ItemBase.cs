@@ -161,7 +161,14 @@ namespace JALLELIX.ESign
             // Set before compiling so that XmlCompile skips the start and end element the
             // serializer writes itself.
             this.systemSerialization = true;
-            ((JALLELIX.Xml.IXmlSerializable)this).XmlCompile(writer, 0);
+            try
+            {
+                ((JALLELIX.Xml.IXmlSerializable)this).XmlCompile(writer, 0);
+            }
+            finally
+            {
+                this.systemSerialization = false;
+            }
         }
         #endregion
 
