@@ -110,17 +110,32 @@ namespace JALLELIX.Evnotia.WinControls
 				}	
 			}
 
-			Close();
+			try
+			{
+				// The form must be closed on the UI thread.
+				Invoke(new MethodInvoker(Close));
+			}
+			catch (InvalidOperationException)
+			{
+				// The form has already been closed.
+			}
 		}
 
 		private void SetOpacity()
 		{
-			if (this.Opacity != this.opacity)
+			if (!IsDisposed && this.Opacity != this.opacity)
 			{
 				if (InvokeRequired)
 				{
 					// Opacity must be set on the UI thread.
-					Invoke(new MethodInvoker(SetOpacity));
+					try
+					{
+						Invoke(new MethodInvoker(SetOpacity));
+					}
+					catch (InvalidOperationException)
+					{
+						// The form has already been closed.
+					}
 				}
 				else
 				{
