@@ -235,7 +235,7 @@ namespace JALLELIX.Evnotia.WinControls
 
         protected void ForceClose()
         {
-            if ((ParentForm != null) && ParentForm.IsAccessible)
+            if (ParentForm != null)
             {
                 ParentForm.Close();
             }
