@@ -287,6 +287,7 @@ namespace JALLELIX.Evnotia.WinControls
 		private void PerformSelection()
 		{
 			bool finishSuccessfully = false;
+			bool retry = false;
 
 			try
 			{
@@ -346,7 +347,8 @@ namespace JALLELIX.Evnotia.WinControls
 									{
 										// A retry re-enters StartPerforming on the UI thread
 										// because it reads controls and may show a confirmation.
-										this.InvokeMethod(new MethodInvoker(this.StartPerforming));
+										// It is posted once this worker has finished.
+										retry = true;
 									}
 								}
 								else if (status == SignatureStatus.Unknown)
@@ -387,6 +389,17 @@ namespace JALLELIX.Evnotia.WinControls
 			finally
 			{
 				this.InvokeMethod(new Action<bool>(this.FinishPerforming), finishSuccessfully);
+
+				if (retry && !this.IsDisposed)
+				{
+					try
+					{
+						base.BeginInvoke(new MethodInvoker(this.StartPerforming));
+					}
+					catch (InvalidOperationException)
+					{
+					}
+				}
 			}
 		}
 
