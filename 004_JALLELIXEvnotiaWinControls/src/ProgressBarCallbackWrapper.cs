@@ -226,7 +226,7 @@ namespace JALLELIX.Evnotia.WinControls
             // 4,294,967,294 gives a rate of about 2.0, and StepTo(1,000,000) shows 500,000.
             if (maximum > int.MaxValue)
             {
-                this.progressRate = (maximum - minimum) / (float)int.MaxValue;
+                this.progressRate = maximum / (double)int.MaxValue;
                 scaledMax = int.MaxValue;
             }
             else
