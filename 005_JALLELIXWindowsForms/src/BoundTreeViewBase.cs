@@ -272,6 +272,7 @@ namespace JALLELIX.Windows.Forms {
 		protected void ClearAll() {
 			this.nodeCache.Clear();
 			this.Nodes.Clear();
+			this.dummyRoot = null;
 		}
 
 
