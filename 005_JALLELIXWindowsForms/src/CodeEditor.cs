@@ -34,9 +34,9 @@ namespace JALLELIX.Windows.Forms {
 							if (dlg.MatchCase) {
 								options |= RichTextBoxFinds.MatchCase;
 							}
-							// Searches forward from the caret only, so text before the caret is
-							// not found by this call.
-							this.Find(dlg.SearchText, this.SelectionStart, options);
+							// Searches forward from the end of the selection only, so text before
+							// it is not found by this call.
+							this.Find(dlg.SearchText, this.SelectionStart + this.SelectionLength, options);
 						}
 					}
 					args.Handled = true;
@@ -110,11 +110,12 @@ namespace JALLELIX.Windows.Forms {
 				}
 
 				count++;
+				int start = this.SelectionStart;
 				this.SelectedText = replaceText;
-				// Skips one extra character past the inserted text, so a match that starts right
-				// after a replacement is not found. With replaceText "ab" at index 10, the next
-				// search starts at 13.
-				this.SelectionStart += replaceText.Length + 1;
+				// Moves the caret to just past the inserted text, so a match that starts right
+				// after a replacement is still found. With replaceText "ab" at index 10, the next
+				// search starts at 12.
+				this.SelectionStart = start + replaceText.Length;
 			}
 			while (replaceAll);
 
