@@ -32,7 +32,7 @@ namespace JALLELIX.Windows.Forms {
 				}
 			}
 
-			if (fixedList && selection < 0) {
+			if (fixedList && selection < 0 && comboBox.Items.Count > 0) {
 				selection = 0;
 			}
 
