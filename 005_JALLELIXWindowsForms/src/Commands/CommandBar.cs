@@ -5,7 +5,7 @@ namespace JALLELIX.Windows.Forms.Commands {
         bool largeIcons;
 
         public CommandBar() {
-            if( Resources != null ) {
+            if( Icons != null ) {
                 this.ImageList = Icons.SmallImages;
             }
             this.Items.Add( new ToolStripSeparator() );
