@@ -435,12 +435,6 @@ namespace JALLELIX.Windows.Forms.Commands {
             }
         }
 
-        /// <summary>
-        /// Placeholder child given to empty drop-downs so that they get an arrow and raise
-        /// DropDownOpening. PopulateChilds clears it when the real children are built.
-        /// </summary>
-        static ToolStripSeparator seperator = new ToolStripSeparator();
-
         public static void PopulateToolStrip( ToolStrip toolStrip, bool isMenu, IEnumerable<CommandBarItem> commandBarItems, ICommandManagerProvider executeTarget ) {
             PopulateToolStrip( toolStrip, isMenu, commandBarItems, executeTarget, null );
         }
@@ -493,10 +487,12 @@ namespace JALLELIX.Windows.Forms.Commands {
 
                 ToolStripItem tsi;
 
+                // Empty drop-downs get a placeholder child of their own so that they get an arrow
+                // and raise DropDownOpening. PopulateChilds clears it when the real children are built.
                 if( isMenu ) {
                     tsi = item.MenuKind;
                     if( item.IsDynamic && item.MenuKind.DropDownItems.Count == 0 ) {
-                        item.MenuKind.DropDownItems.Add( seperator );
+                        item.MenuKind.DropDownItems.Add( new ToolStripSeparator() );
                     }
                 } else {
                     // On a toolbar, an item with children or a dynamic command becomes a drop-down
@@ -504,7 +500,7 @@ namespace JALLELIX.Windows.Forms.Commands {
                     if( item.HasItems || item.IsDynamic ) {
                         tsi = item.DropDownButtonKind;
                         if( item.DropDownButtonKind.DropDownItems.Count == 0 ) {
-                            item.dropDownButtonKind.DropDownItems.Add( seperator );
+                            item.dropDownButtonKind.DropDownItems.Add( new ToolStripSeparator() );
                         }
                     } else {
                         tsi = item.ButtonKind;
