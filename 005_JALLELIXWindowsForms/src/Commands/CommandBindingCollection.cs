@@ -46,7 +46,12 @@ namespace JALLELIX.Windows.Forms.Commands {
             if( bindings == null )
                 throw new ArgumentNullException( "bindings" );
             foreach( CommandBinding item in bindings ) {
-                Remove( item );
+                if( !Remove( item ) ) {
+                    CommandBinding existing;
+                    if( TryGetValue( item.Command, out existing ) && existing is CommandBindingRoute ) {
+                        ((CommandBindingRoute)existing).Targets.Remove( item );
+                    }
+                }
             }
         }
 
@@ -85,9 +90,18 @@ namespace JALLELIX.Windows.Forms.Commands {
         }
 
         protected override void SetItem( int index, CommandBinding item ) {
+            CommandBinding existing;
+            int existingIndex = TryGetValue( item.Command, out existing ) ? Items.IndexOf( existing ) : -1;
             CommandBinding target = CheckForExisting( item );
             if( target != null ) {
-                base.SetItem( index, target );
+                if( target != item && existingIndex == index ) {
+                    base.InsertItem( index, target );
+                } else {
+                    if( target != item && existingIndex < index ) {
+                        index--;
+                    }
+                    base.SetItem( index, target );
+                }
             }
         }
 
