@@ -33,6 +33,7 @@ namespace JALLELIX.Windows.Forms.Commands {
                         return true;
                     }
                 }
+                return false;
             }
             return true;
         }
