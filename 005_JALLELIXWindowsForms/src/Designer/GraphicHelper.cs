@@ -121,7 +121,7 @@ namespace JALLELIX.Windows.Forms.Designer
 				List<GraphicObject> childs = new List<GraphicObject>();
 				foreach (var child in container.Objects)
 				{
-					if ((excludedChilds != null) && (!excludedChilds.Contains(child)))
+					if ((excludedChilds == null) || (!excludedChilds.Contains(child)))
 						childs.Add(child);
 				}
 

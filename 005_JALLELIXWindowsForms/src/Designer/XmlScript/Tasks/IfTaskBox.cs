@@ -103,7 +103,10 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks
             try
             {
                 this.BeginUpdate();
-                // Clears the current children before they are added again in order.
+                // Takes the cached branch boxes out first so they survive, then disposes the other
+                // children (the old links) before the boxes are added again in order.
+                foreach (ConditionalTaskListBox box in boxes)
+                    this.Objects.Remove(box);
                 GraphicHelper.DisposeAllChilds(this, null);
 
                 Anchor lastTarget = null;
