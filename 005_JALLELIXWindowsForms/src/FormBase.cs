@@ -12,6 +12,7 @@ namespace JALLELIX.Windows.Forms
 	public class FormBase : Form, ICommandManagerProvider
 	{
 		private ServiceSite services;
+		private bool ownsServices;
 		private string iconResourceKey;
 		private CommandManager commandManager;
 		private System.ComponentModel.IContainer components;
@@ -60,7 +61,7 @@ namespace JALLELIX.Windows.Forms
 			{
 				this.commandManager.Dispose();
 			}
-			if (this.services != null)
+			if (this.services != null && this.ownsServices)
 			{
 				this.services.Clear();
 			}
@@ -121,7 +122,10 @@ namespace JALLELIX.Windows.Forms
 					}
 
 					if (this.services == null)
+					{
 						this.services = new ServiceSite();
+						this.ownsServices = true;
+					}
 				}
 
 				return this.services;
