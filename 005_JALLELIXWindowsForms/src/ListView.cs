@@ -194,10 +194,9 @@ namespace JALLELIX.Windows.Forms
 				int columnIndex = -1;
 				for (int i = 0; i < listedColumns.Count; i++)
 				{
-					// The listed column is matched by its Format value rather than by reference,
-					// so an equal Format on another column selects the first match. If nothing
-					// matches, the index stays -1 and the sorter is still installed.
-					if (listedColumns[i].Format == sortColumn.Format)
+					// The listed column is matched by value, as OnColumnClick does. If nothing
+					// matches, the index stays -1 and the sorter is removed.
+					if (listedColumns[i].Equals(sortColumn))
 					{
 						columnIndex = i;
 						break;
@@ -205,7 +204,7 @@ namespace JALLELIX.Windows.Forms
 				}
 				// Assigning ListViewItemSorter makes the list re-sort at once with the new column
 				// index.
-				ListViewItemSorter = new ListViewSorter(this, columnIndex);
+				ListViewItemSorter = columnIndex >= 0 ? new ListViewSorter(this, columnIndex) : null;
 			}
 		}
 
