@@ -164,6 +164,7 @@ namespace JALLELIX.Windows.Forms
                     }
                 }
             }
+            base.OnMouseLeave(e);
         }
 
         /// <summary>
@@ -198,6 +199,7 @@ namespace JALLELIX.Windows.Forms
                     }
                 }
             }
+            base.OnMouseMove(e);
         }
 
         /// <summary>
@@ -229,6 +231,7 @@ namespace JALLELIX.Windows.Forms
                     }
                 }
             }
+            base.OnMouseDown(e);
         }
     }
 
