@@ -156,7 +156,8 @@ namespace JALLELIX.Windows.Forms.TileViewer
                 if (enabled)
                     Icons.LargeImages.Draw(g, x, y, iconIndex);
                 else
-                    ControlPaint.DrawImageDisabled(g, Icons.LargeImages.Images[iconIndex], x, y, Color.Transparent);
+                    using (Image disabledImage = Icons.LargeImages.Images[iconIndex])
+                        ControlPaint.DrawImageDisabled(g, disabledImage, x, y, Color.Transparent);
             }
         }
 
