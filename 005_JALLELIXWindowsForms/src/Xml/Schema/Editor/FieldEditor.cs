@@ -36,7 +36,7 @@ namespace JALLELIX.Windows.Forms.Xml.Schema.Editor
 			this.attributeListView1.Element = this.field;
 			// The checkbox mirrors the "Encrypted" attribute's default value and is false when no
 			// such attribute exists.
-			this.encrypted.Checked = FieldEditor.IsEncrypted ( this.field );
+			this.encrypted.Checked = this.field != null && FieldEditor.IsEncrypted ( this.field );
 			// Loading values into the controls is not a user change, so the dirty state is reset
 			// last.
 			this.ClearDirty (EventArgs.Empty);
