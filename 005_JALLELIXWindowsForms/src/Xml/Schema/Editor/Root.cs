@@ -38,9 +38,8 @@ namespace JALLELIX.Windows.Forms.Xml.Schema.Editor
 			// The schema's top-level items are wrapped as elements, and the first one must be a
 			// Section to become the root node.
 			elements = new ElementCollection (treeView, schema.Items, this);
-			// The first item is indexed without a check, and a non-Section first item leaves
-			// RootNode null.
-			this.rootNode = this.elements[0] as Section;
+			// An empty schema or a non-Section first item leaves RootNode null.
+			this.rootNode = this.elements.Count > 0 ? this.elements[0] as Section : null;
 			// treeView is assigned after the collection is built, so it is still null while the
 			// collection constructor runs.
 			this.treeView = treeView;
