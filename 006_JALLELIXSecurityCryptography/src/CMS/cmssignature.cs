@@ -1486,6 +1486,9 @@ namespace JALLELIX.Security.Cryptography.CMS
             this.signedAttributes = new CMSAttributes(signerInfo.AuthenticatedAttributes);
             this.unsignedAttributes = new CMSAttributes(signerInfo.UnauthenticatedAttributes);
             this.validationData = new CMSCertificateValidation(this);
+            this.counterSignatures.Clear();
+            this.timestamps = new CMSTimestampList();
+            this.cachedSignerCertificate = null;
 
             this.encryptedDigest = signerInfo.EncryptedDigest.GetOctets();
 
