@@ -118,7 +118,13 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         public Pkcs11Exception(Int32 hr)
             : base(((CKR_EX)hr).ToString())
         {
-            EventLog.WriteEntry("JALLELIX PKCS", hr.ToString(), EventLogEntryType.Error);
+            try
+            {
+                EventLog.WriteEntry("JALLELIX PKCS", hr.ToString(), EventLogEntryType.Error);
+            }
+            catch (System.Security.SecurityException)
+            {
+            }
             this.hr = hr;
         }
 
