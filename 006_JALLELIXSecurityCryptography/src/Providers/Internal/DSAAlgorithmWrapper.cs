@@ -78,12 +78,12 @@ namespace JALLELIX.Security.Cryptography.Providers.Internal
             DsaParameter para = DsaParameter.GetInstance(algParams == null ? null : algParams.ToAsn1Object());
 
             DSAParameters p11Params = new DSAParameters();
-            // BigInteger.ToByteArray is signed and can add a leading zero byte, unlike the
-            // unsigned form used for RSA.
-            p11Params.Y = pubKey.Value.ToByteArray();
-            p11Params.P = para.P.ToByteArray();
-            p11Params.Q = para.Q.ToByteArray();
-            p11Params.G = para.G.ToByteArray();
+            // The unsigned form is used, as for RSA, so no leading zero byte is added; Y and G
+            // are padded to the length of P, as the import requires.
+            p11Params.P = para.P.ToByteArrayUnsigned();
+            p11Params.Y = Org.BouncyCastle.Utilities.BigIntegers.AsUnsignedByteArray(p11Params.P.Length, pubKey.Value);
+            p11Params.Q = para.Q.ToByteArrayUnsigned();
+            p11Params.G = Org.BouncyCastle.Utilities.BigIntegers.AsUnsignedByteArray(p11Params.P.Length, para.G);
             dsa = new DSACryptoServiceProvider();
             dsa.ImportParameters(p11Params);
         }
