@@ -47,14 +47,16 @@ namespace JALLELIX.Security.Cryptography.Providers.Internal
 
         public bool VerifyData(Stream data, string hashAlgorithm, byte[] signature)
         {
-            // Reads from the current position into a buffer sized to the whole stream length,
-            // using the result of a single Read; the stream must be seekable.
-            byte[] message = new byte[data.Length];
-            data.Read(message, 0, message.Length);
+            // Reads from the current position to the end of the stream, repeating Read until
+            // the buffer is full or the stream ends; the stream must be seekable.
+            byte[] message = new byte[data.Length - data.Position];
+            int offset = 0, read;
+            while (offset < message.Length && (read = data.Read(message, offset, message.Length - offset)) > 0)
+                offset += read;
 
             DsaDigestSigner signer = new DsaDigestSigner(new ECDsaSigner(), CreateDigest(hashAlgorithm));
             signer.Init(false, pubKey);
-            signer.BlockUpdate(message, 0, message.Length);
+            signer.BlockUpdate(message, 0, offset);
             return signer.VerifySignature(signature);
 
         }
