@@ -60,7 +60,7 @@ namespace JALLELIX.Security.Cryptography.Xml
 
         public override IEnumerator<ICryptoAlgorithm> GetKeyEnumerator()
         {
-            if (this.rsa != null)
+            if (this.rsa != null && (!this.rsa.IsEmpty() || this.dsa == null))
             {
                 return this.rsa.GetKeyEnumerator();
             }
