@@ -244,7 +244,8 @@ namespace JALLELIX.Security.Cryptography.Xml
                     {
                         uri = signature.Resolver.ResolveUri(null, this.URI);
                     }
-                    Stream stream = (Stream)signature.Resolver.GetEntity(uri, null, typeof(Stream));
+                    using (Stream stream = (Stream)signature.Resolver.GetEntity(uri, null, typeof(Stream)))
+                        source.Load(stream);
 
                 }
 
