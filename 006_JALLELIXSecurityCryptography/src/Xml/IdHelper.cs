@@ -53,12 +53,15 @@ namespace JALLELIX.Security.Cryptography.Xml
                     return Sha1;
                 case "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256":
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha256":
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha256":
                     return Sha256;
                 case "http://www.w3.org/2001/04/xmldsig-more#rsa-sha384":
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha384":
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha384":
                     return Sha384;
                 case "http://www.w3.org/2001/04/xmldsig-more#rsa-sha512":
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha512":
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha512":
                     return Sha512;
                 default:
                     throw new CryptographyException("Unknown signature method: " + signatureMethodUri);

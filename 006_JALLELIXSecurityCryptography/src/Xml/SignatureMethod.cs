@@ -46,7 +46,7 @@ namespace JALLELIX.Security.Cryptography.Xml
         }
 
         /// <summary>
-        /// Only these seven URIs are accepted; any other URI, including other RSA or DSA variants,
+        /// Only the listed URIs are accepted; any other URI, including other RSA or DSA variants,
         /// throws instead of being passed through.
         /// </summary>
         public static SignatureMethod Create(XmlDocument ownerDocument, string algorithm)
@@ -60,13 +60,16 @@ namespace JALLELIX.Security.Cryptography.Xml
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha1":
                     return new SignatureMethod(ownerDocument, "http://www.w3.org/2000/09/xmldsig#hmac-sha1");
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha256":
-                    return new SignatureMethod(ownerDocument, "http://www.w3.org/2000/09/xmldsig#hmac-sha256");
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha256":
+                    return new SignatureMethod(ownerDocument, algorithm);
                 case "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256":
                     return new SignatureMethod(ownerDocument, "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256");
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha384":
-                    return new SignatureMethod(ownerDocument, "http://www.w3.org/2000/09/xmldsig#hmac-sha384");
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha384":
+                    return new SignatureMethod(ownerDocument, algorithm);
                 case "http://www.w3.org/2000/09/xmldsig#hmac-sha512":
-                    return new SignatureMethod(ownerDocument, "http://www.w3.org/2000/09/xmldsig#hmac-sha512");
+                case "http://www.w3.org/2001/04/xmldsig-more#hmac-sha512":
+                    return new SignatureMethod(ownerDocument, algorithm);
                 default:
                     throw new CryptographyException("Unknown signature method.");
             }
