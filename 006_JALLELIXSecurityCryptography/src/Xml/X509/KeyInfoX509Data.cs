@@ -116,6 +116,11 @@ namespace JALLELIX.Security.Cryptography.Xml.X509 {
                             cert.LoadXml(child as XmlElement);
                             Certificates.Add(cert);
                             break;
+                        case "X509SubjectName":
+                            X509SubjectName subjectName = new X509SubjectName(OwnerDocument);
+                            subjectName.LoadXml(child as XmlElement);
+                            SubjectNames.Add(subjectName);
+                            break;
                         case "X509CRL":
                             // Text that is not valid base64 makes Convert.FromBase64String throw
                             // FormatException.
@@ -150,7 +155,7 @@ namespace JALLELIX.Security.Cryptography.Xml.X509 {
             // The CRL has no bound class, so its element is built here and appended after all
             // other children, holding the base64 of the stored bytes.
             if (crl != null) {
-                XmlElement e = OwnerDocument.CreateElement("X509CRL");
+                XmlElement e = OwnerDocument.CreateElement(element.Prefix, "X509CRL", element.NamespaceURI);
                 e.InnerText = Convert.ToBase64String(crl);
                 element.AppendChild(e);
             }
