@@ -86,7 +86,7 @@ namespace JALLELIX.Security.Cryptography.Xml
 				{
 					// Enumerating the manager also yields the built-in "xml" and "xmlns" prefixes,
 					// which must not be declared again.
-					if 	(prefix != null && prefix != "xml" && prefix != "xmlns")
+					if 	(!String.IsNullOrEmpty(prefix) && prefix != "xml" && prefix != "xmlns")
 					{
 						XmlHelper.SetAttribute(element, "xmlns:" + prefix, String.Empty, namespaceManager.LookupNamespace(prefix));
 					}

@@ -22,7 +22,9 @@ namespace JALLELIX.Security.Cryptography.Xml
         {
             if (name.StartsWith("xmlns:"))
             {
-                element.SetAttribute(name, "http://www.w3.org/2000/xmlns/", value);
+                XmlAttribute declaration = element.OwnerDocument.CreateAttribute(name, "http://www.w3.org/2000/xmlns/");
+                declaration.Value = value;
+                element.SetAttributeNode(declaration);
             }
             else
             {
