@@ -47,7 +47,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
             }
             // The CRL is wrapped as encoded bytes in a new item that belongs to this list's owner
             // document, so it can be placed in the same XML tree.
-            EncapsulatedPKIData pkiData = new EncapsulatedPKIData( this.OwnerDocument, "EncapsulatedPKIData" );
+            EncapsulatedPKIData pkiData = new EncapsulatedPKIData( this.OwnerDocument, "EncapsulatedCRLValue" );
             pkiData.Bytes = crl.GetEncoded();
             // This goes through the EncapsulatedPKIData overload, so the same null rule applies to
             // both ways of adding.
