@@ -93,7 +93,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
 			get
 			{
 				if (otherRefs == null)
-					otherRefs = new AnyTypeList(OwnerDocument, Constants.Element.OtherRef, Constants.Namespace.Xades1_3_2);
+					otherRefs = new AnyTypeList(OwnerDocument, Constants.Element.OtherRefs, Constants.Namespace.Xades1_3_2);
 				return otherRefs;
 			}
 			internal set { otherRefs = value; }
