@@ -37,7 +37,11 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
         /// <value><c>true</c> if this instance is empty; otherwise, <c>false</c>.</value>
         public override bool IsEmpty()
         {
-            // Only the transforms decide emptiness. A Uri with no transforms still reads as empty.
+            // A Uri or a non-empty set of transforms makes the instance non-empty.
+            if( !string.IsNullOrEmpty( uri ) )
+            {
+                return false;
+            }
             if( transforms != null && !transforms.IsEmpty() )
             {
                 return false;
