@@ -48,7 +48,7 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
             }
             // The response is wrapped as encoded bytes in a new item that belongs to this list's
             // owner document.
-            EncapsulatedPKIData pkiData = new EncapsulatedPKIData(OwnerDocument, "EncapsulatedPKIData");
+            EncapsulatedPKIData pkiData = new EncapsulatedPKIData(OwnerDocument, ChildLocalName);
             pkiData.Bytes = response.GetEncoded();
             // This goes through the EncapsulatedPKIData overload, so the same null rule applies to
             // both ways of adding.
