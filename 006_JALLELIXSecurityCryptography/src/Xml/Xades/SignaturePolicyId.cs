@@ -21,9 +21,9 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
             RegisterChild("SigPolicyId", XmlNodeType.Element);
             RegisterChild("Transforms", XmlNodeType.Element);
             RegisterChild("SigPolicyHash", XmlNodeType.Element);
-            // SigPolicyQualifiers is registered in the XML-DSig namespace. The other three
-            // children use the XAdES namespace.
-            RegisterChild("SigPolicyQualifiers", XmlNodeType.Element, XadesSignedXml.XmlDsigNamespaceUri);
+            // SigPolicyQualifiers is registered in the XAdES namespace, like the other three
+            // children.
+            RegisterChild("SigPolicyQualifiers", XmlNodeType.Element, XadesSignedXml.XadesNamespace1_3_2);
         }
 
         /// <summary>
