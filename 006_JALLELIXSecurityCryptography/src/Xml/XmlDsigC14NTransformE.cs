@@ -22,7 +22,7 @@ namespace JALLELIX.Security.Cryptography.Xml {
 			if (node1namespace == node2namespace) {
 				// Attributes with equal prefixes are ordered by local name only; the namespace URI
 				// is not compared.
-				return String.Compare (node1.LocalName, node2.LocalName);
+				return String.Compare (node1.LocalName, node2.LocalName, StringComparison.Ordinal);
 			} else {
 				// attributes in default name space are first
 				if (node1namespace == String.Empty)
@@ -30,9 +30,9 @@ namespace JALLELIX.Security.Cryptography.Xml {
 				if (node2namespace == String.Empty)
 					return 1;
 
-				int index = String.Compare (node1.NamespaceURI, node2.NamespaceURI);
+				int index = String.Compare (node1.NamespaceURI, node2.NamespaceURI, StringComparison.Ordinal);
 				if (index == 0)
-					index = String.Compare (node1.LocalName, node2.LocalName);
+					index = String.Compare (node1.LocalName, node2.LocalName, StringComparison.Ordinal);
 				return index;
 			}
 		}
