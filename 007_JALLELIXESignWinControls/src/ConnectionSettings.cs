@@ -116,7 +116,7 @@ namespace JALLELIX.ESign.WinControls
 		}
 
 		/// <summary>
-		/// Fingerprint of the chosen button's name, proxy server, port and script address. Manual
+		/// Fingerprint of the chosen button's name, proxy server, port, script address and bypass list. Manual
 		/// mode with "proxy" and 8080 gives "rdb_ManualConfigureproxy8080".
 		/// </summary>
 		private String GenerateValue()
@@ -136,6 +136,7 @@ namespace JALLELIX.ESign.WinControls
 			value.Append( txt_ProxyServer.Text );
 			value.Append( num_PortNumber.Value );
 			value.Append( txt_ScriptAddress.Text );
+			value.Append( txt_ByPassList.Text );
 
 			return value.ToString();
 		}
@@ -248,7 +249,7 @@ namespace JALLELIX.ESign.WinControls
 
 			if( rdb_DirectConnection.Checked )
 			{
-				sectionGroup.DefaultProxy.Proxy.UseSystemDefault = System.Net.Configuration.ProxyElement.UseSystemDefaultValues.True;
+				sectionGroup.DefaultProxy.Proxy.UseSystemDefault = System.Net.Configuration.ProxyElement.UseSystemDefaultValues.False;
 			}
 			else if( rdb_AutoDetect.Checked )
 			{
