@@ -481,7 +481,7 @@ namespace JALLELIX.ESign.WinControls
                 trackInfo.LoadTrack(verificationViewer.SignedData);
 
               // allow the file to extract and send.
-              isFileValidToExtract = true;
+              isFileValidToExtract = verificationViewer.SignedData.Content != null;
               isFileValidToSign = verificationViewer.AllSignaturesIsValid;
               isFileValidToSend = verificationViewer.AllSignaturesIsValid;
               pnl_TrackDetail.Visible = Service.ESignSection.TrackInformation;
