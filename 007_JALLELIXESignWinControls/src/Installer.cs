@@ -115,9 +115,9 @@ namespace JALLELIX.ESign.WinControls
                     sign = root.CreateSubKey(@"sign\DefaultIcon");
                     sign.SetValue("", string.Format("\"{0}\",0", appPath));
                     sign = root.CreateSubKey(@"sign\shell\open\command");
-                    // The path is not quoted, unlike DefaultIcon, so a folder with spaces splits
-                    // the command line.
-                    sign.SetValue("", appPath + " -moniker \"%1\"");
+                    // The path is quoted, like DefaultIcon, so a folder with spaces keeps the
+                    // command line whole.
+                    sign.SetValue("", "\"" + appPath + "\" -moniker \"%1\"");
                     sign.Close();
                     return true;
                 }
@@ -177,7 +177,7 @@ namespace JALLELIX.ESign.WinControls
                     appId.SetValue("", resourceManager.GetString("Command_SignWithEBIMZA", culture));
                     appId.Close();
                     appId = root.CreateSubKey(@"*\shell\Sign\command");
-                    appId.SetValue("", appPath + " -sign \"%1\"");
+                    appId.SetValue("", "\"" + appPath + "\" -sign \"%1\"");
                     appId.Close();
 
                     appId = root.CreateSubKey(".cms");
@@ -211,14 +211,14 @@ namespace JALLELIX.ESign.WinControls
                     appId.SetValue("", resourceManager.GetString("Command_Open", culture));
                     appId.Close();
                     appId = root.CreateSubKey(@"DigitallySignedFile\shell\Open\Command");
-                    appId.SetValue("", appPath + " -open \"%1\"");
+                    appId.SetValue("", "\"" + appPath + "\" -open \"%1\"");
                     appId.Close();
 
                     appId = root.CreateSubKey(@"DigitallySignedFile\shell\Sign");
                     appId.SetValue("", resourceManager.GetString("Command_SignWithEBIMZA", culture));
                     appId.Close();
                     appId = root.CreateSubKey(@"DigitallySignedFile\shell\Sign\Command");
-                    appId.SetValue("", appPath + " -sign \"%1\"");
+                    appId.SetValue("", "\"" + appPath + "\" -sign \"%1\"");
                     appId.Close();
                 }
                 else
