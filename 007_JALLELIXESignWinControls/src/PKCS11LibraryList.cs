@@ -285,9 +285,9 @@ namespace JALLELIX.ESign.WinControls
             string loadDefault = Service.ESignSection.Settings["LoadDefaultPKCS#11Libraries"];
 
             // TryParse writes hasDefaultValues in both cases, so an unparsable setting leaves it
-            // false and falls through to the configured list. A value of "false" still takes this
-            // branch and loads the defaults, but leaves hasDefaultValues false.
-            if (!string.IsNullOrEmpty(loadDefault) && bool.TryParse(loadDefault, out this.hasDefaultValues))
+            // false and falls through to the configured list. A value of "false" also falls
+            // through to the configured list.
+            if (!string.IsNullOrEmpty(loadDefault) && bool.TryParse(loadDefault, out this.hasDefaultValues) && this.hasDefaultValues)
             {
                 NameValueCollection libraries = Service.LoadDefaultPKCS11Libraries();
 
