@@ -346,10 +346,9 @@ namespace JALLELIX.ESign.WinControls
             int read = 8000;
             byte[] buffer = new byte[read];
 
-            int count = read;
-            while (count == read)
+            int count;
+            while ((count = source.Read(buffer, 0, read)) > 0)
             {
-                count = source.Read(buffer, 0, read);
                 target.Write(buffer, 0, count);
             }
         }
