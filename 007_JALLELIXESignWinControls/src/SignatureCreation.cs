@@ -816,13 +816,14 @@ namespace JALLELIX.ESign.WinControls
 
     /// <summary>
     /// Only a real change of file name updates the field and raises InputFilenameBrowsed. The
-    /// counter-sign checks in OnInputFilenameChanged are not run on this path.
+    /// counter-sign checks in OnInputFilenameChanged are run for the newly browsed file.
     /// </summary>
     private void SigningFileControl_FilenameChanged(object sender, EventArgs e)
     {
       if (this.inputFilename != this.signingFileControl.Filename)
       {
         this.inputFilename = this.signingFileControl.Filename;
+        this.OnInputFilenameChanged();
         this.OnInputFilenameBrowsed(EventArgs.Empty);
       }
     }
