@@ -88,6 +88,7 @@ namespace JALLELIX.ESign.WinControls
         {
             get
             {
+                InvalidSettings = false;
                 if (chk_TimeStampAuth.Checked)
                 {
                     if (String.IsNullOrEmpty(txt_TimeStampPassword.Text.Trim()) ||
