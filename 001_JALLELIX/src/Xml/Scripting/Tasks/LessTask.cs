@@ -38,9 +38,9 @@ namespace JALLELIX.Xml.Scripting.Tasks {
       object value2 = this[1].Execute(scope);
 
       int compareResult = CompareHelper.Compare(value1, value2);
-      // Only -1 counts as less, so this relies on CompareHelper returning exactly -1, not just any
-      // negative value.
-      if(compareResult == -1) {
+      // Any negative result counts as less, as CompareHelper passes through CompareTo results,
+      // which for types such as Int16, Byte or Char are the difference.
+      if(compareResult < 0) {
         return true;
       }
 
