@@ -694,7 +694,7 @@ namespace JALLELIX.Security.Cryptography.Xml
                 }
                 if (!options.ReferencesOnly)
                 {
-                    EncapsulatedPKIData x509 = new EncapsulatedPKIData(OwnerDocument, "EncapsulatedPKIData");
+                    EncapsulatedPKIData x509 = new EncapsulatedPKIData(OwnerDocument, Constants.Element.EncapsulatedX509Certificate);
                     x509.Bytes = cert.GetEncoded();
                     QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties.CertificateValues.EncapsulatedX509Certificates.Add(x509);
                 }
