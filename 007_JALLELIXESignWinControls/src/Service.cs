@@ -201,7 +201,13 @@ namespace JALLELIX.ESign.WinControls
                         }
                         catch (Exception ex)
                         {
-                            System.Diagnostics.EventLog.WriteEntry("eSign", "PKCS11 Library load error occured while loading " + libName + " (" + libraries[libName] + ") Error: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Warning);
+                            try
+                            {
+                                System.Diagnostics.EventLog.WriteEntry("eSign", "PKCS11 Library load error occured while loading " + libName + " (" + libraries[libName] + ") Error: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Warning);
+                            }
+                            catch (System.Security.SecurityException)
+                            {
+                            }
                         }
                     }
                 }

@@ -785,7 +785,13 @@ namespace JALLELIX.ESign.WinControls
         }
         catch (Exception ex)
         {
-          EventLog.WriteEntry("eSign", ex.Message, EventLogEntryType.Error);
+          try
+          {
+            EventLog.WriteEntry("eSign", ex.Message, EventLogEntryType.Error);
+          }
+          catch (System.Security.SecurityException)
+          {
+          }
           info_Finished.PageTitle = UserControlBase.Resources.GetString("Message_", "SignatureNotCompleted_Title");
           lbl_FinishResult.Text = UserControlBase.Resources.GetString("VerificationMessage_", "Unknown");
           this.signatureWizard.FinishButton.Visible = false;
