@@ -44,6 +44,19 @@ namespace JALLELIX.Tests.Core001
 			return folder;
 		}
 
+		// A stream that gives at most 100 bytes a read, as network streams may.
+		class ShortReadStream : MemoryStream
+		{
+			public ShortReadStream(byte[] bytes) : base(bytes)
+			{
+			}
+
+			public override int Read(byte[] buffer, int offset, int count)
+			{
+				return base.Read(buffer, offset, Math.Min(count, 100));
+			}
+		}
+
 		[Fact]
 		public void MailTaskSendsToLocalSmtpServer()
 		{
@@ -69,6 +82,13 @@ namespace JALLELIX.Tests.Core001
 				Assert.Contains("Subject: Report 42", message);
 				Assert.Contains("ops@example.org", message);
 				Assert.Contains("Total is 42.", message);
+
+				Project bare = ScriptProjectTests.Load(@"<Project>
+  <Mail Host='127.0.0.1' port='" + port + @"' User='script' Password='secret' From='script@example.org' To='ops@example.org'><Body><Value>No subject.</Value></Body></Mail>
+  <Mail Host='127.0.0.1' port='" + port + @"' User='script' Password='secret' From='script@example.org' To='ops@example.org'><Subject/><Body><Value>Empty subject.</Value></Body></Mail>
+</Project>");
+				bare.Run(ScriptProjectTests.Data("<root/>"));
+				Assert.Equal(3, Directory.GetFiles(Path.Combine(maildir, "new")).Length);
 			}
 			finally
 			{
@@ -93,6 +113,14 @@ namespace JALLELIX.Tests.Core001
 				project.Run(variables, ScriptProjectTests.Data("<root><line text='hello ftp'/></root>"));
 
 				Assert.Equal("hello ftp", File.ReadAllText(Path.Combine(root, "out.txt")));
+
+				byte[] bytes = new byte[250];
+				new Random(1).NextBytes(bytes);
+				variables["$(data)"] = new ShortReadStream(bytes);
+				ScriptProjectTests.Load(@"<Project>
+  <WriteFtpFile FtpPath='ftp://127.0.0.1:" + port + @"/big.bin'><Value>$(data)</Value></WriteFtpFile>
+</Project>").Run(variables, ScriptProjectTests.Data("<root/>"));
+				Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(root, "big.bin")));
 			}
 			finally
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using JALLELIX.Schedule;
 using Xunit;
 
@@ -28,6 +29,21 @@ namespace JALLELIX.Tests.Core001
 			YearlyRecurrencePattern yearly = new YearlyRecurrencePattern { StartDate = new DateTime(2024, 1, 1), StartTime = Nine, RecurEveryMonth = Month.February, RecurEveryDayNumber = 29 };
 			Assert.Equal(new[] { new DateTime(2024, 2, 29, 9, 0, 0), new DateTime(2028, 2, 29, 9, 0, 0) },
 				yearly.GetOccurences(new DateTime(2021, 1, 1), new DateTime(2030, 1, 1), false));
+		}
+
+		[Fact]
+		public void MonthlyOnDay31FallsOnTheLastDayOfShorterMonths()
+		{
+			MonthlyRecurrencePattern monthly = new MonthlyRecurrencePattern { StartDate = new DateTime(2024, 1, 10), StartTime = Nine, RecurEveryDayNumber = 31 };
+			Assert.Equal(new[] { new DateTime(2024, 1, 31, 9, 0, 0), new DateTime(2024, 2, 29, 9, 0, 0), new DateTime(2024, 3, 31, 9, 0, 0), new DateTime(2024, 4, 30, 9, 0, 0), new DateTime(2024, 5, 31, 9, 0, 0) },
+				monthly.GetOccurences(new DateTime(2024, 1, 1), new DateTime(2024, 6, 1), false));
+		}
+
+		[Fact]
+		public void RelativeDateEndOfHourStaysInTheSameHour()
+		{
+			Assert.Equal(new DateTime(2024, 3, 5, 10, 59, 59, 100),
+				RelativeDate.Parse("E.0.Hour", CultureInfo.InvariantCulture).ToDate(new DateTime(2024, 3, 5, 10, 15, 30), CultureInfo.InvariantCulture));
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.IO;
 using System.Xml;
+using System.Xml.XPath;
 using JALLELIX.Xml;
 using JALLELIX.Xml.Scripting;
 using Xunit;
@@ -53,6 +54,8 @@ namespace JALLELIX.Tests.Core001
   <Delete Node='/root/items/item[2]'/>
   <SetVariable Name='$(count)'><Select Node='/root/items/item' Aggregation='Count'/></SetVariable>
   <SetVariable Name='$(t)'><Transform Data='::/root/items' ReturnType='OuterXml'><StyleSheet><![CDATA[<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output omit-xml-declaration='yes'/><xsl:template match='/'><total><xsl:value-of select='sum(//item)'/></total></xsl:template></xsl:stylesheet>]]></StyleSheet></Transform></SetVariable>
+  <SetVariable Name='$(tx)'><Transform Data='::/root/items'><StyleSheet><![CDATA[<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:template match='/'><total><xsl:value-of select='sum(//item)'/></total></xsl:template></xsl:stylesheet>]]></StyleSheet></Transform></SetVariable>
+  <SetVariable Name='$(tt)'><Transform Data='::/root/items'><StyleSheet><![CDATA[<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output omit-xml-declaration='yes'/><xsl:template match='/'><xsl:value-of select='sum(//item)'/></xsl:template></xsl:stylesheet>]]></StyleSheet></Transform></SetVariable>
   <SetVariable Name='$(h)'><Hash><Value>abc</Value></Hash></SetVariable>
   <WriteLine Path='$(file)' Append='false'><Value>$(s)</Value></WriteLine>
   <SetVariable Name='$(read)'><Value>-</Value></SetVariable>
@@ -73,6 +76,8 @@ namespace JALLELIX.Tests.Core001
 				Assert.Equal("10", data.SelectSingleNode("/root/items/item[1]").InnerText);
 				Assert.Equal(2, scope.Variables["$(count)"]);
 				Assert.Equal("<total>15</total>", scope.Variables["$(t)"]);
+				Assert.Equal("15", Assert.IsAssignableFrom<XPathNavigator>(scope.Variables["$(tx)"]).SelectSingleNode("total").Value);
+				Assert.Equal("15", scope.Variables["$(tt)"]);
 				Assert.Equal("qZk+NkcGgWq6PiVxeFDCbJzQ2J0=", scope.Variables["$(h)"]);
 				Assert.Equal("a-yy", scope.Variables["$(read)"]);
 			}
@@ -80,6 +85,64 @@ namespace JALLELIX.Tests.Core001
 			{
 				File.Delete(file);
 			}
+		}
+
+		[Fact]
+		public void TasksReadAndWriteTheirOwnXml()
+		{
+			string file = Path.GetTempFileName();
+			try
+			{
+				Project project = Load(@"<Project>
+  <SetVariable Name='$(c)'><Character Type='Custom'>&amp;</Character></SetVariable>
+  <WriteLine Path='$(file)'><Value>a</Value></WriteLine>
+  <File Path='$(file)'><Value>b</Value></File>
+</Project>");
+				Project copy = Load(XmlHelper.Serialize(project));
+				File.WriteAllText(file, "0");
+				Hashtable variables = new Hashtable();
+				variables["$(file)"] = file;
+
+				Scope scope = copy.Run(variables, Data("<root/>"));
+
+				Assert.Equal("&", scope.Variables["$(c)"]);
+				Assert.Equal("0a" + System.Environment.NewLine + "b", File.ReadAllText(file));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void ComparisonsAggregatesAndInsertsTakeShortsNullsVariablePathsAndNamespaces()
+		{
+			Project project = Load(@"<Project>
+  <SetVariable Name='$(greater)'><Greater><Value>$(five)</Value><Value>$(two)</Value></Greater></SetVariable>
+  <SetVariable Name='$(less)'><Less><Value>$(two)</Value><Value>$(five)</Value></Less></SetVariable>
+  <SetVariable Name='$(max)'><Select Node='$(p)' Aggregation='Max'/></SetVariable>
+  <SetVariable Name='$(min)'><Select Node='/root/none' Aggregation='Min'/></SetVariable>
+  <SetVariable Name='$(equal)'><Equals><Value>$(db)</Value><Value>$(unset)</Value></Equals></SetVariable>
+  <Insert Into='/root/out'><i xmlns='urn:x'>$(v)</i></Insert>
+</Project>");
+			XmlDocument data = Data("<root><items><item>3</item><item>7</item><item>5</item></items><out/></root>");
+			Hashtable variables = new Hashtable();
+			variables["$(five)"] = (short)5;
+			variables["$(two)"] = (short)2;
+			variables["$(p)"] = "/root/items/item";
+			variables["$(db)"] = System.DBNull.Value;
+			variables["$(v)"] = "x";
+
+			Scope scope = project.Run(variables, data);
+
+			Assert.Equal(true, scope.Variables["$(greater)"]);
+			Assert.Equal(true, scope.Variables["$(less)"]);
+			Assert.Equal(7m, scope.Variables["$(max)"]);
+			Assert.Equal(0m, scope.Variables["$(min)"]);
+			Assert.Equal(true, scope.Variables["$(equal)"]);
+			XmlNode inserted = data.SelectSingleNode("/root/out/*");
+			Assert.Equal("urn:x", inserted.NamespaceURI);
+			Assert.Equal("x", inserted.InnerText);
 		}
 
 		[Fact]

@@ -22,7 +22,8 @@ namespace JALLELIX.Tests.Core001
 			return port;
 		}
 
-		// Answers GET and POST with what it received, and the SOAP operation Add with the sum.
+		// Answers GET and POST with what it received, and the SOAP operation Add with the sum after a
+		// SOAP header.
 		static void Serve(HttpListener listener)
 		{
 			while (listener.IsListening)
@@ -50,7 +51,7 @@ namespace JALLELIX.Tests.Core001
 						XmlDocument call = new XmlDocument();
 						call.LoadXml(body);
 						int sum = int.Parse(call.SelectSingleNode("//Add/a").InnerText) + int.Parse(call.SelectSingleNode("//Add/b").InnerText);
-						answer = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body><AddResponse><Result>" + sum + "</Result></AddResponse></soap:Body></soap:Envelope>";
+						answer = "<soap:Envelope xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Header><Trace>t1</Trace></soap:Header><soap:Body><AddResponse><Result>" + sum + "</Result></AddResponse></soap:Body></soap:Envelope>";
 						break;
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(answer);
