@@ -45,11 +45,11 @@ namespace JALLELIX.Tests.Designer005
 			}
 		}
 
-		static Host Open()
+		static Host Open(string script = Script)
 		{
 			Host host = new Host();
 			Project project = new Project();
-			XmlHelper.Deserialize(Script, project);
+			XmlHelper.Deserialize(script, project);
 			host.Designer.SetProperties(project);
 			return host;
 		}
@@ -199,6 +199,26 @@ namespace JALLELIX.Tests.Designer005
 			});
 		}
 	
+
+		[Fact]
+		public void IfBoxKeepsItsBranchesWhenRefreshed()
+		{
+			Ui.Run(() =>
+			{
+				using (Host host = Open(@"<Project>
+  <If>
+    <Then><Condition><Value Target='Bool'>true</Value></Condition><Perform><Return><Value>1</Value></Return></Perform></Then>
+    <Else><Condition><Value Target='Bool'>true</Value></Condition><Perform><Return><Value>2</Value></Return></Perform></Else>
+  </If>
+</Project>"))
+				{
+					IfTaskBox box = Find<Diagram>(host, "diagram").Content.Objects.OfType<IfTaskBox>().Single();
+					int count = box.Objects.Count;
+					box.UpdateContent();
+					Assert.Equal(count, box.Objects.Count);
+				}
+			});
+		}
 
 		[Fact]
 		public void CodeTabShowsTheXmlAndReparsesItsEdits()

@@ -143,6 +143,19 @@ namespace JALLELIX.Tests.SchemaEditor005
 		}
 
 		[Fact]
+		public void EmptySchemaOpensWithAnEmptyTree()
+		{
+			Ui.Run(() =>
+			{
+				using (Form form = new FormBase())
+				{
+					XmlSchemaEditor editor = Load(form, "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'/>");
+					Assert.Empty(editor.TreeView.Nodes);
+				}
+			});
+		}
+
+		[Fact]
 		public void SelectedFieldWithAnEmptyDefaultSavesASchemaThatCompiles()
 		{
 			Ui.Run(() =>

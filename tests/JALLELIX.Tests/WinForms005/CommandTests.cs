@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using JALLELIX.Windows.Forms;
 using JALLELIX.Windows.Forms.Commands;
+using JALLELIX.Windows.Forms.Xml.Schema;
 using Xunit;
 
 namespace JALLELIX.Tests.WinForms005
@@ -77,6 +78,54 @@ namespace JALLELIX.Tests.WinForms005
 					});
 					Assert.True(CommandManager.ExecuteCommand(new ExecuteEventArgs(new Command("Edit.Replace"), null), editor));
 					Assert.Equal("gamma beta gamma", editor.Text);
+
+					editor.Select(0, 0);
+					Find(editor, "gamma");
+					Assert.Equal(0, editor.SelectionStart);
+					Find(editor, "gamma");
+					Assert.Equal(11, editor.SelectionStart);
+
+					editor.Text = "aa";
+					editor.Select(0, 0);
+					string shown = null;
+					Ui.WhenShown<ReplaceDialog>(dialog =>
+					{
+						Ui.Find<TextBox>(dialog, "findWhat").Text = "a";
+						Ui.Find<TextBox>(dialog, "replaceWith").Text = "b";
+						Ui.Find<CheckBox>(dialog, "replaceAll").Checked = true;
+						Ui.AnswerMessageBox(DialogResult.OK, box => shown = Ui.MessageText(box));
+						dialog.AcceptButton.PerformClick();
+					});
+					Assert.True(CommandManager.ExecuteCommand(new ExecuteEventArgs(new Command("Edit.Replace"), null), editor));
+					Assert.Equal("bb", editor.Text);
+					Assert.Contains("2 occurences", shown);
+				}
+			});
+		}
+
+		static void Find(CodeEditor editor, string text)
+		{
+			Ui.WhenShown<FindDialog>(dialog =>
+			{
+				Ui.Find<TextBox>(dialog, "findWhat").Text = text;
+				dialog.AcceptButton.PerformClick();
+			});
+			Assert.True(CommandManager.ExecuteCommand(new ExecuteEventArgs(new Command("Edit.Find"), null), editor));
+		}
+
+		[Fact]
+		public void DisposedChildFormLeavesItsOwnersServices()
+		{
+			Ui.Run(() =>
+			{
+				using (FormBase owner = new FormBase())
+				{
+					XmlSchemaService service = owner.Services.Get<XmlSchemaService>();
+					FormBase child = new FormBase();
+					child.Owner = owner;
+					Assert.Same(owner.Services, child.Services);
+					child.Dispose();
+					Assert.Same(service, owner.Services.Get<XmlSchemaService>());
 				}
 			});
 		}

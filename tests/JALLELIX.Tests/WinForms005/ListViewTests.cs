@@ -100,6 +100,10 @@ namespace JALLELIX.Tests.WinForms005
 					table.Sorting = SortOrder.Ascending;
 					table.SortColumn = NameColumn;
 					Assert.Equal(new[] { "alpha", "beta" }, Column(table, 0));
+
+					table.SetListedColumns(new[] { new ListColumn("Name", "Entry", typeof(string)), new ListColumn("Size", "Entry", typeof(int)) });
+					table.SortColumn = new ListColumn("Size", "Entry", typeof(int));
+					Assert.Equal(new[] { "2", "30" }, Column(table, 1));
 				}
 			});
 		}
