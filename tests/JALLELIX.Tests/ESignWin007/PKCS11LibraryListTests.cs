@@ -26,12 +26,7 @@ namespace JALLELIX.Tests.ESignWin007
 	{
 		static bool stringsAdded;
 
-		/// <summary>
-		/// File.New asks the library's name and file, loads the library and lists it with its
-		/// token; the settings page then has a change to save.
-		/// </summary>
-		[Fact]
-		public void NewAddsASoftHsm2LibraryAndListsItsToken()
+		static void AddStrings()
 		{
 			IResourceService resources = Ui.Services();
 			if (!stringsAdded)
@@ -39,6 +34,16 @@ namespace JALLELIX.Tests.ESignWin007
 				resources.GetType().GetMethod("AddResourceAssembly").Invoke(resources, new object[] { typeof(PKCS11LibraryListTests).Assembly, "JALLELIX.Tests.ESignWin007.Strings" });
 				stringsAdded = true;
 			}
+		}
+
+		/// <summary>
+		/// File.New asks the library's name and file, loads the library and lists it with its
+		/// token; the settings page then has a change to save.
+		/// </summary>
+		[Fact]
+		public void NewAddsASoftHsm2LibraryAndListsItsToken()
+		{
+			AddStrings();
 			string[] row = null;
 			bool changed = false;
 			Ui.Run(() =>
@@ -81,6 +86,42 @@ namespace JALLELIX.Tests.ESignWin007
 			Assert.Contains("libsofthsm2.so", row);
 			Assert.Contains(row, text => text.StartsWith("SoftHSM slot"));
 			Assert.True(changed);
+		}
+
+		/// <summary>
+		/// With the load-default setting present as "false", the page lists the configured
+		/// libraries, not the defaults.
+		/// </summary>
+		[Fact]
+		public void TheConfiguredLibrariesAreListedWhenLoadingTheDefaultsIsOff()
+		{
+			AddStrings();
+			Service service = ServiceContainer.Get<Service>();
+			service.ESignSection.PKCS11Libraries["SoftHSM2"] = SoftHsmToken.Module;
+			service.ESignSection.Settings["LoadDefaultPKCS#11Libraries"] = "false";
+			string[] names = null;
+			try
+			{
+				Ui.Run(() =>
+				{
+					using (FormBase form = new FormBase())
+					{
+						PKCS11Settings settings = new PKCS11Settings();
+						form.Controls.Add(settings);
+						form.Show();
+						Application.DoEvents();
+						ListView list = Ui.Find<ListView>(settings, "libraryList");
+						names = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+						((Pkcs11Store)list.GetType().GetField("store", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list)).Clear();
+					}
+				});
+			}
+			finally
+			{
+				service.ESignSection.PKCS11Libraries.Remove("SoftHSM2");
+				service.ESignSection.Settings.Remove("LoadDefaultPKCS#11Libraries");
+			}
+			Assert.Equal(new[] { "SoftHSM2" }, names);
 		}
 	}
 }

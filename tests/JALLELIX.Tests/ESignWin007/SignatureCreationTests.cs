@@ -95,5 +95,39 @@ namespace JALLELIX.Tests.ESignWin007
 			Assert.Equal(SignatureValidity.Valid, loaded[0].Verify(options));
 			Assert.NotNull(loaded[0].UnsignedAttributes[JALLELIX.ESign.TrackAttribute.OID]);
 		}
+
+		/// <summary>
+		/// A .cms input can be countersigned; browsing from it to a plain file turns
+		/// countersigning off again.
+		/// </summary>
+		[Fact]
+		public void BrowsingFromACmsToAPlainFileTurnsCountersigningOff()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "esignwin007-browse.txt");
+			File.WriteAllText(file, "ESignWin007 content");
+			CMSSignedData cms = new CMSSignedData();
+			cms.SetDataSource(new BufferSource(File.ReadAllBytes(file)));
+			File.WriteAllBytes(file + ".cms", cms.Save().GetEncoded());
+			Ui.Run(() =>
+			{
+				using (Form form = new Form())
+				{
+					SignatureCreation creation = new SignatureCreation();
+					form.Controls.Add(creation);
+					form.Show();
+					Application.DoEvents();
+					creation.InputFilename = file + ".cms";
+					CheckBox counterSign = Ui.Find<CheckBox>(creation, "ckb_CounterSign");
+					Assert.True(counterSign.Enabled);
+					counterSign.Checked = true;
+
+					// As the control's browse button sets it.
+					Ui.Find<SigningFileControl>(creation, "signingFileControl").Filename = file;
+					Assert.Equal(file, creation.InputFilename);
+					Assert.False(counterSign.Enabled);
+					Assert.False(counterSign.Checked);
+				}
+			});
+		}
 	}
 }

@@ -113,17 +113,23 @@ namespace JALLELIX.Tests.Jobs012
 			{
 				yield return () => { ChooseFile(Data[0], Data[1]); Answer(DialogResult.Yes); Click("Open"); };
 				yield return () => Seen.Add(Shown(this, Form));
+				yield return () => { ChooseFile(Data[0]); Answer(DialogResult.No); Click("Open"); };
+				yield return () => Seen.Add(Shown(this, Form) + ":Extract=" + Item("Extract").Enabled);
 			}
 		}
 
-		/// <summary>A detached .cms asks whether to choose its content, then for the file.</summary>
+		/// <summary>
+		/// A detached .cms asks whether to choose its content, then for the file; without its
+		/// content there is nothing to extract.
+		/// </summary>
 		[Fact]
 		public void OpenAsksForTheContentOfADetachedCms()
 		{
 			string[] seen = Shell.Run<OpenDetached>(config, files["detached.txt.cms"], files["plain.txt"]);
-			Assert.Equal(2, seen.Length);
+			Assert.Equal(4, seen.Length);
 			Assert.Contains("The signed content is not in this file.", seen[0]);
 			Assert.Equal("detached.txt.cms:Valid:Jobs012 signed content", seen[1]);
+			Assert.Equal("detached.txt.cms:DataSourceNotSet::Extract=False", seen[3]);
 		}
 
 		public class ExtractAndSend : Shell.Probe
