@@ -2,15 +2,19 @@ using System;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Xml;
 using JALLELIX.Security.Cryptography;
 using JALLELIX.Security.Cryptography.CMS;
 using JALLELIX.Security.Cryptography.Tsp;
 using JALLELIX.Security.Cryptography.X509;
 using JALLELIX.Security.Cryptography.X509.Store;
+using JALLELIX.Security.Cryptography.Xml.Xades;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Nist;
 using Org.BouncyCastle.Asn1.X509;
 using Xunit;
+using XmlReference = JALLELIX.Security.Cryptography.Xml.Reference;
+using XmlSignature = JALLELIX.Security.Cryptography.Xml.Signature;
 
 namespace JALLELIX.Tests.Crypto006Tsp
 {
@@ -93,6 +97,46 @@ namespace JALLELIX.Tests.Crypto006Tsp
 			Assert.Single(loaded.CertificateValidationData.CrlValues);
 			Assert.Single(loaded.CertificateValidationData.OcspValues);
 			Assert.Equal(SignatureValidity.Valid, loaded.Verify(Options(SignatureForm.X_Long)));
+		}
+
+		/// <summary>
+		/// The XAdES-X-L values of an XML signature are written under their own names, so they
+		/// are read back.
+		/// </summary>
+		[Fact]
+		public void XmlSignatureKeepsItsCertificateAndRevocationValuesOnReload()
+		{
+			X509CertificateCollectionStore store = standIn.Trusted();
+			ICryptoAlgorithm key;
+			X509Certificate certificate = standIn.Signer("good", out key);
+			store.Add(certificate);
+			XmlDocument document = new XmlDocument();
+			document.LoadXml("<data>to sign</data>");
+			XmlSignature signature = new XmlSignature(document);
+			signature.SigningTime = DateTime.UtcNow;
+			XmlReference reference = new XmlReference(document);
+			reference.URI = "";
+			reference.Transforms.Add("http://www.w3.org/2000/09/xmldsig#enveloped-signature");
+			signature.SignedInfo.References.Add(reference);
+			SigningOptions signing = new SigningOptions();
+			signing.AdvancedSignature = true;
+			signature.AddSignerCertificate(certificate, signing);
+			signature.ComputeSignature(key, signing);
+			CompleteVerificationOptions options = new CompleteVerificationOptions();
+			options.UseCRL = true;
+			options.UseOCSP = true;
+			options.TimestampServerUrl = standIn.Services.TimestampUrl;
+
+			signature.AddCompleteVerificationReferences(store, options);
+
+			XmlDocument saved = new XmlDocument();
+			saved.LoadXml(signature.GetXml().OuterXml);
+			XmlSignature loaded = new XmlSignature(saved);
+			loaded.LoadXml(saved.DocumentElement);
+			UnsignedSignatureProperties values = loaded.QualifyingProperties.UnsignedProperties.UnsignedSignatureProperties;
+			Assert.Equal(1, values.RevocationValues.CRLValues.Count);
+			Assert.Equal(1, values.RevocationValues.OCSPValues.Count);
+			Assert.Equal(2, values.CertificateValues.EncapsulatedX509Certificates.Count);
 		}
 
 		[Theory]

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
+using System.Text;
 using System.Xml;
 using JALLELIX.Security.Cryptography;
 using JALLELIX.Security.Cryptography.Providers.Internal;
@@ -16,6 +19,7 @@ using Xunit;
 using Certificate = JALLELIX.Security.Cryptography.X509.X509Certificate;
 using XmlReference = JALLELIX.Security.Cryptography.Xml.Reference;
 using XmlSignature = JALLELIX.Security.Cryptography.Xml.Signature;
+using XPath = JALLELIX.Security.Cryptography.Xml.XPath;
 
 namespace JALLELIX.Tests.CryptoXml006
 {
@@ -83,6 +87,23 @@ namespace JALLELIX.Tests.CryptoXml006
 			return signature;
 		}
 
+		/// <summary>
+		/// Signs the document with the framework's SignedXml, enveloped, and returns the signed XML.
+		/// </summary>
+		private static string SignWithFramework(Action<SignedXml> sign)
+		{
+			XmlDocument document = new XmlDocument();
+			document.PreserveWhitespace = true;
+			document.LoadXml(Document);
+			SignedXml signedXml = new SignedXml(document);
+			System.Security.Cryptography.Xml.Reference reference = new System.Security.Cryptography.Xml.Reference("");
+			reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
+			signedXml.AddReference(reference);
+			sign(signedXml);
+			document.DocumentElement.AppendChild(signedXml.GetXml());
+			return document.OuterXml;
+		}
+
 		[Fact]
 		public void EnvelopedSignatureVerifiesByItsKeyInfoCertificate()
 		{
@@ -138,6 +159,78 @@ namespace JALLELIX.Tests.CryptoXml006
 			Assert.Equal(certificate.IssuerDN.ToString(), certId.IssuerSerial.X509IssuerName.Name);
 			Assert.Equal("4711", certId.IssuerSerial.X509SerialNumber.SerialNumber);
 			Assert.Equal(certificate.GetDigest(certId.CertDigest.DigestMethod.Algorithm), certId.CertDigest.DigestValue.Bytes);
+		}
+
+		[Fact]
+		public void FrameworkHmacSha256SignatureVerifiesWithTheSharedKey()
+		{
+			byte[] key = Encoding.UTF8.GetBytes("a shared secret key");
+			string xml = SignWithFramework(delegate(SignedXml signedXml) { signedXml.ComputeSignature(new HMACSHA256(key)); });
+
+			Assert.True(Load(xml).CheckSignature(key, true));
+		}
+
+		/// <summary>
+		/// Writing the loaded signature back, as saving does, must not hide its DSA key. (Mono's
+		/// DSACryptoServiceProvider takes the hash by name only, not by the OID verification
+		/// passes, so the key is looked up here as CheckSignature does, not tried.)
+		/// </summary>
+		[Fact]
+		public void FrameworkDsaSignatureKeepsItsKeyValueKeyAfterWriting()
+		{
+			DSA dsa = new DSACryptoServiceProvider(1024);
+			string xml = SignWithFramework(delegate(SignedXml signedXml)
+			{
+				signedXml.SigningKey = dsa;
+				signedXml.KeyInfo.AddClause(new DSAKeyValue(dsa));
+				signedXml.ComputeSignature();
+			});
+			XmlSignature signature = Load(xml);
+
+			signature.GetXml();
+
+			Assert.Equal("1.2.840.10040.4.1", signature.GetNextAlgorithm().Oid);
+		}
+
+		[Fact]
+		public void DetachedSignatureOfAnXmlFileCoversItsContent()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+			File.WriteAllText(path, Document);
+			try
+			{
+				XmlSignature signature = new XmlSignature(new XmlDocument());
+				XmlReference reference = new XmlReference(signature.OwnerDocument);
+				reference.URI = new Uri(path).AbsoluteUri;
+				signature.SignedInfo.References.Add(reference);
+				signature.ComputeSignature(MakeCertificate(), new SigningOptions());
+				string xml = signature.GetXml().OuterXml;
+
+				Assert.True(Load(xml).CheckSignature(true));
+				File.WriteAllText(path, Document.Replace("<inv:amount>10</inv:amount>", "<inv:amount>99</inv:amount>"));
+				Assert.False(Load(xml).CheckSignature(false));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		/// <summary>
+		/// An XPath filter declares the prefixes its expression uses; writing it again keeps them.
+		/// </summary>
+		[Fact]
+		public void XPathFilterIsWrittenBackWithItsNamespaces()
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml("<ds:XPath xmlns:ds=\"http://www.w3.org/2000/09/xmldsig#\">not(ancestor-or-self::ds:Signature)</ds:XPath>");
+			XPath xpath = new XPath(document);
+			xpath.LoadXml(document.DocumentElement);
+
+			XmlElement written = xpath.GetXml();
+
+			Assert.Equal("not(ancestor-or-self::ds:Signature)", written.InnerText);
+			Assert.Equal("http://www.w3.org/2000/09/xmldsig#", written.GetAttribute("xmlns:ds"));
 		}
 	}
 }
