@@ -111,10 +111,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 }
                 General.TraceEvent(TraceEventType.Information, 0x186a3);
                 // IntPtr.Zero passes no initialization arguments, so the driver uses its defaults.
-                int num2 = this.GetDelegate<Initialize>()(IntPtr.Zero);
-                if (num2 != 0)
+                int result = this.GetDelegate<Initialize>()(IntPtr.Zero);
+                if (result != CKR_OK)
                 {
-                    throw new Pkcs11Exception(num2);
+                    throw new Pkcs11Exception(result);
                 }
                 General.TraceEvent(TraceEventType.Information, 0x186a4);
             }
@@ -176,29 +176,29 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             try
             {
                 IntPtr ptr;
-                GetSlotList delegateForFunctionPointer = this.GetDelegate<GetSlotList>();
+                GetSlotList getSlotList = this.GetDelegate<GetSlotList>();
                 IntPtr pulCount = IntPtr.Zero;
                 // The first call passes no buffer and only asks for the slot count. The second
                 // call fills an array of that size, and pulCount is passed again so the driver can
                 // update it.
-                delegateForFunctionPointer(false, IntPtr.Zero, ref pulCount);
+                getSlotList(false, IntPtr.Zero, ref pulCount);
                 if ((int)pulCount > 0)
                 {
                     // The slot ids are CK_ULONGs, so the array is laid out in native memory.
                     ptr = Marshal.AllocHGlobal((int)pulCount * ULongSize);
                     try
                     {
-                        int num2 = delegateForFunctionPointer(false, ptr, ref pulCount);
-                        if (num2 != 0)
+                        int result = getSlotList(false, ptr, ref pulCount);
+                        if (result != CKR_OK)
                         {
-                            throw new Pkcs11Exception(num2);
+                            throw new Pkcs11Exception(result);
                         }
-                        int[] numArray = new int[(int)pulCount];
-                        for (int i = 0; i < numArray.Length; i++)
+                        int[] slotIds = new int[(int)pulCount];
+                        for (int i = 0; i < slotIds.Length; i++)
                         {
-                            numArray[i] = ReadULong(ptr, i);
+                            slotIds[i] = ReadULong(ptr, i);
                         }
-                        return numArray;
+                        return slotIds;
                     }
                     finally
                     {
@@ -229,10 +229,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 IntPtr pInfo = Marshal.AllocHGlobal(128);
                 try
                 {
-                    int num = this.GetDelegate<GetSlotInfo>()((IntPtr)slotId, pInfo);
-                    if (num != 0)
+                    int result = this.GetDelegate<GetSlotInfo>()((IntPtr)slotId, pInfo);
+                    if (result != CKR_OK)
                     {
-                        throw new Pkcs11Exception(num);
+                        throw new Pkcs11Exception(result);
                     }
                     byte[] description = new byte[64];
                     Marshal.Copy(pInfo, description, 0, description.Length);
@@ -305,13 +305,12 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             General.TraceEvent(TraceEventType.Start, 0x186a7, "Slot id {0}", new object[] { slotId });
             try
             {
-                // Flags value 6 is CKF_RW_SESSION | CKF_SERIAL_SESSION (0x02 | 0x04), which
-                // requests a read-write serial session. No application pointer or notify callback
-                // is passed.
-                int num2 = this.GetDelegate<OpenSession>()((IntPtr)slotId, (IntPtr)6, IntPtr.Zero, IntPtr.Zero, out phSession);
-                if (num2 != 0)
+                // CKF_RW_SESSION | CKF_SERIAL_SESSION requests a read-write serial session. No
+                // application pointer or notify callback is passed.
+                int result = this.GetDelegate<OpenSession>()((IntPtr)slotId, (IntPtr)(CKF_RW_SESSION | CKF_SERIAL_SESSION), IntPtr.Zero, IntPtr.Zero, out phSession);
+                if (result != CKR_OK)
                 {
-                    throw new Pkcs11Exception(num2);
+                    throw new Pkcs11Exception(result);
                 }
                 Pkcs11Session item = new Pkcs11Session(this, (int)phSession);
                 lock (this.sessionList)
@@ -343,10 +342,10 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
             General.TraceEvent(TraceEventType.Start, 0x186a8, "Session id {0}", new object[] { session.Id });
             try
             {
-                int num = this.GetDelegate<CloseSession>()((IntPtr)session.Id);
-                if (num != 0)
+                int result = this.GetDelegate<CloseSession>()((IntPtr)session.Id);
+                if (result != CKR_OK)
                 {
-                    throw new Pkcs11Exception(num);
+                    throw new Pkcs11Exception(result);
                 }
                 lock (this.sessionList)
                 {
@@ -420,19 +419,18 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
         /// </summary>
         internal static IntPtr AllocateStructure(params CK_ATTRIBUTE[] value)
         {
-            int cb = RecordSize;
-            int length = cb * value.Length;
-            IntPtr zero = Marshal.AllocHGlobal(length);
-            IntPtr ptrToStructure = zero;
+            int length = RecordSize * value.Length;
+            IntPtr block = Marshal.AllocHGlobal(length);
+            IntPtr record = block;
             for (int i = 0; i < value.Length; i++)
             {
-                WriteRecord(ptrToStructure, value[i].type, value[i].pValue, value[i].ulValueLen);
-                // Each element starts cb bytes after the previous one, with no padding between
-                // elements.
-                ptrToStructure = IntPtr.Add(ptrToStructure, cb);
+                WriteRecord(record, value[i].type, value[i].pValue, value[i].ulValueLen);
+                // Each element starts RecordSize bytes after the previous one, with no padding
+                // between elements.
+                record = IntPtr.Add(record, RecordSize);
             }
             General.TraceEvent(TraceEventType.Verbose, 0x1adb2, "Total size {0}", new object[] { length });
-            return zero;
+            return block;
         }
 
         /// <summary>

@@ -361,7 +361,7 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                         int result = module.GetDelegate<InitPIN>().Invoke((IntPtr)hSession, newUserPin, (IntPtr)newUserPin.Length);
                         // Any non-zero InitPIN result ends in false instead of an exception, and
                         // isLocked stays true even when the reset succeeds.
-                        if (result == 0) return true;
+                        if (result == CKR_OK) return true;
                     }
                     finally
                     {
@@ -981,9 +981,9 @@ namespace JALLELIX.Security.Cryptography.Pkcs11
                 }
 
                 result = destroyObject((IntPtr)hSession, (IntPtr)hObject);
-                // On result 130 the certificate list is reloaded and the destroy retried once with
-                // the handle found in the fresh list.
-                if (result == 130)
+                // On OBJECT_HANDLE_INVALID the certificate list is reloaded and the destroy retried
+                // once with the handle found in the fresh list.
+                if (result == (int)Pkcs11Exception.CKR_EX.OBJECT_HANDLE_INVALID)
                 {
                     LoadCertificates();
                     if (certificateHashIds.TryGetValue(id, out hObject))
