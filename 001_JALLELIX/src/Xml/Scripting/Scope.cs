@@ -314,15 +314,15 @@ namespace JALLELIX.Xml.Scripting
 
 			if ((dateValue) == StartOfYear)
 			{
-				DateTime startOfMonth = DateTime.Today;
+				DateTime startOfYear = DateTime.Today;
 
-				if (startOfMonth.DayOfYear > 1)
+				if (startOfYear.DayOfYear > 1)
 				{
 					// With DayOfYear 45 this adds -44 days, giving January 1.
-					startOfMonth = startOfMonth.AddDays((1 - startOfMonth.DayOfYear));
+					startOfYear = startOfYear.AddDays((1 - startOfYear.DayOfYear));
 				}
 
-				return startOfMonth.ToUniversalTime();
+				return startOfYear.ToUniversalTime();
 			}
 			
 			DateTime dateTime;

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using JALLELIX.Windows.Forms.Xml;
 using JALLELIX.Windows.Forms.Xml.Schema;
 using JALLELIX.Xml;
+using JALLELIX.Xml.Scripting;
 using JALLELIX.Xml.Scripting.Tasks.WebInvoke;
 
 namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks.WebInvoke
@@ -50,7 +51,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks.WebInvoke
             if (this.task.Request.Count == 1)
             {
                 JALLELIX.Xml.Scripting.Tasks.ValueTask vt = this.task.Request[0] as JALLELIX.Xml.Scripting.Tasks.ValueTask;
-                if (vt != null && vt.Text.StartsWith("::"))
+                if (vt != null && vt.Text.StartsWith(Scope.XPathModifier))
                 {
                     txtInput.Text = vt.Text.Substring(2, vt.Text.Length - 4);
                 }
@@ -132,7 +133,7 @@ namespace JALLELIX.Windows.Forms.Designer.XmlScript.Tasks.WebInvoke
                 task.Headers.Add(header);
             }
             JALLELIX.Xml.Scripting.Tasks.ValueTask valueTask = new JALLELIX.Xml.Scripting.Tasks.ValueTask();
-            valueTask.Text = "::" + txtInput.Text + "/*";
+            valueTask.Text = Scope.XPathModifier + txtInput.Text + "/*";
             task.Request.Add(valueTask);
             base.OnOkClick();
         }
