@@ -135,8 +135,7 @@ namespace JALLELIX.ESign
     public bool Contains(string serialNumber)
     {
       BigInteger number = new BigInteger(serialNumber, 16);
-      DerInteger derInteger = new DerInteger(number);
-      return Contains(derInteger);
+      return Contains(new DerInteger(number));
     }
 
     /// <summary>

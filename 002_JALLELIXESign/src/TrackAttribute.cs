@@ -124,9 +124,7 @@ namespace JALLELIX.ESign
         public byte[] Encode()
         {
             string buffer = number.ToString("N") + note;
-            DerUtf8String text = new DerUtf8String(buffer);
-
-            return text.GetDerEncoded();
+            return new DerUtf8String(buffer).GetDerEncoded();
         }
 
         public static TrackAttribute Decode(byte[] buffer)

@@ -117,26 +117,26 @@ namespace JALLELIX.Schedule
 				case DateSequence.Second:
 				case DateSequence.Third:
 				case DateSequence.Fourth:
-					// Assumes the First..Fourth members have the values 1..4. For Day, num - 1
+					// Assumes the First..Fourth members have the values 1..4. For Day, ordinal - 1
 					// days are added to the 1st.
-					int num = ((int) sequence) - 1 + 1;
+					int ordinal = (int) sequence;
 					if(dayType == DayType.Day) {
-						tmpDate = tmpDate.AddDays(num - 1);
+						tmpDate = tmpDate.AddDays(ordinal - 1);
 					}
 					else if(dayType == DayType.WeekDay) {
-						for(int i = 0; i < num; ++i) { 
+						for(int i = 0; i < ordinal; ++i) { 
 							// The first search includes the 1st of the month. Later searches start
 							// after the previous match, so each step finds the next match.
 							tmpDate = GetNextWeekday(tmpDate, i == 0);
 						}
 					}
 					else if(dayType == DayType.WeekendDay) {
-						for(int i = 0; i < num; ++i) {
+						for(int i = 0; i < ordinal; ++i) {
 							tmpDate = GetNextWeekendday(tmpDate, i == 0);
 						}
 					}
 					else {
-						for(int i = 0; i < num; ++i) {
+						for(int i = 0; i < ordinal; ++i) {
 							tmpDate = GetNextDayOfWeek(tmpDate, ConvertToDayOfWeek(dayType), i == 0);
 						}
 					}

@@ -87,8 +87,7 @@ namespace JALLELIX.Xml
         /// </summary>
         public static string CreateSoapExceptionEnvelope(Exception e)
         {
-            SoapEnvelope soapEnvelope = new SoapEnvelope(e);
-            return soapEnvelope.Save();
+            return new SoapEnvelope(e).Save();
         }
 
         public NameValueCollection Parameters { get { return parameters; } }

@@ -134,9 +134,9 @@ namespace JALLELIX.Windows.Forms.TileViewer
             int G2 = color2.G;
             int B2 = color2.B;
 
-            byte Red = Convert.ToByte((float)R1 + (float)(R2 - R1) * percentage);
-            byte Green = Convert.ToByte((float)G1 + (float)(G2 - G1) * percentage);
-            byte Blue = Convert.ToByte((float)B1 + (float)(B2 - B1) * percentage);
+            byte Red = Convert.ToByte(R1 + (R2 - R1) * percentage);
+            byte Green = Convert.ToByte(G1 + (G2 - G1) * percentage);
+            byte Blue = Convert.ToByte(B1 + (B2 - B1) * percentage);
 
             return Color.FromArgb(Red, Green, Blue);
         }

@@ -296,9 +296,7 @@ namespace JALLELIX.Security.Cryptography.CMS
 					Streams.PipeAll(dataStream, stms);
 				}
 
-				Asn1OctetString content = new BerOctetString(stms.ToArray());
-
-				return content;
+				return new BerOctetString(stms.ToArray());
 			}
 
 			return null;

@@ -38,10 +38,9 @@ namespace JALLELIX.Security.Cryptography.Providers.Internal
         /// </summary>
         public bool Verify(byte[] hash, string hashAlgorithm, byte[] signature)
         {
-            byte[] message = hash ;
             DsaDigestSigner signer=new DsaDigestSigner(new ECDsaSigner(),CreateDigest(hashAlgorithm));
             signer.Init(false, pubKey);
-            signer.BlockUpdate(message, 0, message.Length);            
+            signer.BlockUpdate(hash, 0, hash.Length);            
             return signer.VerifySignature(signature);
          }                                                                     
 

@@ -146,8 +146,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
             // The ProgID must be registered on the machine. If it is not, GetTypeFromProgID
             // returns null and CreateInstance throws.
             Type t = Type.GetTypeFromProgID("SAP.Functions");
-            object app = Activator.CreateInstance(t);
-            return app;
+            return Activator.CreateInstance(t);
         }
 
         object GetConnection(object application, Scope scope)

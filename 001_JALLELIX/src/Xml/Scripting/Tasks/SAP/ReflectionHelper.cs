@@ -14,8 +14,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
             try {
                 // A null obj throws NullReferenceException, which is not unwrapped.
                 Type objType = obj.GetType();
-                object value = objType.InvokeMember(name, BindingFlags.GetProperty, null, obj, null);
-                return value;
+                return objType.InvokeMember(name, BindingFlags.GetProperty, null, obj, null);
             }
             catch (TargetInvocationException ex) {
                 throw ex.InnerException;
@@ -32,8 +31,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.SAP
         {
             try {
                 Type objType = obj.GetType();
-                object value = objType.InvokeMember(name, BindingFlags.GetProperty, null, obj, new object[] { index });
-                return value;
+                return objType.InvokeMember(name, BindingFlags.GetProperty, null, obj, new object[] { index });
             }
             catch (TargetInvocationException ex) {
                 throw ex.InnerException;
