@@ -5,9 +5,9 @@ using JALLELIX.Evnotia.WinControls;
 namespace JALLELIX.Evnotia.Client
 {
 	/// <summary>
-	/// The Evnotia launcher: registers the services the libraries only look up, creates 004's
-	/// Service and runs one verb of its command line, as Explorer's verbs and the start menu call
-	/// it once a file.
+	/// The Evnotia launcher: registers the services the libraries only look up, creates
+	/// JALLELIX.Evnotia.WinControls' Service and runs one verb of its command line, as Explorer's
+	/// verbs and the start menu call it once a file.
 	/// </summary>
 	public static class Program
 	{
@@ -86,9 +86,10 @@ namespace JALLELIX.Evnotia.Client
 		}
 
 		/// <summary>
-		/// Registers 001's ResourceService and 005's IconService (internal, with private
-		/// constructors; ResourceService reads this program's resources section), then 004's
-		/// Service, which reads the evnotia.wincontrols section. Done once a process.
+		/// Registers JALLELIX's ResourceService and JALLELIX.Windows.Forms' IconService (internal,
+		/// with private constructors; ResourceService reads this program's resources section), then
+		/// JALLELIX.Evnotia.WinControls' Service, which reads the evnotia.wincontrols section. Done
+		/// once a process.
 		/// </summary>
 		public static void Start()
 		{

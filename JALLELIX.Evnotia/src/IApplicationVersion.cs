@@ -7,8 +7,8 @@ namespace JALLELIX.Evnotia
 	/// none. The server object that implements IApplication implements this too.
 	/// </summary>
 	/// <remarks>
-	/// How the client (004 Connection) reaches the server: .NET Remoting over an HTTP channel with
-	/// the binary formatter. The configured server url (evnotia.wincontrols/servers/add@url) is the
+	/// How the client (JALLELIX.Evnotia.WinControls' Connection) reaches the server: .NET Remoting
+	/// over an HTTP channel with the binary formatter. The configured server url (evnotia.wincontrols/servers/add@url) is the
 	/// full object URL, e.g. http://127.0.0.1:PORT/Application.rem; the client gets both
 	/// interfaces from that one well-known object. Before each call the client puts the member's
 	/// e-mail and SHA1 password string (HashingHelper.SHA1AsString) into the logical call context

@@ -1,5 +1,6 @@
 // Stands in for the Evnotia server object: the calls of IApplication and IApplicationVersion that
-// 004's Connection makes, over the members of the data file; the other calls are not served.
+// JALLELIX.Evnotia.WinControls' Connection makes, over the members of the data file; the other
+// calls are not served.
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -1,7 +1,7 @@
 // Stands in for the Evnotia server: the remote JALLELIX.Evnotia.IApplication (and
-// IApplicationVersion) that 004's Connection calls over .NET Remoting, the mobile operator that
-// asks the phone's owner to approve a signature, and the web server that hands out the installer
-// of a newer client version.
+// IApplicationVersion) that JALLELIX.Evnotia.WinControls' Connection calls over .NET Remoting, the
+// mobile operator that asks the phone's owner to approve a signature, and the web server that
+// hands out the installer of a newer client version.
 using System;
 using System.Collections;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stands in for the licence service (ESignLicense/Service.asmx) that 008's
+// Stands in for the licence service (ESignLicense/Service.asmx) that JALLELIX.ESign.License's
 // LicenseProvider.CheckOldLicense asks for a licence issued earlier: it always refuses.
 using System.Net;
 using System.Text;

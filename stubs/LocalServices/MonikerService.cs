@@ -1,6 +1,6 @@
-// Stands in for the web site behind a sign: link (007's Moniker): it serves a SignatureRequest
-// XML naming the files to sign, serves those files, and takes the signatures that WebClient
-// uploads (multipart/form-data POST).
+// Stands in for the web site behind a sign: link (JALLELIX.ESign.WinControls' Moniker): it serves
+// a SignatureRequest XML naming the files to sign, serves those files, and takes the signatures
+// that WebClient uploads (multipart/form-data POST).
 using System;
 using System.IO;
 using System.Net;

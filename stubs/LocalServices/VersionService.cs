@@ -1,5 +1,5 @@
-// Stands in for the version service that 007's VersionServiceClient calls over SOAP 1.1 on the
-// licence service's URL (esign@licenseServiceUrl): CheckNewVersion and GetVersionUrl in the
+// Stands in for the version service that JALLELIX.ESign.WinControls' VersionServiceClient calls
+// over SOAP 1.1 on the licence service's URL (esign@licenseServiceUrl): CheckNewVersion and GetVersionUrl in the
 // namespace http://updates.example/eimza/, and the download of the new version.
 using System;
 using System.IO;
