@@ -1,5 +1,0 @@
-using System.Xml.XPath;
-
-namespace JALLELIX.Schedule
-{
-}
