@@ -29,16 +29,16 @@ namespace JALLELIX.ESign.WinControls
         private string GetProtocolName(Uri url)
         {
             string protocol = "";
-            string fixstr = "protocol=";
-            int fix = url.Query.IndexOf(fixstr);
-            if (fix >= 0)
+            string prefix = "protocol=";
+            int start = url.Query.IndexOf(prefix);
+            if (start >= 0)
             {
-                fix += fixstr.Length;
-                int fix2 = url.Query.IndexOf('&', fix);
-                if (fix2 >= 0)
-                    protocol = url.Query.Substring(fix, fix2 - fix);
+                start += prefix.Length;
+                int end = url.Query.IndexOf('&', start);
+                if (end >= 0)
+                    protocol = url.Query.Substring(start, end - start);
                 else
-                    protocol = url.Query.Substring(fix);
+                    protocol = url.Query.Substring(start);
             }
             if (protocol.Length == 0)
                 protocol = "http";
