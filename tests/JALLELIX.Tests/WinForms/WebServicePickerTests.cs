@@ -1,0 +1,85 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using JALLELIX.Windows.Forms;
+using Xunit;
+using WebInvoke = JALLELIX.Xml.Scripting.Tasks.WebInvoke;
+
+namespace JALLELIX.Tests.WinForms
+{
+	[Collection("WinForms")]
+	public class WebServicePickerTests
+	{
+		const string Wsdl = @"<?xml version='1.0' encoding='utf-8'?>
+<wsdl:definitions xmlns:wsdl='http://schemas.xmlsoap.org/wsdl/' xmlns:soap='http://schemas.xmlsoap.org/wsdl/soap/'
+    xmlns:soap12='http://schemas.xmlsoap.org/wsdl/soap12/' xmlns:tns='urn:quotes' targetNamespace='urn:quotes'>
+  <wsdl:message name='In'/>
+  <wsdl:message name='Out'/>
+  <wsdl:portType name='QuotesPort'>
+    <wsdl:operation name='GetQuote'><wsdl:documentation>Today's quote</wsdl:documentation><wsdl:input message='tns:In'/><wsdl:output message='tns:Out'/></wsdl:operation>
+    <wsdl:operation name='Ping'><wsdl:input message='tns:In'/><wsdl:output message='tns:Out'/></wsdl:operation>
+  </wsdl:portType>
+  <wsdl:binding name='Quotes11' type='tns:QuotesPort'>
+    <soap:binding transport='http://schemas.xmlsoap.org/soap/http'/>
+    <wsdl:operation name='GetQuote'><soap:operation soapAction='urn:quotes/GetQuote'/></wsdl:operation>
+    <wsdl:operation name='Ping'><soap:operation soapAction='urn:quotes/Ping'/></wsdl:operation>
+  </wsdl:binding>
+  <wsdl:binding name='Quotes12' type='tns:QuotesPort'>
+    <soap12:binding transport='http://schemas.xmlsoap.org/soap/http'/>
+    <wsdl:operation name='GetQuote'><soap12:operation soapAction='urn:quotes/GetQuote'/></wsdl:operation>
+  </wsdl:binding>
+  <wsdl:service name='Quotes'>
+    <wsdl:port name='Quotes11' binding='tns:Quotes11'><soap:address location='http://127.0.0.1/quotes11'/></wsdl:port>
+    <wsdl:port name='Quotes12' binding='tns:Quotes12'><soap12:address location='http://127.0.0.1/quotes12'/></wsdl:port>
+  </wsdl:service>
+</wsdl:definitions>";
+
+		[Fact]
+		public void WebServicePickerListsTheSoapOperationsOfAServedWsdl()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string url = "http://127.0.0.1:" + port + "/quotes/";
+			using (HttpListener listener = new HttpListener())
+			{
+				listener.Prefixes.Add(url);
+				listener.Start();
+				Task.Run(() =>
+				{
+					HttpListenerContext context = listener.GetContext();
+					byte[] body = Encoding.UTF8.GetBytes(Wsdl);
+					context.Response.ContentType = "text/xml";
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				});
+
+				string[][] rows = null;
+				Ui.Run(() =>
+				{
+					using (Form form = new Form())
+					{
+						WebServicePicker picker = new WebServicePicker();
+						form.Controls.Add(picker);
+						form.Show();
+						picker.SetSelectedProperties(null, "urn:quotes/Ping", "http://127.0.0.1/quotes11");
+						picker.LoadService(url + "?wsdl");
+						rows = Ui.Find<ListView>(picker, "Methods").Items.Cast<ListViewItem>()
+							.Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray())
+							.OrderBy(r => r[0]).ToArray();
+						Assert.Equal("Ping", picker.SelectedService.Operation.Name);
+						Assert.Equal(WebInvoke.InvokeType.Soap11, picker.SelectedService.InvokeType);
+					}
+				});
+
+				Assert.Equal(2, rows.Length);
+				Assert.Equal(new[] { "GetQuote", "SOAP12", "http://127.0.0.1/quotes12", "urn:quotes/GetQuote" }, rows[0]);
+				Assert.Equal(new[] { "Ping", "SOAP", "http://127.0.0.1/quotes11", "urn:quotes/Ping" }, rows[1]);
+			}
+		}
+	}
+}
