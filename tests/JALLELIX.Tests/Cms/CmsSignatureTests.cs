@@ -14,7 +14,7 @@ namespace JALLELIX.Tests.Cms
 {
 	public class CmsSignatureTests : IClassFixture<TestPki>
 	{
-		static readonly byte[] Data = Encoding.UTF8.GetBytes("Crypto006 signed content");
+		static readonly byte[] Data = Encoding.UTF8.GetBytes("Cms signed content");
 		readonly TestPki pki;
 
 		public CmsSignatureTests(TestPki pki)

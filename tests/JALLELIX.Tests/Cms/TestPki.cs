@@ -40,7 +40,7 @@ namespace JALLELIX.Tests.Cms
 			string crlUrl = "http://127.0.0.1:" + port + "/root.crl";
 
 			AsymmetricCipherKeyPair rootKey = NewKey();
-			X509Name rootName = new X509Name("CN=Crypto006 Test Root");
+			X509Name rootName = new X509Name("CN=Cms Test Root");
 			DateTime now = DateTime.UtcNow;
 			Root = Issue(rootName, rootKey, rootName, rootKey, now.AddDays(-10), now.AddDays(10), null);
 			Signer = Issue(new X509Name("CN=Signer One"), NewKey(), rootName, rootKey, now.AddDays(-1), now.AddDays(1), crlUrl);

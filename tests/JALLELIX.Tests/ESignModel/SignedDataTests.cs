@@ -27,7 +27,7 @@ namespace JALLELIX.Tests.ESignModel
 	{
 		private static readonly byte[] Content = Encoding.ASCII.GetBytes("The content that is signed.");
 
-		private readonly string trustedFolder = Path.Combine(Path.GetTempPath(), "esign002-" + Guid.NewGuid().ToString("N"));
+		private readonly string trustedFolder = Path.Combine(Path.GetTempPath(), "esignmodel-" + Guid.NewGuid().ToString("N"));
 		private readonly HttpListener crlServer = new HttpListener();
 		private readonly AsymmetricCipherKeyPair signerKeys;
 		private readonly JX509Certificate signer;

@@ -24,7 +24,7 @@ namespace JALLELIX.Tests.ESignScreens
 		[Fact]
 		public void FileViewerLoadsWithItsCommandsBound()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "esignwin007-view.txt");
+			string file = Path.Combine(Path.GetTempPath(), "esignscreens-view.txt");
 			File.WriteAllText(file, "content to sign");
 			Ui.Run(() =>
 			{
@@ -55,7 +55,7 @@ namespace JALLELIX.Tests.ESignScreens
 		[Fact]
 		public void SignCommandStopsAtTheLicenceCheckWithoutALicence()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "esignwin007-unlicensed.txt");
+			string file = Path.Combine(Path.GetTempPath(), "esignscreens-unlicensed.txt");
 			File.WriteAllText(file, "content to sign");
 			File.Delete(file + ".cms");
 			string message = null;

@@ -14,7 +14,7 @@ namespace JALLELIX.Tests.ESignScreens
 		public void SettingsDialogOpensWithEveryPageAndSavesAChangeToTheConfig()
 		{
 			Service service = ServiceContainer.Get<Service>();
-			string saved = Path.Combine(Path.GetTempPath(), "esignwin007-" + System.Guid.NewGuid().ToString("N") + ".config");
+			string saved = Path.Combine(Path.GetTempPath(), "esignscreens-" + System.Guid.NewGuid().ToString("N") + ".config");
 			Ui.Run(() =>
 			{
 				using (SettingsDialog dialog = new SettingsDialog())

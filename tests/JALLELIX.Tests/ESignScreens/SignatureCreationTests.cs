@@ -33,8 +33,8 @@ namespace JALLELIX.Tests.ESignScreens
 		[Fact]
 		public void WizardWalksItsPagesAndCompleteFileSignatureWritesAValidCms()
 		{
-			byte[] content = Encoding.UTF8.GetBytes("ESignWin007 content");
-			string file = Path.Combine(Path.GetTempPath(), "esignwin007-sign.txt");
+			byte[] content = Encoding.UTF8.GetBytes("ESignScreens content");
+			string file = Path.Combine(Path.GetTempPath(), "esignscreens-sign.txt");
 			File.WriteAllBytes(file, content);
 			Service service = ServiceContainer.Get<Service>();
 			service.ESignSection.PKCS11Libraries["SoftHSM2"] = SoftHsmToken.Module;
@@ -103,8 +103,8 @@ namespace JALLELIX.Tests.ESignScreens
 		[Fact]
 		public void BrowsingFromACmsToAPlainFileTurnsCountersigningOff()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "esignwin007-browse.txt");
-			File.WriteAllText(file, "ESignWin007 content");
+			string file = Path.Combine(Path.GetTempPath(), "esignscreens-browse.txt");
+			File.WriteAllText(file, "ESignScreens content");
 			CMSSignedData cms = new CMSSignedData();
 			cms.SetDataSource(new BufferSource(File.ReadAllBytes(file)));
 			File.WriteAllBytes(file + ".cms", cms.Save().GetEncoded());

@@ -26,7 +26,7 @@ namespace JALLELIX.Tests.EvnotiaLauncher
 		private readonly Process process;
 		private readonly List<string> output = new List<string>();
 
-		public readonly string Folder = Path.Combine(Path.GetTempPath(), "evnotiaclient010-" + Guid.NewGuid().ToString("N"));
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "evnotialauncher-" + Guid.NewGuid().ToString("N"));
 		public readonly int Port;
 
 		public StandIn()

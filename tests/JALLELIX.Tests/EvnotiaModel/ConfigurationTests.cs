@@ -31,7 +31,7 @@ namespace JALLELIX.Tests.EvnotiaModel
 
 		static System.Configuration.Configuration Open()
 		{
-			string path = Path.Combine(Path.GetTempPath(), "evnotia003-" + Path.GetRandomFileName() + ".config");
+			string path = Path.Combine(Path.GetTempPath(), "evnotiamodel-" + Path.GetRandomFileName() + ".config");
 			File.WriteAllText(path, Config);
 			ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = path };
 			return ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);

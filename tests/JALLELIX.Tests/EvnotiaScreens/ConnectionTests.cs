@@ -160,7 +160,7 @@ namespace JALLELIX.Tests.EvnotiaScreens
 		{
 			if (Isolated.Elsewhere(this, server))
 				return;
-			string file = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"), "e.txt");
+			string file = Path.Combine(Path.GetTempPath(), "evnotiascreens-" + Guid.NewGuid().ToString("N"), "e.txt");
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllText(file, "The contract, as agreed.");
 			Service service = Client.Start();

@@ -12,7 +12,7 @@ namespace JALLELIX.Tests.EvnotiaScreens
 	/// </summary>
 	public class Isolated : MarshalByRefObject
 	{
-		const string DomainName = "EvnotiaWin004";
+		const string DomainName = "EvnotiaScreens";
 		static readonly object gate = new object();
 		static Isolated runner;
 
@@ -33,7 +33,7 @@ namespace JALLELIX.Tests.EvnotiaScreens
 					setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
 					// A copy: the logon saves into the configuration file, which the other tests
 					// read meanwhile.
-					setup.ConfigurationFile = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N") + ".config");
+					setup.ConfigurationFile = Path.Combine(Path.GetTempPath(), "evnotiascreens-" + Guid.NewGuid().ToString("N") + ".config");
 					File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, setup.ConfigurationFile);
 					AppDomain domain = AppDomain.CreateDomain(DomainName, null, setup);
 					runner = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);

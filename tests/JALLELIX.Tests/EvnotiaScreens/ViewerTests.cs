@@ -15,7 +15,7 @@ namespace JALLELIX.Tests.EvnotiaScreens
 	{
 		static string NewFile(string name)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "evnotiawin004-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "evnotiascreens-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			string file = Path.Combine(folder, name);
 			File.WriteAllText(file, "The contract, as agreed.");

@@ -31,7 +31,7 @@ namespace JALLELIX.Tests.Licensing
 			public int Features { get { return (int)LicenseFeatures.ExtendedSignature; } }
 		}
 
-		private readonly string folder = Path.Combine(Path.GetTempPath(), "lic008-" + Guid.NewGuid().ToString("N"));
+		private readonly string folder = Path.Combine(Path.GetTempPath(), "licensing-" + Guid.NewGuid().ToString("N"));
 		private readonly Licensable licensable;
 
 		public LicenseTests()

@@ -69,7 +69,7 @@ namespace JALLELIX.Tests.Pkcs11Tokens
 		[Fact]
 		public void Token_key_signs_a_CMS_signature_that_verifies()
 		{
-			byte[] data = Encoding.UTF8.GetBytes("Pkcs11006 signed content");
+			byte[] data = Encoding.UTF8.GetBytes("Pkcs11Tokens signed content");
 			using (SoftHsmToken token = new SoftHsmToken())
 			{
 				token.Store.RequestPIN += delegate(RequestPINEventArgs args) { args.Set(SoftHsmToken.Secure(SoftHsmToken.Pin)); };

@@ -27,7 +27,7 @@ namespace JALLELIX.Tests.Pkcs11Tokens
 		public const string Module = "/usr/lib/softhsm/libsofthsm2.so";
 		public const string Pin = "1234";
 
-		readonly string directory = Path.Combine(Path.GetTempPath(), "Pkcs11006-" + Guid.NewGuid().ToString("N"));
+		readonly string directory = Path.Combine(Path.GetTempPath(), "Pkcs11Tokens-" + Guid.NewGuid().ToString("N"));
 
 		public readonly Pkcs11Store Store = new Pkcs11Store();
 		public readonly string[] Tokens;
@@ -40,12 +40,12 @@ namespace JALLELIX.Tests.Pkcs11Tokens
 			string config = Path.Combine(directory, "softhsm2.conf");
 			File.WriteAllText(config, "directories.tokendir = " + Path.Combine(directory, "tokens") + "\nobjectstore.backend = file\nlog.level = ERROR\n");
 			Environment.SetEnvironmentVariable("SOFTHSM2_CONF", config);
-			Run("softhsm2-util", "--init-token --free --label Pkcs11006 --pin " + Pin + " --so-pin 5678");
+			Run("softhsm2-util", "--init-token --free --label Pkcs11Tokens --pin " + Pin + " --so-pin 5678");
 
 			RsaKeyPairGenerator generator = new RsaKeyPairGenerator();
 			generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
 			AsymmetricCipherKeyPair key = generator.GenerateKeyPair();
-			X509Name name = new X509Name("CN=Pkcs11006 Token Signer");
+			X509Name name = new X509Name("CN=Pkcs11Tokens Token Signer");
 			X509V3CertificateGenerator certificate = new X509V3CertificateGenerator();
 			certificate.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
 			certificate.SetIssuerDN(name);

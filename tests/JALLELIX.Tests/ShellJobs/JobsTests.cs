@@ -99,11 +99,11 @@ namespace JALLELIX.Tests.ShellJobs
 			string[] seen = Shell.Run<OpenFiles>(config, files["plain.txt"], files["valid.txt.cms"], files["changed.txt.cms"], files["untrusted.txt.cms"], files["revoked.txt.cms"]);
 			Assert.Equal(new[]
 			{
-				"plain.txt:-:Jobs012 signed content:Sign=True:Extract=False",
-				"valid.txt.cms:Valid:Jobs012 signed content:Sign=True:Extract=True",
-				"changed.txt.cms:ValidationFailed:JObs012 signed content:Sign=False:Extract=True",
-				"untrusted.txt.cms:IssuerNotFound:Jobs012 signed content:Sign=False:Extract=True",
-				"revoked.txt.cms:CertificateRevoked:Jobs012 signed content:Sign=False:Extract=True",
+				"plain.txt:-:ShellJobs signed content:Sign=True:Extract=False",
+				"valid.txt.cms:Valid:ShellJobs signed content:Sign=True:Extract=True",
+				"changed.txt.cms:ValidationFailed:SHellJobs signed content:Sign=False:Extract=True",
+				"untrusted.txt.cms:IssuerNotFound:ShellJobs signed content:Sign=False:Extract=True",
+				"revoked.txt.cms:CertificateRevoked:ShellJobs signed content:Sign=False:Extract=True",
 			}, seen);
 		}
 
@@ -128,7 +128,7 @@ namespace JALLELIX.Tests.ShellJobs
 			string[] seen = Shell.Run<OpenDetached>(config, files["detached.txt.cms"], files["plain.txt"]);
 			Assert.Equal(4, seen.Length);
 			Assert.Contains("The signed content is not in this file.", seen[0]);
-			Assert.Equal("detached.txt.cms:Valid:Jobs012 signed content", seen[1]);
+			Assert.Equal("detached.txt.cms:Valid:ShellJobs signed content", seen[1]);
 			Assert.Equal("detached.txt.cms:DataSourceNotSet::Extract=False", seen[3]);
 		}
 
@@ -178,8 +178,8 @@ namespace JALLELIX.Tests.ShellJobs
 			Assert.Equal(new[]
 			{
 				"CN=LocalServices Test Root CA,O=LocalServices",
-				"valid.txt.cms:Valid:Jobs012 signed content",
-				"valid.txt.cms:IssuerNotFound:Jobs012 signed content",
+				"valid.txt.cms:Valid:ShellJobs signed content",
+				"valid.txt.cms:IssuerNotFound:ShellJobs signed content",
 			}, Shell.Run<TrustedFolder>(config, files["valid.txt.cms"], Path.Combine(folder, "Certs", "root.cer")));
 		}
 
@@ -247,7 +247,7 @@ namespace JALLELIX.Tests.ShellJobs
 			Assert.True(seen.Length == 6, string.Join(" | ", seen));
 			Assert.Equal("page_General,page_Connection,page_PKCS11,page_Transfer,page_License,page_TimeStamp", seen[0]);
 			Assert.Contains("Delete", seen[1]);
-			Assert.Equal("Crypto006 Test Root", seen[2]);
+			Assert.Equal("Cms Test Root", seen[2]);
 			Assert.Contains("Enter an address.", seen[3]);
 			Assert.StartsWith("Copy to folder ", seen[4]);
 			Assert.Contains("Restart now?", seen[5]);
@@ -259,7 +259,7 @@ namespace JALLELIX.Tests.ShellJobs
 			Assert.Contains("serverUrl=\"http://127.0.0.1:1/tsa2\"", saved);
 			Assert.Contains("username=\"alice\"", saved);
 			Assert.DoesNotContain("s3cret", saved);
-			Assert.Equal(new[] { "Crypto006 TR" }, Directory.GetFiles(Path.Combine(folder, "Certs")).Select(f => Path.GetFileName(f).Substring(0, 12)));
+			Assert.Equal(new[] { "Cms TR" }, Directory.GetFiles(Path.Combine(folder, "Certs")).Select(f => Path.GetFileName(f).Substring(0, 6)));
 		}
 
 		public class Licences : Shell.Probe
@@ -276,7 +276,7 @@ namespace JALLELIX.Tests.ShellJobs
 							Seen.Add("listed " + list.Items.Count);
 							// Behind the licence check (nothing validates here): the list shows a licence of the file.
 							object licence = Activator.CreateInstance(typeof(JALLELIX.ESign.License.LicenseBag), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null,
-								new object[] { "Jobs012", "1", null, null, 0 }, null);
+								new object[] { "ShellJobs", "1", null, null, 0 }, null);
 							((JALLELIX.ESign.License.LicenseBag)licence).Tag = Data[0];
 							System.Collections.IList items = (System.Collections.IList)list.GetType().GetField("items", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list);
 							items.Add(licence);
@@ -315,7 +315,7 @@ namespace JALLELIX.Tests.ShellJobs
 		[Fact]
 		public void TheLicencePageListsValidLicencesAndDeletesTheSelectedOnes()
 		{
-			string licence = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "jobs012.lic");
+			string licence = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "shelljobs.lic");
 			File.WriteAllText(licence, "not a licence");
 			try
 			{
@@ -323,7 +323,7 @@ namespace JALLELIX.Tests.ShellJobs
 				Assert.True(seen.Length == 4, string.Join(" | ", seen));
 				Assert.Equal("listed 0", seen[0]);
 				Assert.Equal("Delete=True", seen[1]);
-				Assert.Contains("Jobs012", seen[2]);
+				Assert.Contains("ShellJobs", seen[2]);
 				Assert.Equal("listed 0", seen[3]);
 				Assert.False(File.Exists(licence));
 			}

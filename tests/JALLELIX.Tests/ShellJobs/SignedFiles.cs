@@ -25,12 +25,12 @@ namespace JALLELIX.Tests.ShellJobs
 	/// </summary>
 	public sealed class SignedFiles : IDisposable
 	{
-		public static readonly byte[] Content = Encoding.ASCII.GetBytes("Jobs012 signed content");
+		public static readonly byte[] Content = Encoding.ASCII.GetBytes("ShellJobs signed content");
 
 		readonly LocalServices.Services services;
 		readonly Cms.TestPki other = new Cms.TestPki();
 
-		public readonly string Folder = Path.Combine(Path.GetTempPath(), "jobs012-" + Guid.NewGuid().ToString("N"));
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "shelljobs-" + Guid.NewGuid().ToString("N"));
 
 		public SignedFiles()
 		{

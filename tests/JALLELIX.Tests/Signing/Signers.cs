@@ -31,7 +31,7 @@ namespace JALLELIX.Tests.Signing
 	{
 		public const string Pin = "1234";
 
-		public readonly string Folder = Path.Combine(Path.GetTempPath(), "signing013-" + Guid.NewGuid().ToString("N"));
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "signing-" + Guid.NewGuid().ToString("N"));
 		public readonly LocalServices.Services Services;
 		public readonly X509Certificate Root;
 		public readonly X509Certificate Good;
@@ -75,10 +75,10 @@ namespace JALLELIX.Tests.Signing
 			File.WriteAllText(config, "directories.tokendir = " + tokens + "\nobjectstore.backend = file\nlog.level = ERROR\n");
 			// Beside the tests, not in the temporary folder: the configuration may be saved by
 			// another test while the wizard's library is named in it.
-			Module = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Signing013-libsofthsm2.so");
+			Module = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Signing-libsofthsm2.so");
 			if (!File.Exists(Module))
 				File.Copy("/usr/lib/softhsm/libsofthsm2.so", Module);
-			ProcessStartInfo init = new ProcessStartInfo("softhsm2-util", "--init-token --free --label Signing013 --pin " + Pin + " --so-pin 5678");
+			ProcessStartInfo init = new ProcessStartInfo("softhsm2-util", "--init-token --free --label Signing --pin " + Pin + " --so-pin 5678");
 			init.UseShellExecute = false;
 			init.RedirectStandardOutput = true;
 			init.EnvironmentVariables["SOFTHSM2_CONF"] = config;
@@ -118,7 +118,7 @@ namespace JALLELIX.Tests.Signing
 			Org.BouncyCastle.X509.X509V3CertificateGenerator issue = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
 			issue.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
 			issue.SetIssuerDN(Services.Pki.Root.SubjectDN);
-			issue.SetSubjectDN(new X509Name("CN=Signing013 Store Signer,O=LocalServices"));
+			issue.SetSubjectDN(new X509Name("CN=Signing Store Signer,O=LocalServices"));
 			issue.SetNotBefore(DateTime.UtcNow.AddDays(-1));
 			issue.SetNotAfter(DateTime.UtcNow.AddDays(1));
 			issue.SetPublicKey(pair.Public);
@@ -171,9 +171,9 @@ namespace JALLELIX.Tests.Signing
 		public void Dispose()
 		{
 			JALLELIX.ESign.WinControls.Service service = ServiceContainer.Get<JALLELIX.ESign.WinControls.Service>();
-			if (service.ESignSection.PKCS11Libraries["Signing013"] != null)
+			if (service.ESignSection.PKCS11Libraries["Signing"] != null)
 			{
-				service.ESignSection.PKCS11Libraries.Remove("Signing013");
+				service.ESignSection.PKCS11Libraries.Remove("Signing");
 				service.Configuration.Save();
 			}
 			tokenStore.Clear();

@@ -27,7 +27,7 @@ namespace JALLELIX.Tests.Signing
 					AppDomainSetup setup = new AppDomainSetup();
 					setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
 					setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-					AppDomain domain = AppDomain.CreateDomain("Signing013", null, setup);
+					AppDomain domain = AppDomain.CreateDomain("Signing", null, setup);
 					probe = (VersionProbe)domain.CreateInstanceAndUnwrap(typeof(VersionProbe).Assembly.FullName, typeof(VersionProbe).FullName);
 				}
 				return probe;

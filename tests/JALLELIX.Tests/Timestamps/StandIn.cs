@@ -21,7 +21,7 @@ namespace JALLELIX.Tests.Timestamps
 	public sealed class StandIn : IDisposable
 	{
 		public readonly LocalServices.Services Services;
-		public readonly string Folder = Path.Combine(Path.GetTempPath(), "crypto006tsp-" + Guid.NewGuid().ToString("N"));
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "timestamps-" + Guid.NewGuid().ToString("N"));
 
 		public StandIn()
 		{
