@@ -26,7 +26,7 @@ namespace JALLELIX.Tests.ClientStart
 			setup.ApplicationBase = bin;
 			setup.ConfigurationFile = Path.Combine(bin, "JALLELIX.Client.exe.config");
 			// The domain stays loaded: Mono has crashed after unloading a domain that ran Windows
-			// Forms while another such domain (EvnotiaWin004's, Signing013's) lives on.
+			// Forms while another such domain (EvnotiaScreens', Signing's) lives on.
 			AppDomain domain = AppDomain.CreateDomain("JALLELIX.Client", null, setup);
 			Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(Probe).Assembly.FullName, typeof(Probe).FullName);
 			string seen = probe.Run();

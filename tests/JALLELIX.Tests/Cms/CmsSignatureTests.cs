@@ -23,7 +23,7 @@ namespace JALLELIX.Tests.Cms
 		}
 
 		/// <summary>
-		/// Signs as 007's wizard does: advanced signature, SHA-256, signing time, the signer's
+		/// Signs as the ESign wizard does: advanced signature, SHA-256, signing time, the signer's
 		/// chain taken from the given store.
 		/// </summary>
 		static void Sign(CMSSignature signature, X509Certificate certificate, params X509Certificate[] store)

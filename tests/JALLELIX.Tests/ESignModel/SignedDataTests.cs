@@ -22,7 +22,7 @@ using JX509Certificate = JALLELIX.Security.Cryptography.X509.X509Certificate;
 namespace JALLELIX.Tests.ESignModel
 {
 	// A root in the trusted folder, a signer it issued whose CRL is served on 127.0.0.1, and CMS
-	// signatures made with 006's CMSSignedData.
+	// signatures made with JALLELIX.Security.Cryptography's CMSSignedData.
 	public class SignedDataTests : IDisposable
 	{
 		private static readonly byte[] Content = Encoding.ASCII.GetBytes("The content that is signed.");

@@ -12,7 +12,7 @@ namespace JALLELIX.Tests.EvnotiaLauncher
 	/// <summary>
 	/// The Evnotia service stand-in (stubs/EvnotiaService) as the README starts it, on a free
 	/// port with a data file of its own; its console is driven through standard input and
-	/// output. Reached from the program's application domain (and EvnotiaWin004's) as a remote
+	/// output. Reached from the program's application domain (and EvnotiaScreens') as a remote
 	/// object.
 	/// </summary>
 	public class StandIn : MarshalByRefObject, IDisposable
@@ -20,7 +20,7 @@ namespace JALLELIX.Tests.EvnotiaLauncher
 		public const string Email = "demo@example.com";
 		public const string Password = "secret";
 		public const string Mobile = "05001234567";
-		/// <summary>A second member, whom EvnotiaWin004 locks with wrong passwords.</summary>
+		/// <summary>A second member, whom EvnotiaScreens locks with wrong passwords.</summary>
 		public const string Other = "other@example.com";
 
 		private readonly Process process;

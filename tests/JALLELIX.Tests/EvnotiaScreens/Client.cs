@@ -6,7 +6,7 @@ namespace JALLELIX.Tests.EvnotiaScreens
 {
 	/// <summary>
 	/// What the Evnotia client's start provides: the resource and icon services (as in
-	/// WinForms005) with this folder's strings and logon image, the client Service, and an empty
+	/// the WinForms tests) with this folder's strings and logon image, the client Service, and an empty
 	/// trusted-certificate folder.
 	/// </summary>
 	internal static class Client

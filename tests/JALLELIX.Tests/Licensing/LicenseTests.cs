@@ -21,7 +21,7 @@ namespace JALLELIX.Tests.Licensing
 {
 	public class LicenseTests : IDisposable
 	{
-		// Named by type name as 007's LicensableObject names its provider.
+		// Named by type name as JALLELIX.ESign.WinControls' LicensableObject names its provider.
 		[LicenseProvider("JALLELIX.ESign.License.LicenseProvider, JALLELIX.ESign.License")]
 		public class Licensable : ILicensableObject
 		{

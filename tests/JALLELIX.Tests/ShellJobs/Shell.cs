@@ -56,7 +56,7 @@ namespace JALLELIX.Tests.ShellJobs
 			setup.ApplicationBase = bin;
 			setup.ConfigurationFile = configFile;
 			// The domain is not unloaded: Mono 6.8 then crashes (SIGSEGV) in generic code of
-			// 005's ListView<T> when a later domain runs it again.
+			// JALLELIX.Windows.Forms' ListView<T> when a later domain runs it again.
 			AppDomain domain = AppDomain.CreateDomain("ShellJobs", null, setup);
 			Probe probe = (Probe)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
 			return probe.Run(data);

@@ -20,7 +20,7 @@ namespace JALLELIX.Tests.ShellJobs
 {
 	/// <summary>
 	/// A folder of files for the jobs: the LocalServices stand-in (test PKI, OCSP, CRL) on
-	/// 127.0.0.1, its root in Certs (the trusted folder), and CMS files signed as 007's wizard
+	/// 127.0.0.1, its root in Certs (the trusted folder), and CMS files signed as the ESign wizard
 	/// signs (advanced signature, SHA-256, the signer's certificate carried).
 	/// </summary>
 	public sealed class SignedFiles : IDisposable
@@ -68,7 +68,7 @@ namespace JALLELIX.Tests.ShellJobs
 			get { return Path.Combine(Folder, name); }
 		}
 
-		/// <summary>The stand-in's signer-NAME.pfx as 006's certificate with its private key.</summary>
+		/// <summary>The stand-in's signer-NAME.pfx as JALLELIX.Security.Cryptography's certificate with its private key.</summary>
 		Certificate Signer(string name)
 		{
 			Pkcs12Store pfx;

@@ -39,7 +39,7 @@ namespace JALLELIX.Tests.Signing
 
 		/// <summary>
 		/// A copy of SoftHSM2 of its own: the library reads SOFTHSM2_CONF once, when it is first
-		/// initialised in the process, and Pkcs11006 initialises /usr/lib's with its own tokens.
+		/// initialised in the process, and Pkcs11Tokens initialises /usr/lib's with its own tokens.
 		/// </summary>
 		public readonly string Module;
 

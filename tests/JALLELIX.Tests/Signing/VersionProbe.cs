@@ -6,9 +6,9 @@ using JALLELIX.Tests.WinForms;
 namespace JALLELIX.Tests.Signing
 {
 	/// <summary>
-	/// Runs 007's VersionChecker in an application domain of its own: under Mono, once a SOAP
+	/// Runs ESign.WinControls' VersionChecker in an application domain of its own: under Mono, once a SOAP
 	/// client call is made, the process's configuration sections read as missing (see
-	/// EvnotiaWin004's Isolated), and the other tests need them.
+	/// EvnotiaScreens' Isolated), and the other tests need them.
 	/// </summary>
 	public class VersionProbe : MarshalByRefObject
 	{

@@ -9,7 +9,7 @@ namespace JALLELIX.Tests.WinForms
 {
 	/// <summary>
 	/// Runs Windows Forms test bodies on a thread of their own with a time limit, registers the
-	/// services 005 looks up, and closes modal windows by code.
+	/// services JALLELIX.Windows.Forms looks up, and closes modal windows by code.
 	/// </summary>
 	internal static class Ui
 	{
@@ -18,8 +18,8 @@ namespace JALLELIX.Tests.WinForms
 		static bool stringsAdded;
 
 		/// <summary>
-		/// Registers 001's ResourceService (from the test App.config's resources section) with
-		/// this folder's Strings.resx added, and 005's IconService, as the program's start does:
+		/// Registers JALLELIX's ResourceService (from the test App.config's resources section) with
+		/// this folder's Strings.resx added, and JALLELIX.Windows.Forms' IconService, as the program's start does:
 		/// both are internal with private constructors.
 		/// </summary>
 		public static IResourceService Services()

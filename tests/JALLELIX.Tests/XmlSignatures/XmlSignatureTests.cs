@@ -124,7 +124,7 @@ namespace JALLELIX.Tests.XmlSignatures
 		}
 
 		/// <summary>
-		/// 002's Signature finds the XAdES signer in its store and reports the status through
+		/// JALLELIX.ESign's Signature finds the XAdES signer in its store and reports the status through
 		/// this model: valid, then invalid once the document changes.
 		/// </summary>
 		[Fact]
