@@ -17,6 +17,8 @@ namespace JALLELIX.Tests.Core
 				daily.GetOccurences(new DateTime(2024, 1, 1), new DateTime(2024, 1, 6), false));
 
 			WeeklyRecurrencePattern weekly = new WeeklyRecurrencePattern { StartDate = new DateTime(2024, 1, 1), StartTime = Nine };
+			// A new pattern runs on today's weekday: the test's days replace it.
+			weekly.RecurEveryDays.Clear();
 			weekly.RecurEveryDays.Add(DayOfWeek.Monday);
 			weekly.RecurEveryDays.Add(DayOfWeek.Wednesday);
 			Assert.Equal(new[] { new DateTime(2024, 1, 1, 9, 0, 0), new DateTime(2024, 1, 3, 9, 0, 0), new DateTime(2024, 1, 8, 9, 0, 0), new DateTime(2024, 1, 10, 9, 0, 0) },

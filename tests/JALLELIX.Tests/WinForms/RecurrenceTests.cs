@@ -25,6 +25,7 @@ namespace JALLELIX.Tests.WinForms
 
 					WeeklyRecurrencePattern week = new WeeklyRecurrencePattern();
 					week.RecurEvery = 2;
+					week.RecurEveryDays.Clear();
 					week.RecurEveryDays.Add(DayOfWeek.Monday);
 					week.RecurEveryDays.Add(DayOfWeek.Friday);
 					weekly.SetValue(week);
