@@ -418,7 +418,7 @@ namespace JALLELIX.Xml
                         {
                             do
                             {
-                                if (input.Prefix != "xmlns")
+                                if (input.Prefix != "xmlns" && input.Name != "xmlns")
                                 {
                                     output.WriteAttributeString(input.LocalName, input.Value);
                                 }
@@ -740,9 +740,7 @@ namespace JALLELIX.Xml
                     if (attribute != null)
                     {
                         writer.WriteStartAttribute(attribute.Name, attribute.QualifiedName.Namespace);
-                        // Default values are written raw without escaping, so a value holding '<'
-                        // or '&' produces malformed XML.
-                        writer.WriteRaw(attribute.DefaultValue);
+                        writer.WriteString(attribute.DefaultValue);
                         writer.WriteEndAttribute();
                     }
                 }
@@ -757,7 +755,7 @@ namespace JALLELIX.Xml
                 {
                     if (!String.IsNullOrEmpty(element.DefaultValue))
                     {
-                        writer.WriteRaw(element.DefaultValue);
+                        writer.WriteString(element.DefaultValue);
                     }
                 }
             }
@@ -765,7 +763,7 @@ namespace JALLELIX.Xml
             {
                 if (!String.IsNullOrEmpty(element.DefaultValue))
                 {
-                    writer.WriteRaw(element.DefaultValue);
+                    writer.WriteString(element.DefaultValue);
                 }
             }
             writer.WriteEndElement();

@@ -73,7 +73,7 @@ namespace JALLELIX.Tests.Core
 			try
 			{
 				Project project = ScriptProjectTests.Load(@"<Project>
-  <WebInvoke Url='$(base)get' InvokeType='Get' ResponseInto='/root/get' Timeout='10'><Headers><Header Key='X-Test'>a b</Header></Headers><Request><Value>x=1</Value></Request></WebInvoke>
+  <WebInvoke Url='$(base)get' InvokeType='Get' ResponseInto='/root/get' Timeout='10'><Headers><Header Key='X-Test'>a ""b/c""</Header></Headers><Request><Value>x=1</Value></Request></WebInvoke>
   <WebInvoke Url='$(base)post' InvokeType='Post' ResponseInto='/root/post' Timeout='10'><Request><Value>a=b</Value></Request></WebInvoke>
   <WebInvoke Url='$(base)soap' InvokeType='Soap11' ResponseInto='/root/soap' ResponseNode='Result' Timeout='10'><Request><Value>::/root/call/Add</Value></Request></WebInvoke>
 </Project>");
@@ -84,7 +84,7 @@ namespace JALLELIX.Tests.Core
 				project.Run(variables, data);
 
 				Assert.Equal("?x=1", data.SelectSingleNode("/root/get/r/q").InnerText);
-				Assert.Equal("a+b", data.SelectSingleNode("/root/get/r/h").InnerText);
+				Assert.Equal("a \"b/c\"", data.SelectSingleNode("/root/get/r/h").InnerText);
 				Assert.Equal("a=b", data.SelectSingleNode("/root/post/r/body").InnerText);
 				Assert.Equal("application/x-www-form-urlencoded; charset=utf-8", data.SelectSingleNode("/root/post/r/type").InnerText);
 				Assert.Equal("5", data.SelectSingleNode("/root/soap/Result").InnerText);

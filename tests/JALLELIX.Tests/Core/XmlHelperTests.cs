@@ -31,6 +31,20 @@ namespace JALLELIX.Tests.Core
 			Assert.Equal("order", document.DocumentElement.Name);
 			Assert.NotNull(document.DocumentElement.SelectSingleNode("line"));
 			Assert.NotNull(document.DocumentElement.Attributes["id"]);
+
+			// Default values taken from the sample keep their markup characters as text.
+			XmlSchema note = XmlHelper.GenerateSchema("<note><text/></note>");
+			document.LoadXml("<note by='Tom &amp; Jerry'><text>1 &lt; 2</text></note>");
+			XmlHelper.UpdateSchema(document.DocumentElement.CreateNavigator(), (XmlSchemaElement)note.Items[0]);
+			document.LoadXml(XmlHelper.GenerateXml(note));
+			Assert.Equal("Tom & Jerry", document.DocumentElement.GetAttribute("by"));
+			Assert.Equal("1 < 2", document.DocumentElement.SelectSingleNode("text").InnerText);
+
+			System.IO.StringWriter cleared = new System.IO.StringWriter();
+			using (XmlReader input = XmlReader.Create(new System.IO.StringReader("<a xmlns='urn:a' xmlns:p='urn:p'><p:b c='1'/></a>")))
+			using (XmlWriter output = XmlWriter.Create(cleared, new XmlWriterSettings { OmitXmlDeclaration = true }))
+				XmlHelper.ClearAllNameSpaces(input, output);
+			Assert.Equal("<a><b c=\"1\" /></a>", cleared.ToString());
 		}
 	}
 }

@@ -580,8 +580,7 @@ namespace JALLELIX.Xml.Scripting.Tasks.WebInvoke
                 object value = scope.FinalValue(item.Value);
                 if(value is XPathNavigator || value is XPathNodeIterator)
                     throw new ArgumentException("Header Value must return a string value");
-                string uri = HttpHelper.UrlEncode(value.ToString(), this.Encoding);
-                request.Headers.Add(item.Key, uri);
+                request.Headers.Add(item.Key, value.ToString());
             }
         }
 
