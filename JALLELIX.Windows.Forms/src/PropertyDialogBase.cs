@@ -177,9 +177,8 @@ namespace JALLELIX.Windows.Forms
         /// <summary>
         /// Each panel's UpdateProperties runs even when no bag was set; the results are then
         /// dropped and null is returned. A result is written only into writable bag properties
-        /// whose type is a strict base class of the result's type. A property of the exact type, or
-        /// of an interface type, is left unchanged. While a bag is set, a panel must not return
-        /// null.
+        /// whose type is the result's type or a base class of it. A property of an interface type
+        /// is left unchanged. While a bag is set, a panel must not return null.
         /// </summary>
         public virtual object UpdateProperties()
         {
@@ -199,7 +198,7 @@ namespace JALLELIX.Windows.Forms
                     {
                         foreach (PropertyInfo propertyBagInfo in propertyBagInfos)
                         {
-                            if (propertyBagInfo.CanWrite && objView.GetType().IsSubclassOf(propertyBagInfo.PropertyType))
+                            if (propertyBagInfo.CanWrite && (objView.GetType() == propertyBagInfo.PropertyType || objView.GetType().IsSubclassOf(propertyBagInfo.PropertyType)))
                             {
                                 propertyBagInfo.SetValue(propertyBag, objView, null);
                             }

@@ -456,10 +456,10 @@ namespace JALLELIX.Windows.Forms
                 {
                     var timeSpan = TimeSpan.Parse(this.Text);
 
-                    // When Value spans days, adj is the distance from the reference time to
-                    // midnight of the day Value lands on. The typed time is then placed on that
-                    // day before ReferenceValue is added.
-                    TimeSpan adj = new TimeSpan(0);
+                    // adj is the distance from the reference time to midnight of the day the
+                    // typed time is placed on: the day Value lands on when Value spans days,
+                    // else the reference's day, or the next day for a time before the reference.
+                    TimeSpan adj = ReferenceValue.Negate();
 
                     if (this.Value.Days != 0)
                     {
@@ -468,8 +468,12 @@ namespace JALLELIX.Windows.Forms
                         now = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
                         adj = now - start;
                     }
+                    else if (timeSpan < ReferenceValue)
+                    {
+                        adj = adj.Add(TimeSpan.FromDays(1));
+                    }
 
-                    this.Value = timeSpan.Add(adj.Add(ReferenceValue));
+                    this.Value = timeSpan.Add(adj);
                 }
                 this.turnOffEventsForSettingValue = false;
             }

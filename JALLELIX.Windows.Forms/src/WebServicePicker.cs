@@ -182,9 +182,19 @@ namespace JALLELIX.Windows.Forms
 			}
 			catch (UriFormatException ex)
 			{
-				// Only these three exception types are handled here; any other exception reaches
-				// the caller.
+				// Only these exception types are handled here; any other exception reaches the
+				// caller.
 				MessageWindow.ShowLocalized(this, "Error_", "WebService_UriFormatException", "Error_WebService", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
+			catch (InvalidCastException ex)
+			{
+				// The address is not an http one, so WebRequest.Create made no HttpWebRequest.
+				MessageWindow.ShowLocalized(this, "Error_", "WebService_UriFormatException", "Error_WebService", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
+			catch (WebException ex)
+			{
+				// The host could not be resolved or reached, or answered with an HTTP error.
+				MessageWindow.ShowLocalized(this, "Error_", "WebService_SocketException", "Error_WebService", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
 			catch (System.Net.Sockets.SocketException ex)
 			{

@@ -81,6 +81,8 @@ namespace JALLELIX.Tests.SchemaEditor
 					Assert.IsType<Section>(editor.GetRoot().FindElement("/Order/Customer"));
 					Assert.IsType<Field>(editor.GetRoot().FindElement("/Order/Customer/Age"));
 					Assert.IsType<Text>(editor.GetRoot().FindElement("/Order/Note"));
+					// A type code with no built-in simple type makes an untyped field.
+					Assert.IsType<Field>(editor.GetRoot().CreateElement("Extra", XmlTypeCode.Node));
 				}
 			});
 		}

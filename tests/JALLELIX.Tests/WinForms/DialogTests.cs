@@ -108,5 +108,57 @@ namespace JALLELIX.Tests.WinForms
 			Assert.Equal(DialogResult.OK, result);
 			Assert.Equal("token", entry);
 		}
+
+		public class Margins
+		{
+			public int Left;
+		}
+
+		public class PageSettings
+		{
+			public Margins Margins { get; set; }
+		}
+
+		/// <summary>A panel as PropertyDialogBase reaches it: by its method and property names.</summary>
+		public class MarginsPanel
+		{
+			private Margins edited;
+
+			public void SetProperties(Margins margins)
+			{
+				edited = new Margins { Left = margins.Left + 10 };
+			}
+
+			public object UpdateProperties()
+			{
+				return edited;
+			}
+
+			public void ValidateProperties(System.ComponentModel.CancelEventArgs e)
+			{
+			}
+
+			public bool IsDirty
+			{
+				get { return true; }
+			}
+		}
+
+		[Fact]
+		public void PropertyDialogWritesAPanelsEditBackOnOk()
+		{
+			PageSettings settings = new PageSettings { Margins = new Margins { Left = 5 } };
+			Ui.Run(() =>
+			{
+				using (PropertyDialogBase dialog = new PropertyDialogBase())
+				{
+					dialog.RegisterContainer(new MarginsPanel());
+					dialog.SetProperties(settings);
+					Ui.WhenShown<PropertyDialogBase>(shown => shown.AcceptButton.PerformClick());
+					Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+				}
+			});
+			Assert.Equal(15, settings.Margins.Left);
+		}
 	}
 }

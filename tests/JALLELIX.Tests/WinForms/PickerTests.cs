@@ -28,6 +28,15 @@ namespace JALLELIX.Tests.WinForms
 					picker.Value = TimeSpan.FromMinutes(90);
 					Assert.Equal(string.Format(resources.GetString("TimePickerFormat_Hours"), 1.5d), picker.Text);
 					Assert.Equal(TimeSpan.FromMinutes(90), picker.Value);
+
+					// A typed time that is not in the list is kept as its distance from the
+					// reference time, past midnight when it is earlier.
+					picker.Style = TimePicker.TimePickerStyle.Hours;
+					picker.ReferenceValue = TimeSpan.FromHours(9);
+					picker.Text = "12:10";
+					Assert.Equal(new TimeSpan(3, 10, 0), picker.Value);
+					picker.Text = "08:10";
+					Assert.Equal(new TimeSpan(23, 10, 0), picker.Value);
 				}
 			});
 		}

@@ -81,5 +81,30 @@ namespace JALLELIX.Tests.WinForms
 				Assert.Equal(new[] { "Ping", "SOAP", "http://127.0.0.1/quotes11", "urn:quotes/Ping" }, rows[1]);
 			}
 		}
+
+		[Fact]
+		public void WebServicePickerReportsAnUnreachableOrNonHttpAddress()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string unreachable = null, notHttp = null;
+			Ui.Run(() =>
+			{
+				using (Form form = new Form())
+				{
+					WebServicePicker picker = new WebServicePicker();
+					form.Controls.Add(picker);
+					form.Show();
+					Ui.AnswerMessageBox(DialogResult.OK, box => unreachable = Ui.MessageText(box));
+					picker.LoadService("http://127.0.0.1:" + port + "/quotes/?wsdl");
+					Ui.AnswerMessageBox(DialogResult.OK, box => notHttp = Ui.MessageText(box));
+					picker.LoadService("file:///nowhere/quotes.wsdl");
+				}
+			});
+			Assert.Contains("WebService_SocketException", unreachable);
+			Assert.Contains("WebService_UriFormatException", notHttp);
+		}
 	}
 }

@@ -202,9 +202,10 @@ namespace JALLELIX.Windows.Forms.Xml.Schema.Editor
 			XmlSchemaSimpleType builtInType = XmlSchemaType.GetBuiltInSimpleType (type);
 			XmlSchemaElement schemaElement = new XmlSchemaElement ();
 			schemaElement.Name = name;
-			// This throws when the code has no built-in simple type, because builtInType is then
-			// null.
-			schemaElement.SchemaTypeName = builtInType.QualifiedName;
+			// A code with no built-in simple type leaves the element untyped: ResolveType makes
+			// it a Field.
+			if (builtInType != null)
+				schemaElement.SchemaTypeName = builtInType.QualifiedName;
 			
 			return ((ITypeResolver) this).ResolveType (this.treeView, schemaElement);
 		}
