@@ -41,10 +41,12 @@ namespace JALLELIX.Security.Cryptography
             TCPStream.Write(query, 0, query.Length);
             TCPStream.Flush();
 
-            // Polls every 100 ms until the server has sent at least one byte.
-            while (TCPClient.Available == 0)
+            // Waits until the server has sent at least one byte or closed the connection (the
+            // read below then fails), for 100 seconds at most, the HTTP query's default timeout.
+            if (!TCPClient.Client.Poll(100 * 1000 * 1000, SelectMode.SelectRead))
             {
-                Thread.Sleep(100);
+                TCPClient.Close();
+                throw new TimeoutException();
             }
 
             // Open a stream for reading the response

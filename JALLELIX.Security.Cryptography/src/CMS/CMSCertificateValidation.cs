@@ -136,8 +136,8 @@ namespace JALLELIX.Security.Cryptography.CMS
         }
 
         /// <summary>
-        /// Unlike the references, values start at index 0, so certs[0] goes into the
-        /// end-certificate item.
+        /// Like the references, value i goes into item i + 1, because GetCertificateValues leaves
+        /// out the end certificate.
         /// </summary>
         public void AssignCertificateValues(CertificateValues certificateValues)
         {
@@ -146,9 +146,9 @@ namespace JALLELIX.Security.Cryptography.CMS
             X509CertificateStructure[] certs = certificateValues.GetCertificates();
             for (int i = 0; i < certs.Length; i++)
             {
-                if (items.Count == i)
+                if (items.Count == i + 1)
                     items.Add(new CMSCertificateValidationItem());
-                items[i].Certificate = new X509Certificate(certs[i]);
+                items[i + 1].Certificate = new X509Certificate(certs[i]);
             }
         }
 

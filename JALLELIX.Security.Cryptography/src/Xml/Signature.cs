@@ -311,8 +311,7 @@ namespace JALLELIX.Security.Cryptography.Xml
         }
 
         /// <summary>
-        /// Call this before re-verifying; otherwise CheckSignature resumes after the keys already
-        /// tried.
+        /// Starts GetNextAlgorithm again from the first key; CheckSignature(bool) calls it itself.
         /// </summary>
         public void ResetAlgorithmEnumeration()
         {
@@ -446,11 +445,11 @@ namespace JALLELIX.Security.Cryptography.Xml
 
         /// <summary>
         /// Tries each key found in KeyInfo until one verifies SignedInfo. No key at all counts as
-        /// an invalid signature. The enumeration is not reset here, so a second call continues from
-        /// where the first stopped.
+        /// an invalid signature. The enumeration starts again from the first key on every call.
         /// </summary>
         public bool CheckSignature(bool throwException)
         {
+            ResetAlgorithmEnumeration();
             bool signatureValid = false;
             do
             {

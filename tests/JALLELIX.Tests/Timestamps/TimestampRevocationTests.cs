@@ -97,6 +97,9 @@ namespace JALLELIX.Tests.Timestamps
 			Assert.Single(loaded.CertificateValidationData.CrlValues);
 			Assert.Single(loaded.CertificateValidationData.OcspValues);
 			Assert.Equal(SignatureValidity.Valid, loaded.Verify(Options(SignatureForm.X_Long)));
+			// The certificate values read back are written again whole.
+			Assert.Equal(signature.CertificateValidationData.GetCertificateValues().GetCertificates().Length,
+				loaded.CertificateValidationData.GetCertificateValues().GetCertificates().Length);
 		}
 
 		/// <summary>
@@ -137,6 +140,34 @@ namespace JALLELIX.Tests.Timestamps
 			Assert.Equal(1, values.RevocationValues.CRLValues.Count);
 			Assert.Equal(1, values.RevocationValues.OCSPValues.Count);
 			Assert.Equal(2, values.CertificateValues.EncapsulatedX509Certificates.Count);
+			// The CRL reference names the CRL by its cRLNumber.
+			X509Crl crl = new X509Crl(values.RevocationValues.CRLValues[0].Bytes);
+			Assert.Equal(DerInteger.GetInstance(Asn1Object.FromByteArray(crl.GetExtensionValue(X509Extensions.CrlNumber).GetOctets())).Value.IntValue,
+				values.CompleteRevocationRefs.CRLRefs[0].CRLIdentifier.Number);
+		}
+
+		/// <summary>A TCP timestamp server that closes without answering ends the query.</summary>
+		[Fact]
+		public void TimestampOverTcpFailsWhenTheServerClosesWithoutAnswer()
+		{
+			System.Net.Sockets.TcpListener server = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			try
+			{
+				System.Threading.Tasks.Task.Run(() =>
+				{
+					using (System.Net.Sockets.TcpClient client = server.AcceptTcpClient())
+						client.GetStream().Read(new byte[4096], 0, 4096);
+				});
+				byte[] digest = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("document"));
+				System.Threading.Tasks.Task query = System.Threading.Tasks.Task.Run(() =>
+					Assert.ThrowsAny<Exception>(() => TimestampQuery.GetTimestamp("127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port, digest)));
+				Assert.True(query.Wait(TimeSpan.FromSeconds(30)), "the query still waits for the closed connection");
+			}
+			finally
+			{
+				server.Stop();
+			}
 		}
 
 		[Theory]

@@ -109,7 +109,40 @@ namespace JALLELIX.Tests.XmlSignatures
 		{
 			string xml = Sign(MakeCertificate(), false, null);
 
-			Assert.True(Load(xml).CheckSignature(true));
+			XmlSignature signature = Load(xml);
+			Assert.True(signature.CheckSignature(true));
+			// A second check tries the keys from the first again.
+			Assert.True(signature.CheckSignature(false));
+		}
+
+		/// <summary>
+		/// An EC certificate's key verifies a hash as it is given, as CMS verification hands it one.
+		/// </summary>
+		[Fact]
+		public void EcKeyVerifiesAGivenHash()
+		{
+			ECKeyPairGenerator generator = new ECKeyPairGenerator();
+			generator.Init(new KeyGenerationParameters(new SecureRandom(), 256));
+			AsymmetricCipherKeyPair pair = generator.GenerateKeyPair();
+			X509Name name = new X509Name("CN=EC signer");
+			X509V3CertificateGenerator certificateGenerator = new X509V3CertificateGenerator();
+			certificateGenerator.SetSerialNumber(BigInteger.One);
+			certificateGenerator.SetIssuerDN(name);
+			certificateGenerator.SetSubjectDN(name);
+			certificateGenerator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+			certificateGenerator.SetNotAfter(DateTime.UtcNow.AddDays(1));
+			certificateGenerator.SetPublicKey(pair.Public);
+			Certificate certificate = new Certificate(X509CertificateStructure.GetInstance(
+				certificateGenerator.Generate(new Asn1SignatureFactory("SHA256WITHECDSA", pair.Private)).GetEncoded()));
+			byte[] data = Encoding.UTF8.GetBytes("EC signed content");
+			ISigner signer = SignerUtilities.GetSigner("SHA256WITHECDSA");
+			signer.Init(true, pair.Private);
+			signer.BlockUpdate(data, 0, data.Length);
+			byte[] signature = signer.GenerateSignature();
+
+			ICryptoAlgorithm key = certificate.PublicKey.GetAlgorithm();
+			Assert.True(key.Verify(SHA256.Create().ComputeHash(data), "2.16.840.1.101.3.4.2.1", signature));
+			Assert.True(key.VerifyData(data, "2.16.840.1.101.3.4.2.1", signature));
 		}
 
 		[Fact]

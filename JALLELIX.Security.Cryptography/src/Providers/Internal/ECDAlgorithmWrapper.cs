@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Digests;
 using Org.BouncyCastle.OpenSsl;
 using Org.BouncyCastle.Crypto.Signers;
 
@@ -33,12 +34,11 @@ namespace JALLELIX.Security.Cryptography.Providers.Internal
         #region ICryptoAlgorithm Members
 
         /// <summary>
-        /// Although the parameter is named hash, DsaDigestSigner digests it again, so the caller
-        /// must pass the original data.
+        /// The hash is verified as given: NullDigest passes it to ECDsaSigner unchanged.
         /// </summary>
         public bool Verify(byte[] hash, string hashAlgorithm, byte[] signature)
         {
-            DsaDigestSigner signer=new DsaDigestSigner(new ECDsaSigner(),CreateDigest(hashAlgorithm));
+            DsaDigestSigner signer=new DsaDigestSigner(new ECDsaSigner(),new NullDigest());
             signer.Init(false, pubKey);
             signer.BlockUpdate(hash, 0, hash.Length);            
             return signer.VerifySignature(signature);

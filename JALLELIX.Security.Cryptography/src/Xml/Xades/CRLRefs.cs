@@ -7,6 +7,9 @@ using System.Xml;
 using System.Xml.Schema;
 
 using JALLELIX.Security.Cryptography.Xml.X509;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.X509.Extension;
 
 namespace JALLELIX.Security.Cryptography.Xml.Xades
 {
@@ -26,7 +29,10 @@ namespace JALLELIX.Security.Cryptography.Xml.Xades
 			id.CRLIdentifier.Issuer = crl.IssuerDN.ToString();
 			// The CRL's ThisUpdate value is recorded as its issue time.
 			id.CRLIdentifier.IssueTime = crl.ThisUpdate;
-			id.CRLIdentifier.Number = crl.CertificateList.Version;
+			// The number is the CRL's cRLNumber extension; a CRL without one leaves it unset.
+			Asn1OctetString crlNumber = crl.GetExtensionValue(X509Extensions.CrlNumber);
+			if (crlNumber != null)
+				id.CRLIdentifier.Number = DerInteger.GetInstance(X509ExtensionUtilities.FromExtensionValue(crlNumber)).Value.IntValue;
 
 			// The digest is always SHA-1, whatever algorithm signed the CRL. The factory URI and
 			// the DigestMethod URI below must name the same algorithm.
