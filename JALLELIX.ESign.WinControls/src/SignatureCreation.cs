@@ -607,11 +607,12 @@ namespace JALLELIX.ESign.WinControls
 
       // An enabled countersign box means the input was loaded as existing signed data. When the
       // box is checked, the new signature is added under the signature picked in the verification
-      // tree. When it is not checked, a parallel signature is added to the loaded CMS. A plain
-      // file gets a new CMS whose content is the raw file bytes.
+      // tree, which shows the signatures of inputFilename alone. Otherwise, and for the other
+      // files of a list, a parallel signature is added to the loaded CMS. A plain file gets a new
+      // CMS whose content is the raw file bytes.
       if (ckb_CounterSign.Enabled)
       {
-        if (ckb_CounterSign.Checked)
+        if (ckb_CounterSign.Checked && fileName == inputFilename)
         {
           // SelectedSignature must point to a CMSSignature. If it does not, the cast yields null
           // and AddSignature throws, which the Finished page reports as an unknown error.

@@ -59,7 +59,8 @@ namespace JALLELIX.ESign.WinControls {
                 using(DownloadDialog downloadDialog = new DownloadDialog()) {
                     downloadDialog.Shown += delegate { ThreadPool.QueueUserWorkItem(DoDownload, downloadDialog); };
                     downloadDialog.ShowDialog();
-                    return !downloadDialog.IsAborted;
+                    // A failed download is deleted, though the dialog was ended as normal.
+                    return !downloadDialog.IsAborted && File.Exists(downloadedFile);
                 }
             }
             catch(SoapException) {
@@ -128,7 +129,9 @@ namespace JALLELIX.ESign.WinControls {
                         }
                     }
                 }
-                catch (WebException) {
+                catch (Exception) {
+                    // Also a missing Content-Length or a file error: on this pool thread it would
+                    // end the process and leave the dialog open.
                     MessageWindow.ShowLocalized(null, "Message_", "ConnectionFailed", "ConnectionFailed_Title", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     isAborted = true;
                 }

@@ -40,21 +40,31 @@ namespace JALLELIX.Tests.Signing
 		}
 
 		/// <summary>
-		/// Check(false) against the service, answering its message box; gives the result, the
-		/// downloaded file and the message.
+		/// Check(false) against the service, answering its message boxes in turn; gives the result,
+		/// the downloaded file and the last message.
 		/// </summary>
-		public string[] Check(string serviceUrl, DialogResult answer)
+		public string[] Check(string serviceUrl, params DialogResult[] answers)
 		{
 			Type checkerType = typeof(Service).Assembly.GetType("JALLELIX.ESign.WinControls.VersionChecker", true);
 			string[] seen = new string[3];
 			Ui.Run(() =>
 			{
 				object checker = Activator.CreateInstance(checkerType, serviceUrl, "ESign");
-				Ui.AnswerMessageBox(answer, box => seen[2] = Ui.MessageText(box));
+				Answer(answers, 0, seen);
 				seen[0] = checkerType.GetMethod("Check").Invoke(checker, new object[] { false }).ToString();
 				seen[1] = (string)checkerType.GetProperty("DownloadedFile").GetValue(checker);
 			});
 			return seen;
+		}
+
+		private static void Answer(DialogResult[] answers, int index, string[] seen)
+		{
+			Ui.AnswerMessageBox(answers[index], box =>
+			{
+				seen[2] = Ui.MessageText(box);
+				if (index + 1 < answers.Length)
+					Answer(answers, index + 1, seen);
+			});
 		}
 	}
 }
