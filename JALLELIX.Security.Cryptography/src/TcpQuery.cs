@@ -1,6 +1,5 @@
 using System;
 using System.Net.Sockets;
-using System.Threading;
 using Org.BouncyCastle.Asn1;
 
 namespace JALLELIX.Security.Cryptography
