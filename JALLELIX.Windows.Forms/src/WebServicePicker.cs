@@ -204,6 +204,12 @@ namespace JALLELIX.Windows.Forms
 			{
 				MessageWindow.ShowLocalized(this, "Error_", "WebService_ProtocolViolationException", "Error_WebService", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
+			catch (InvalidOperationException ex)
+			{
+				// The answer is no service description, for example an HTML page; the reader's
+				// XmlException comes wrapped in this exception.
+				MessageWindow.ShowLocalized(this, "Error_", "WebService_ProtocolViolationException", "Error_WebService", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
 		}
 
 		/// <summary>

@@ -83,28 +83,45 @@ namespace JALLELIX.Tests.WinForms
 		}
 
 		[Fact]
-		public void WebServicePickerReportsAnUnreachableOrNonHttpAddress()
+		public void WebServicePickerReportsAnUnreachableNonHttpOrNonWsdlAddress()
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			string unreachable = null, notHttp = null;
-			Ui.Run(() =>
+			string unreachable = null, notHttp = null, notWsdl = null;
+			using (HttpListener listener = new HttpListener())
 			{
-				using (Form form = new Form())
+				Ui.Run(() =>
 				{
-					WebServicePicker picker = new WebServicePicker();
-					form.Controls.Add(picker);
-					form.Show();
-					Ui.AnswerMessageBox(DialogResult.OK, box => unreachable = Ui.MessageText(box));
-					picker.LoadService("http://127.0.0.1:" + port + "/quotes/?wsdl");
-					Ui.AnswerMessageBox(DialogResult.OK, box => notHttp = Ui.MessageText(box));
-					picker.LoadService("file:///nowhere/quotes.wsdl");
-				}
-			});
+					using (Form form = new Form())
+					{
+						WebServicePicker picker = new WebServicePicker();
+						form.Controls.Add(picker);
+						form.Show();
+						Ui.AnswerMessageBox(DialogResult.OK, box => unreachable = Ui.MessageText(box));
+						picker.LoadService("http://127.0.0.1:" + port + "/quotes/?wsdl");
+						Ui.AnswerMessageBox(DialogResult.OK, box => notHttp = Ui.MessageText(box));
+						picker.LoadService("file:///nowhere/quotes.wsdl");
+
+						listener.Prefixes.Add("http://127.0.0.1:" + port + "/quotes/");
+						listener.Start();
+						Task.Run(() =>
+						{
+							HttpListenerContext context = listener.GetContext();
+							byte[] body = Encoding.UTF8.GetBytes("<html><body>Quotes</body></html>");
+							context.Response.ContentType = "text/html";
+							context.Response.OutputStream.Write(body, 0, body.Length);
+							context.Response.Close();
+						});
+						Ui.AnswerMessageBox(DialogResult.OK, box => notWsdl = Ui.MessageText(box));
+						picker.LoadService("http://127.0.0.1:" + port + "/quotes/?wsdl");
+					}
+				});
+			}
 			Assert.Contains("WebService_SocketException", unreachable);
 			Assert.Contains("WebService_UriFormatException", notHttp);
+			Assert.Contains("WebService_ProtocolViolationException", notWsdl);
 		}
 	}
 }
