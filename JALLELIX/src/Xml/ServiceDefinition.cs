@@ -231,19 +231,16 @@ namespace JALLELIX.Xml
 					items.Insert(0, returnElement);
 				}
 
-				// A method with no input parameters gets no request element, although its SoapIn
-				// message still points at an element of that name.
-				if (seq.Items.Count > 0)
-				{
-					XmlSchemaComplexType newType = new XmlSchemaComplexType();
-					newType.Particle = seq;
+				// A method with no input parameters gets a request element with an empty sequence,
+				// as its SoapIn message points at an element of that name.
+				XmlSchemaComplexType newType = new XmlSchemaComplexType();
+				newType.Particle = seq;
 
-					XmlSchemaElement element = new XmlSchemaElement();
-					element.Name = elementName;
-					element.SchemaType = newType;
+				XmlSchemaElement element = new XmlSchemaElement();
+				element.Name = elementName;
+				element.SchemaType = newType;
 
-					items.Insert(0, element);
-				}
+				items.Insert(0, element);
 			}
 
 			return items.ToArray();
