@@ -131,8 +131,9 @@ namespace JALLELIX.ESign.WinControls {
                 }
                 catch (Exception) {
                     // Also a missing Content-Length or a file error: on this pool thread it would
-                    // end the process and leave the dialog open.
-                    MessageWindow.ShowLocalized(null, "Message_", "ConnectionFailed", "ConnectionFailed_Title", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    // end the process and leave the dialog open. The message is shown on the dialog's
+                    // thread: a second message loop on this thread breaks Mono's X11 driver.
+                    updateDialog.Invoke(new MethodInvoker(delegate { MessageWindow.ShowLocalized(null, "Message_", "ConnectionFailed", "ConnectionFailed_Title", MessageBoxButtons.OK, MessageBoxIcon.Error); }));
                     isAborted = true;
                 }
                 finally {
