@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using JALLELIX.Windows.Forms;
@@ -32,10 +31,7 @@ namespace JALLELIX.Tests.WinForms
 		[Fact]
 		public void ExceptionHandlerShowsTheErrorAndPostsTheReportAfterOk()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = Core.WebInvokeTests.FreePort();
 			string url = "http://127.0.0.1:" + port + "/report/";
 			using (HttpListener listener = new HttpListener())
 			{

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -40,23 +39,13 @@ namespace JALLELIX.Tests.WinForms
 		[Fact]
 		public void WebServicePickerListsTheSoapOperationsOfAServedWsdl()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = Core.WebInvokeTests.FreePort();
 			string url = "http://127.0.0.1:" + port + "/quotes/";
 			using (HttpListener listener = new HttpListener())
 			{
 				listener.Prefixes.Add(url);
 				listener.Start();
-				Task.Run(() =>
-				{
-					HttpListenerContext context = listener.GetContext();
-					byte[] body = Encoding.UTF8.GetBytes(Wsdl);
-					context.Response.ContentType = "text/xml";
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
-				});
+				AnswerOnce(listener, "text/xml", Wsdl);
 
 				string[][] rows = null;
 				Ui.Run(() =>
@@ -85,10 +74,7 @@ namespace JALLELIX.Tests.WinForms
 		[Fact]
 		public void WebServicePickerReportsAnUnreachableNonHttpOrNonWsdlAddress()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = Core.WebInvokeTests.FreePort();
 			string unreachable = null, notHttp = null, notWsdl = null;
 			using (HttpListener listener = new HttpListener())
 			{
@@ -106,14 +92,7 @@ namespace JALLELIX.Tests.WinForms
 
 						listener.Prefixes.Add("http://127.0.0.1:" + port + "/quotes/");
 						listener.Start();
-						Task.Run(() =>
-						{
-							HttpListenerContext context = listener.GetContext();
-							byte[] body = Encoding.UTF8.GetBytes("<html><body>Quotes</body></html>");
-							context.Response.ContentType = "text/html";
-							context.Response.OutputStream.Write(body, 0, body.Length);
-							context.Response.Close();
-						});
+						AnswerOnce(listener, "text/html", "<html><body>Quotes</body></html>");
 						Ui.AnswerMessageBox(DialogResult.OK, box => notWsdl = Ui.MessageText(box));
 						picker.LoadService("http://127.0.0.1:" + port + "/quotes/?wsdl");
 					}
@@ -122,6 +101,19 @@ namespace JALLELIX.Tests.WinForms
 			Assert.Contains("WebService_SocketException", unreachable);
 			Assert.Contains("WebService_UriFormatException", notHttp);
 			Assert.Contains("WebService_ProtocolViolationException", notWsdl);
+		}
+
+		/// <summary>Answers the listener's next request with the text.</summary>
+		private static void AnswerOnce(HttpListener listener, string contentType, string text)
+		{
+			Task.Run(() =>
+			{
+				HttpListenerContext context = listener.GetContext();
+				byte[] body = Encoding.UTF8.GetBytes(text);
+				context.Response.ContentType = contentType;
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			});
 		}
 	}
 }
